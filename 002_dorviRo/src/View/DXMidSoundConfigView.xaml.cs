@@ -1,0 +1,209 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+
+namespace dorviRo.View
+{
+    /// <summary>
+    /// DXMidSoundConfigView.xaml 的交互逻辑
+    /// </summary>
+    public partial class DXMidSoundConfigView : DXBaseView
+    {
+        /// <summary>
+        /// Slot that the context menu's Play, Stop and Delete act on. Both a left click and a right
+        /// click on a slot set it.
+        /// </summary>
+        private ToggleButton LastItem;//最后一个被选中节点
+        public event DragCallBackEvent DragEvent;
+        public event PlayCallBackEvent SectionPlayEvent;
+        public event CallBackEvent PlayEvent;
+        public event CallBackEvent StopEvent;
+        public event ItemIndexCallBackEvent DeleteEvent;
+
+        public DXMidSoundConfigView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// 菜单选项
+        /// </summary>
+        /// <param name="sender">菜单选项</param>
+        /// <param name="e">事件参数</param>
+        void MenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            MenuItem menu = sender as MenuItem;
+            // Menu items are told apart by their TabIndex: 0 plays, 1 stops, and anything else
+            // deletes.
+            if (menu.TabIndex == 0)//播放
+            {
+                PlayEvent?.Invoke(LastItem.Content,null);
+            }
+            else if (menu.TabIndex == 1)//停止 
+            {
+                StopEvent?.Invoke(LastItem.Content,null);
+            }
+            else//删除
+            {
+                // A slot's TabIndex is its position, 0 to 7, matching the item number in the XAML.
+                DeleteEvent?.Invoke(LastItem.TabIndex);
+            }
+        }
+        /// <summary>
+        /// 右键选中文件
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ButtonItem_PreviewMouseRightButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            ToggleButton item = sender as ToggleButton;
+            // A right click does not toggle the button, so the earlier slot is unchecked here to
+            // leave one slot selected. This runs before the context menu opens, so the menu acts
+            // on this slot.
+            if (LastItem != null)
+            {
+                if (LastItem != item)//切换时将之前的设置为未选中的状态
+                {
+                    LastItem.IsChecked = false;
+                }
+            }
+            LastItem = item;
+        }
+        /// <summary>
+        /// 选中文件
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void item_Click(object sender, RoutedEventArgs e)
+        {
+            ToggleButton item = sender as ToggleButton;
+            // Click has already toggled this button. Only a different earlier slot is unchecked,
+            // so clicking the same slot again leaves it unchecked but still the target.
+            if (LastItem != null)
+            {
+                if (LastItem != item)//切换时将之前的设置为未选中的状态
+                {
+                    LastItem.IsChecked = false;
+                }
+                LastItem = null;
+            }
+            LastItem = item;
+        }
+        /// <summary>
+        /// 播放选定节声
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void SoundPlaySection_Click(object sender, RoutedEventArgs e)
+        {
+            // The two lists grow together, so index i of the names matches index i of the counts.
+            IList<string> soundList = new List<string>();
+            IList<int> soundCountList = new List<int>();
+            var sound0 = item0.Content.ToString();
+            var sound1 = item1.Content.ToString();
+            var sound2 = item2.Content.ToString();
+            var sound3 = item3.Content.ToString();
+            var sound4 = item4.Content.ToString();
+            var sound5 = item5.Content.ToString();
+            var sound6 = item6.Content.ToString();
+            var sound7 = item7.Content.ToString();
+            // All eight count boxes must hold integer text when Play is pressed, even for empty
+            // slots.
+            int n0 = int.Parse(SoundCountView0.CountTextBox.Text);
+            int n1 = int.Parse(SoundCountView1.CountTextBox.Text);
+            int n2 = int.Parse(SoundCountView2.CountTextBox.Text);
+            int n3 = int.Parse(SoundCountView3.CountTextBox.Text);
+            int n4 = int.Parse(SoundCountView4.CountTextBox.Text);
+            int n5 = int.Parse(SoundCountView5.CountTextBox.Text);
+            int n6 = int.Parse(SoundCountView6.CountTextBox.Text);
+            int n7 = int.Parse(SoundCountView7.CountTextBox.Text);
+            // A slot joins the sequence only if it has a file name and a count above zero, in slot
+            // order. Example: slot 0 a x1, slots 1 to 5 empty, slot 6 b x4 gives names [a, b] and
+            // counts [1, 4].
+            if (sound0 != "" && n0 > 0)
+            {
+                soundList.Add(sound0);
+                soundCountList.Add(n0);
+            }
+            if (sound1 != "" && n1 > 0)
+            {
+                soundList.Add(sound1);
+                soundCountList.Add(n1);
+            }
+            if (sound2 != "" && n2 > 0)
+            {
+                soundList.Add(sound2);
+                soundCountList.Add(n2);
+            }
+            if (sound3 != "" && n3 > 0)
+            {
+                soundList.Add(sound3);
+                soundCountList.Add(n3);
+            }
+            if (sound4 != "" && n4 > 0)
+            {
+                soundList.Add(sound4);
+                soundCountList.Add(n4);
+            }
+            if (sound5 != "" && n5 > 0)
+            {
+                soundList.Add(sound5);
+                soundCountList.Add(n5);
+            }
+            if (sound6 != "" && n6 > 0)
+            {
+                soundList.Add(sound6);
+                soundCountList.Add(n6);
+            }
+            if (sound7 != "" && n7 > 0)
+            {
+                soundList.Add(sound7);
+                soundCountList.Add(n7);
+            }
+            // When no slot qualifies, no event is raised.
+            if (soundList.Count > 0 && soundCountList.Count > 0)
+            {
+                SectionPlayEvent?.Invoke(soundList.ToArray(), soundCountList.ToArray());
+            }
+        }
+        /// <summary>
+        /// 停止播放节声
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void SoundStopSection_Click(object sender, RoutedEventArgs e)
+        {
+            // No file name is passed, unlike the menu Stop, which passes the slot's content.
+            StopEvent?.Invoke(null,null);
+        }
+        /// <summary>
+        /// 双击选中
+        /// </summary>
+        /// <param name="sender">按钮控件</param>
+        /// <param name="e">鼠标事件</param>
+        private void item_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            ToggleButton item = sender as ToggleButton;
+            // Slots start with "" from the XAML, so empty slots are never played.
+            if (item.Content.ToString().Length > 0 && item.Content.ToString() != "")
+            {
+                PlayEvent?.Invoke(item.Content,null);
+            }
+        }
+        /// <summary>
+        /// 拖拽完成
+        /// </summary>
+        /// <param name="sender">按钮控件</param>
+        /// <param name="e">拖拽事件</param>
+        private void item_Drop(object sender, DragEventArgs e)
+        {
+            ToggleButton item = sender as ToggleButton;
+            // Passes the dropped data and the slot index, 0 to 7. The data is a path array for
+            // files and null otherwise.
+            DragEvent?.Invoke(e.Data.GetData(DataFormats.FileDrop),item.TabIndex);
+        }
+    }
+}

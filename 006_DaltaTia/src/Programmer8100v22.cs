@@ -1,0 +1,451 @@
+using System;
+using System.Net.NetworkInformation;
+using EvneVia;
+using IxdaFen;
+using System.Threading;
+using System.Collections;
+using NorveTix;
+using System.Timers;
+
+namespace DaltaTia
+{
+    /// <summary>
+    /// Programmer driver that also writes the 24-block decoder configuration before the sound
+    /// table. It keeps the decoder's firmware version so the configuration never records an older
+    /// one.
+    /// </summary>
+    public class Programmer8100v22 : Device
+    {
+        /// <summary>
+        /// Set from CV7 during the check and reset to 0 when the version is too low.
+        /// </summary>
+        private byte currentVersion;
+
+        /// <summary>
+        /// GaltalixNet设备，ComPort连接类型
+        /// </summary>
+        public Connection_Programmer8100 Device8100;
+
+        public Programmer8100v22()
+        {
+            Device8100 = new Connection_Programmer8100();
+            Device8100.PacketRecieved += new GaltalixNetPacketEventHandler(this.GaltalixCom_Recieve_Packet);
+            Device8100.StatusChanged += new GaltalixNetStatusEventHandler(this.GaltalixCom_Status_Change);
+            Device8100.PackedSended += new GaltalixNetPacketEventHandler(this.GaltalixCom_Sended_Packet);
+            soundFile = new GaltalixSoundProject();
+        }
+
+        public void OpenCom(string ComName)
+        {
+            Device8100.OpenConnection(ComName);
+        }
+
+        public void CloseCom()
+        {
+            Device8100.CloseConnection();
+        }
+
+        public byte CVRead(int index)
+        {
+            return Device8100.CVRead(Convert.ToByte((byte)index));
+        }
+
+        public bool CVWrite(int index, byte value)
+        {
+            return Device8100.CVWrite(index, value);
+        }
+
+        /// <summary>
+        /// 获取是否已连接
+        /// </summary>
+        public bool IsConnected
+        {
+            get { return Device8100.IsConnected; }
+        }
+
+        /// <summary>
+        /// 线程回调
+        /// </summary>
+        public void WriteSoundFile()
+        {
+            WriteSoundFile(true);
+        }
+
+        /// <summary>
+        /// Same checks as Programmer8100, except CV8 is written with 8 only after all writing is
+        /// done, not before.
+        /// </summary>
+        public void WriteSoundFile(bool flash)
+        {
+            startCounter = DateTime.Now;
+
+            try
+            {
+                byte chipModule = Device8100.CVRead(8);
+                if (chipModule != 30)
+                {
+                    DeviceStatus(false, "非示例科技产品！");
+                    return;
+                }
+                byte module1 = Device8100.CVRead(127);
+                byte module2 = Device8100.CVRead(128);
+                ChipModule = ((module1 & 31) * 256 + module2).ToString();
+                if (soundFile.Decoder_Moudle != ChipModule)
+                {
+                    DeviceStatus(false, "硬件型号不正确！");
+                    return;
+                }
+                DeviceModule(true);
+                currentVersion = Device8100.CVRead(7);
+                if (currentVersion < Convert.ToByte(soundFile.SoftWare_Version))
+                {
+                    currentVersion = 0;
+                    DeviceStatus(false, "目标解码器核心软件版本过低，请首先升级模块核心软件版本！");
+                    return;
+                }
+                DeviceVersion(true);
+                Thread.Sleep(1000);
+
+                DeviceMessage("重置芯片参数");
+                Thread.Sleep(1000);
+
+                FlashUpdate(flash);
+
+            }
+            catch (Exception ex)
+            {
+                DeviceStatus(false, ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Adds the configuration phase ahead of the table and sound phases. Unlike Programmer8100,
+        /// a failing custom CV is reported but the loop continues, and the run then reports success
+        /// as well.
+        /// </summary>
+        private void FlashUpdate(bool refresh)
+        {
+            cv_check_count = 0;
+            enpkgStatusRequest rqs = new enpkgStatusRequest(0, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
+            Thread.Sleep(500);
+            try
+            {
+                Device8100.Send(rqs);
+            }
+            catch
+            {
+            }
+            if (Device8100.Ack_TimeOut_Check(70))
+            {
+                DeviceStatus(false, "编程器无应答");
+                return;
+            }
+            Thread.Sleep(300);
+
+            DeviceMessage("更新解码器配置");
+            enpkgUpdateRequest Updatequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_V2_CONFIG_WRITE, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
+            Device8100.Send(Updatequest);
+            if (Device8100.Ack_TimeOut_Check(70))
+            {
+                DeviceStatus(false, "禁止写入");
+                return;
+            }
+            Thread.Sleep(280);
+
+            // Byte 1286 (block 20, offset 6) is raised to the decoder's own version when lower.
+            // This edits the cached project array in place, so the change persists for later
+            // writes.
+            if (SoundDecoderConfigData[1286] < currentVersion)
+            {
+                SoundDecoderConfigData[1286] = currentVersion;
+            }
+
+            // The configuration is 24 blocks of 64 bytes from 0x1700, so SoundDecoderConfigData
+            // needs at least 1536 bytes.
+            for (int i = 0; i < 24; i++)
+            {
+                ArrayList data = new ArrayList();
+                DeviceProcess(i + 1, 24);
+                enpkgDecoderUpdateData pkgframe = new enpkgDecoderUpdateData(0, true, 16, Utility.Integer_To_Byte(Convert.ToUInt32((0x1700 + i * 64))));
+                data.Add(pkgframe);
+                for (byte k = 0; k < 16; k++)
+                {
+                    byte[] snip1;
+                    snip1 = new byte[]{
+                                SoundDecoderConfigData[i * 64 + k * 4 + 0],
+                                SoundDecoderConfigData[i * 64 + k * 4 + 1],
+                                SoundDecoderConfigData[i * 64 + k * 4 + 2],
+                                SoundDecoderConfigData[i * 64 + k * 4 + 3]};
+
+                    pkgframe = new enpkgDecoderUpdateData(0, false, k, snip1);
+                    data.Add(pkgframe);
+                }
+                // Blocks 20 to 23, which include the version byte, are echoed to the console.
+                if (i >= 20 && i < 24)
+                {
+                    foreach (enpkgDecoderUpdateData sd in data)
+                    {
+                        Console.WriteLine(sd.ToDataString());
+                    }
+                }
+                int writeCounter = 0;
+                for (writeCounter = 0; writeCounter < 10; writeCounter++)
+                {
+                    cv_check_count = 0;
+                    Device8100.Send(data);
+                    if (!Device8100.Ack_TimeOut_Check(100))
+                        break;
+                }
+                if (writeCounter >= 10)
+                {
+                    Device8100.Programmer_Reset();
+
+                    DeviceStatus(false, "写入音效配置失败！");
+
+                    return;
+                }
+                Thread.Sleep(60);
+            }
+
+            DeviceMessage("更新音效表格");
+
+            for (int i = 0; i < 64; i++)
+            {
+                ArrayList data = new ArrayList();
+                DeviceProcess(i + 1, 64);
+                enpkgDecoderUpdateData pkgframe = new enpkgDecoderUpdateData(0, true, 16, Utility.Integer_To_Byte(Convert.ToUInt32((0x6000 + i * 64))));
+                data.Add(pkgframe);
+                for (byte k = 0; k < 16; k++)
+                {
+                    byte[] snip1;
+                    snip1 = new byte[]{SoundTableData[i * 64 + k * 4 + 0],
+                                SoundTableData[i * 64 + k * 4 + 1],
+                                SoundTableData[i * 64 + k * 4 + 2], 
+                                SoundTableData[i * 64 + k * 4 + 3]};
+
+                    pkgframe = new enpkgDecoderUpdateData(0, false, k, snip1);
+                    data.Add(pkgframe);
+                }
+                int writeCounter = 0;
+                for (writeCounter = 0; writeCounter < 10; writeCounter++)
+                {
+                    cv_check_count = 0;
+                    Device8100.Send(data);
+                    if (!Device8100.Ack_TimeOut_Check(100))
+                        break;
+                }
+                if (writeCounter >= 10)
+                {
+                    Device8100.Programmer_Reset();
+                    DeviceStatus(false, "写入音效组织表格失败！");
+                    return;
+                }
+                Thread.Sleep(60);
+            }
+            // The reset comes only after both the configuration and the table phases, not between
+            // them.
+            Device8100.Programmer_Reset();
+
+            if (refresh)
+            {
+                DeviceMessage("准备写入音效文件");
+
+                for (int i = 0; i < 200; i++)
+                {
+                    DeviceProcess(i + 1, 200);
+                    Thread.Sleep(100);
+                }
+                DeviceMessage("开始写入音效文件");
+                enpkgStatusRequest StatusRequest = new enpkgStatusRequest(0, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
+                try
+                {
+                    Device8100.Send(StatusRequest);
+                }
+                catch
+                {
+                }
+                if (Device8100.Ack_TimeOut_Check(70))
+                {
+                    DeviceStatus(false, "编程器无应答");
+                    return;
+                }
+                Thread.Sleep(300);
+
+                cv_check_count = 0;
+
+                if (ChipModule == "5303")
+                {
+                    DeviceMessage("擦除Flash中......");
+
+                    // Updatequest is still the configuration request here, reassigned for the
+                    // erase.
+                    Updatequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_ERASE_FLASH_REQ, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
+                    Device8100.Send(Updatequest);
+
+                    Thread.Sleep(10000);
+                    if (Ack_TimeOut_Check(8000))
+                    {
+                        Device8100.Programmer_Reset();
+                        DeviceStatus(false, "擦除失败.");
+                        return;
+                    }
+                }
+
+                DeviceMessage("正在烧录音效");
+
+                Thread.Sleep(280);
+
+
+                Updatequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_V2_SOUND_WRITE, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
+                Device8100.Send(Updatequest);
+                if (Device8100.Ack_TimeOut_Check(70))
+                {
+                    Device8100.Programmer_Reset();
+                    DeviceStatus(false, "禁止写入");
+                    return;
+                }
+                Thread.Sleep(1280);
+                for (int i = 0; i < PackageGroup.Count; i++)
+                {
+                    DeviceProcess(i, PackageGroup.Count);
+                    int writeCounter = 0;
+                    for (writeCounter = 0; writeCounter < 10; writeCounter++)
+                    {
+                        cv_check_count = 0;
+                        Device8100.Send((ArrayList)PackageGroup[i]);
+                        if (!Device8100.Ack_TimeOut_Check(200))
+                            break;
+                    }
+                    if (writeCounter >= 10)
+                    {
+                        Device8100.Programmer_Reset();
+                        DeviceStatus(false, "烧录音效数据失败！");
+                        return;
+                    }
+                    Thread.Sleep(10);
+                }
+                Device8100.Programmer_Reset();
+            }
+            if (random_cv.Rows.Count > 0)
+            {
+                Thread.Sleep(2000);
+
+                for (int i = 0; i < random_cv.Rows.Count; i++)
+                {
+                    try
+                    {
+                        DeviceMessage("更新定制CV   (" + (i + 1).ToString() + "/" + random_cv.Rows.Count.ToString() + ") [cv" + random_cv.Rows[i]["CV_Address"].ToString() + "=" + random_cv.Rows[i]["CV_Value"].ToString() + "]");
+                        Device8100.CVWrite(Convert.ToInt32(random_cv.Rows[i]["CV_Address"]), Convert.ToByte(random_cv.Rows[i]["CV_Value"]));
+                    }
+                    catch
+                    {
+                        // No return here: the remaining rows are still written and success is
+                        // reported afterwards.
+                        DeviceStatus(false, "重写CV值失败！");
+                    }
+                }
+            }
+            Thread.Sleep(2000);
+
+            // Writes 8 to CV8 after all data and custom CVs are in place, even when a CV write
+            // failed.
+            Device8100.CVWrite(8, 8);
+
+            TimeSpan usedTime = DateTime.Now - startCounter;
+            DeviceStatus(true, "烧写成功！耗时" + ((Int32)usedTime.TotalSeconds + 10).ToString() + "秒");
+        }
+
+        private void DeviceModule(bool check)
+        {
+            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            e.eventType = ProgramEvent.CHECK_MODULE;
+            e.result = check;
+            OnDeviceProgram(this, e);
+        }
+
+        private void DeviceVersion(bool check)
+        {
+            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            e.eventType = ProgramEvent.CHECK_SOFTWARE;
+            e.result = check;
+            OnDeviceProgram(this, e);
+        }
+
+        private void DeviceMessage(string message)
+        {
+            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            e.eventType = ProgramEvent.CHECK_MESSAGE;
+            e.resultString = message;
+            OnDeviceProgram(this, e);
+        }
+
+        private void DeviceStatus(bool success, string message)
+        {
+            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            e.eventType = success ? ProgramEvent.WRITE_SUCCESS : ProgramEvent.WRITE_ERROR;
+            e.resultString = message;
+            OnDeviceProgram(this, e);
+        }
+
+        private void DeviceError(string message)
+        {
+            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            e.eventType = ProgramEvent.CHECK_ERROR;
+            e.resultString = message;
+            OnDeviceProgram(this, e);
+        }
+
+        private void DeviceProcess(int current, int max)
+        {
+            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            e.eventType = ProgramEvent.CHECK_PROCESS;
+            e.processCurrent = current;
+            e.processSize = max;
+            OnDeviceProgram(this, e);
+        }
+
+        private void PrintLog(string message)
+        {
+            System.Console.WriteLine("{0} \t{1}", Device8100.PortName, message);
+        }
+
+        /// <summary>
+        /// 获取串口状态
+        /// </summary>
+        public bool getSerialStatus()
+        {
+            return Device8100 != null && Device8100.IsConnected;
+        }
+
+        #region Other
+
+        private void GaltalixCom_Sended_Packet(object sender, GaltalixNetPacketEventArgs e)
+        {
+            DaltaTiaPacketEventArgs newArgs = new DaltaTiaPacketEventArgs();
+            newArgs.Packet = e.Packet;
+            OnPackedSended(this, newArgs);
+        }
+
+        private void GaltalixCom_Recieve_Packet(object sender, GaltalixNetPacketEventArgs e)
+        {
+            DaltaTiaPacketEventArgs newArgs = new DaltaTiaPacketEventArgs();
+
+            // Same acknowledgement rule as Programmer8100: read-param replies with data byte 5
+            // equal to 3.
+            if (e.Packet.Command_Type == _DXDCNET_COMMAND_TYPE.CMD_READ_PARAM && e.Packet.Data[5] == 3)
+            {
+                cv_check_count++;
+            }
+
+            newArgs.Packet = e.Packet;
+            OnPacketRecieved(this, newArgs);
+        }
+
+        private void GaltalixCom_Status_Change(Object sender)
+        {
+            OnStatusChanged(this);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,11 @@
+namespace EvneVia
+{
+    /// <summary>
+    /// Encodes the on/off state as a single byte, 1 or 0.
+    /// </summary>
+    public enum _DXDCNET_BOOSTER_POWER : byte
+    {
+        ON = 0x01,
+        OFF = 0x00,
+    }
+}
