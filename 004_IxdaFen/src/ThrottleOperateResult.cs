@@ -93,6 +93,14 @@ namespace IxdaFen
         }
 
         /// <summary>
+        /// 实例化一个只带结果的对象
+        /// </summary>
+        public CVResult(bool success)
+        {
+            this.IsSuccess = success;
+        }
+
+        /// <summary>
         /// 实例化一个默认的对象
         /// </summary>
         public CVResult(bool success, string des)

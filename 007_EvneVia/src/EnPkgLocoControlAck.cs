@@ -51,14 +51,13 @@ namespace EvneVia
             {
                 if(Is_Long_Address)
                 {
-                    Data[6] = Convert.ToByte((value % 0x100) & 0x7F);
+                    Data[6] = Convert.ToByte(value % 0x100);
+                    // Byte 5 keeps the long flag and holds the address high bits masked to 6 bits.
+                    Data[5] = Convert.ToByte(Data[5] & 0x80 | value / 0x100 & 0x3F);
                 }
                 else
                 {
-                    Data[6] = Convert.ToByte(value % 0x100);
-                    // This branch writes byte 5 whole, which clears the long flag and holds the
-                    // address high bits masked to 6 bits.
-                    Data[5] = Convert.ToByte(value / 0x100 & 0x3F);
+                    Data[6] = Convert.ToByte((value % 0x100) & 0x7F);
                 }
             }
             get

@@ -53,9 +53,9 @@ namespace EvneVia
         /// </summary>
         public _DXDCNET_PROGRAMMER_ACK_MODE Programmer_Ack_Mode { get { return (_DXDCNET_PROGRAMMER_ACK_MODE)(Data[5] & 0x07); } set { Data[5] = (byte)value; } }
         /// <summary>
-        /// The device ID sits at byte 7, which is the last index of the 7-byte packet this class
-        /// builds.
+        /// The 7-byte ack has no byte of its own for the device ID: it is the sender's device
+        /// address in byte 3.
         /// </summary>
-        public byte Programmer_Device_ID { get { return Data[7]; } set { Data[7] = value; } }
+        public byte Programmer_Device_ID { get { return Data[3]; } set { Data[3] = value; } }
     }
 }

@@ -25,8 +25,7 @@ namespace EvneVia
         /// <param name="target_address">目标设备地址</param>
         public enpkgUpdateRequest(byte address, _DXDCNET_UPDATE_MODE update_mode, _DXDCNET_DEVICE_TYPE target_device_type, byte target_address) : base(8)
         {
-            // Byte 5 packs the mode into bits 4 to 6 and the type into bits 0 to 3, and bit 7 is
-            // kept. The mode is set before the type so that each setter keeps the other's bits.
+            // Byte 5 packs the mode into bits 4 to 7 and the type into bits 0 to 3. The mode is set before the type so that each setter keeps the other's bits.
             Device_Type = _DXDCNET_DEVICE_TYPE.T_THROTTLE;
             Device_Address = address;
             Command_Type = _DXDCNET_COMMAND_TYPE.T_COMMAND_UPDATE_REQUEST;
@@ -41,7 +40,7 @@ namespace EvneVia
         /// <summary>
         /// 更新模式
         /// </summary>
-        public _DXDCNET_UPDATE_MODE Update_Mode { get { return (_DXDCNET_UPDATE_MODE)((Data[5] & 0x70) >> 4); } set { Data[5] = (byte)((((byte)value) << 4) | (Data[5] & 0x8F)); } }
+        public _DXDCNET_UPDATE_MODE Update_Mode { get { return (_DXDCNET_UPDATE_MODE)((Data[5] & 0xF0) >> 4); } set { Data[5] = (byte)((((byte)value) << 4) | (Data[5] & 0x0F)); } }
         /// <summary>
         /// 目标设备类型
         /// </summary>
