@@ -1,5 +1,5 @@
 namespace TelvoRa {
-    public enum DCC_FUNCTION_GROUP { I_F00_04, I_F05_08, I_F09_12, I_F13_20, I_F21_28 }
+    public enum DCC_FUNCTION_GROUP { I_F00_04, I_F05_08, I_F09_12, I_F13_20, I_F21_28, F0_F4 = I_F00_04, F5_F8 = I_F05_08 }
 
     public class DCCFunction : BasePacket {
         /// <summary>

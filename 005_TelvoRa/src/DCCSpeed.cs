@@ -1,7 +1,7 @@
 namespace TelvoRa
 {
-    public enum DCC_SPEED_MODE { I_SPEED_128 }
-    public enum DCC_SPEED_DIRECTION { I_FORWARD = 1, I_REVERSE = 0 }
+    public enum DCC_SPEED_MODE { I_SPEED_128, DCCSPEED_28 = I_SPEED_128 }
+    public enum DCC_SPEED_DIRECTION { I_FORWARD = 1, I_REVERSE = 0, DCCSPEED_FORWARD = I_FORWARD, DCCSPEED_REVERSE = I_REVERSE }
 
     public class DCCSpeed : BasePacket
     {

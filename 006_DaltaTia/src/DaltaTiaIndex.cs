@@ -1,11 +1,11 @@
 using EvneVia;
 
-namespace DaltaTia
+namespace LanrotixProgrammer
 {
-	public delegate void DaltaTiaPacketEventHandler(object sender, DaltaTiaPacketEventArgs e);
+	public delegate void GaltalixNetProgramPacketEventHandler(object sender, GaltalixNetProgramPacketEventArgs e);
 	public delegate void DaltaTiaTestEventHandler(object sender, DaltaTiaTestEventArgs e);
-	public delegate void DaltaTiaStatusEventHandler(object sender);
-	public delegate void DaltaTiaProgramEventHandler(object sender, DaltaTiaCheckEventArgs e);
+	public delegate void GaltalixNetProgramStatusEventHandler(object sender);
+	public delegate void GaltalixNetProgramEventHandler(object sender, GaltalixNetProgramEventArgs e);
 
 	public enum ProgramEvent
 	{

@@ -6,12 +6,12 @@ using EvneVia;
 using NorveTix;
 using IxdaFen;
 
-namespace DaltaTia
+namespace LanrotixProgrammer
 {
     /// <summary>
     /// 设备的网络报事件数据
     /// </summary>
-    public class DaltaTiaPacketEventArgs : EventArgs
+    public class GaltalixNetProgramPacketEventArgs : EventArgs
     {
         /// <summary>
         /// 网络报数据
@@ -51,7 +51,7 @@ namespace DaltaTia
     /// Event data shared by every programming step; only the fields relevant to eventType are
     /// filled, the rest keep their defaults.
     /// </summary>
-    public class DaltaTiaCheckEventArgs : EventArgs
+    public class GaltalixNetProgramEventArgs : EventArgs
     {
         public ProgramEvent eventType;
 
@@ -74,11 +74,10 @@ namespace DaltaTia
     /// </summary>
     public abstract class Device
     {
-        public delegate void DaltaTiaPacketEventHandler(object sender, DaltaTiaPacketEventArgs e);
-        public event DaltaTiaPacketEventHandler EventRecievePacket;
-        public event DaltaTiaPacketEventHandler EventSendedPacket;
-        public event DaltaTiaStatusEventHandler EventStatusChange;
-        public event DaltaTiaProgramEventHandler EventDeviceProgram;
+        public event GaltalixNetProgramPacketEventHandler EventRecievePacket;
+        public event GaltalixNetProgramPacketEventHandler EventSendedPacket;
+        public event GaltalixNetProgramStatusEventHandler EventStatusChange;
+        public event GaltalixNetProgramEventHandler EventProgram;
         public event DaltaTiaTestEventHandler EventDeviceTest;
 
         // internal data;
@@ -127,9 +126,9 @@ namespace DaltaTia
             SoundDecoderConfigData = soundFile.Decoder_53xx_DecoderConfig;
             random_cv = soundFile.Tables["Random_CV_Table"];
 
-            if (EventDeviceProgram != null)
+            if (EventProgram != null)
             {
-                DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+                GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
                 e.eventType = ProgramEvent.LOAD_MODULE;
                 e.fileName = soundFile.Sound_Name;
                 e.moduleName = soundFile.Decoder_Moudle;
@@ -139,7 +138,7 @@ namespace DaltaTia
                 // than an exception, since this is double division.
                 e.size = (((double)SoundData.Length) * 800) / soundFile.Flash_Size;
                 e.soundMac = soundFile.Sound_Mac_ID;
-                EventDeviceProgram(this, e);
+                EventProgram(this, e);
             }
 
             // Rounds up to whole 256-byte blocks: 1000 bytes gives 3 full blocks plus 1 partial,
@@ -195,10 +194,10 @@ namespace DaltaTia
                 EventDeviceTest(sender, e);
         }
 
-        protected void OnDeviceProgram(Object sender, DaltaTiaCheckEventArgs e)
+        protected void OnDeviceProgram(Object sender, GaltalixNetProgramEventArgs e)
         {
-            if (EventDeviceProgram != null)
-                EventDeviceProgram(sender, e);
+            if (EventProgram != null)
+                EventProgram(sender, e);
         }
 
         protected void OnStatusChanged(Object sender)
@@ -207,13 +206,13 @@ namespace DaltaTia
                 EventStatusChange(sender);
         }
 
-        protected void OnPacketRecieved(Object sender, DaltaTiaPacketEventArgs e)
+        protected void OnPacketRecieved(Object sender, GaltalixNetProgramPacketEventArgs e)
         {
             if (EventRecievePacket != null)
                 EventRecievePacket(sender, e);
         }
 
-        protected void OnPackedSended(Object sender, DaltaTiaPacketEventArgs e)
+        protected void OnPackedSended(Object sender, GaltalixNetProgramPacketEventArgs e)
         {
             if (EventSendedPacket != null)
                 EventSendedPacket(sender, e);

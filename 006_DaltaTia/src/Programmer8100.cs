@@ -6,7 +6,7 @@ using System.Threading;
 using System.Collections;
 using NorveTix;
 
-namespace DaltaTia {
+namespace LanrotixProgrammer {
   /// <summary>
   /// Programmer driver that writes only the sound table and the sound data. Unlike
   /// Programmer8100v22, it does not write the decoder configuration block.
@@ -286,42 +286,42 @@ namespace DaltaTia {
     }
 
     private void DeviceModule(bool check) {
-      DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+      GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
       e.eventType = ProgramEvent.CHECK_MODULE;
       e.result = check;
       OnDeviceProgram(this, e);
     }
 
     private void DeviceVersion(bool check) {
-      DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+      GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
       e.eventType = ProgramEvent.CHECK_SOFTWARE;
       e.result = check;
       OnDeviceProgram(this, e);
     }
 
     private void DeviceMessage(string message) {
-      DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+      GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
       e.eventType = ProgramEvent.CHECK_MESSAGE;
       e.resultString = message;
       OnDeviceProgram(this, e);
     }
 
     private void DeviceStatus(bool success, string message) {
-      DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+      GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
       e.eventType = success ? ProgramEvent.WRITE_SUCCESS : ProgramEvent.WRITE_ERROR;
       e.resultString = message;
       OnDeviceProgram(this, e);
     }
 
     private void DeviceError(string message) {
-      DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+      GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
       e.eventType = ProgramEvent.CHECK_ERROR;
       e.resultString = message;
       OnDeviceProgram(this, e);
     }
 
     private void DeviceProcess(int current, int max) {
-      DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+      GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
       e.eventType = ProgramEvent.CHECK_PROCESS;
       e.processCurrent = current;
       e.processSize = max;
@@ -342,13 +342,13 @@ namespace DaltaTia {
     #region Other
 
     private void GaltalixCom_Sended_Packet(object sender, GaltalixNetPacketEventArgs e) {
-      DaltaTiaPacketEventArgs newArgs = new DaltaTiaPacketEventArgs();
+      GaltalixNetProgramPacketEventArgs newArgs = new GaltalixNetProgramPacketEventArgs();
       newArgs.Packet = e.Packet;
       OnPackedSended(this, newArgs);
     }
 
     private void GaltalixCom_Recieve_Packet(object sender, GaltalixNetPacketEventArgs e) {
-      DaltaTiaPacketEventArgs newArgs = new DaltaTiaPacketEventArgs();
+      GaltalixNetProgramPacketEventArgs newArgs = new GaltalixNetProgramPacketEventArgs();
 
       // Only read-param replies whose sixth data byte is 3 count as acknowledgements; every packet
       // is still forwarded.

@@ -7,7 +7,7 @@ using System.Collections;
 using NorveTix;
 using System.Timers;
 
-namespace DaltaTia
+namespace LanrotixProgrammer
 {
     /// <summary>
     /// Programmer driver that also writes the 24-block decoder configuration before the sound
@@ -357,7 +357,7 @@ namespace DaltaTia
 
         private void DeviceModule(bool check)
         {
-            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = ProgramEvent.CHECK_MODULE;
             e.result = check;
             OnDeviceProgram(this, e);
@@ -365,7 +365,7 @@ namespace DaltaTia
 
         private void DeviceVersion(bool check)
         {
-            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = ProgramEvent.CHECK_SOFTWARE;
             e.result = check;
             OnDeviceProgram(this, e);
@@ -373,7 +373,7 @@ namespace DaltaTia
 
         private void DeviceMessage(string message)
         {
-            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = ProgramEvent.CHECK_MESSAGE;
             e.resultString = message;
             OnDeviceProgram(this, e);
@@ -381,7 +381,7 @@ namespace DaltaTia
 
         private void DeviceStatus(bool success, string message)
         {
-            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = success ? ProgramEvent.WRITE_SUCCESS : ProgramEvent.WRITE_ERROR;
             e.resultString = message;
             OnDeviceProgram(this, e);
@@ -389,7 +389,7 @@ namespace DaltaTia
 
         private void DeviceError(string message)
         {
-            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = ProgramEvent.CHECK_ERROR;
             e.resultString = message;
             OnDeviceProgram(this, e);
@@ -397,7 +397,7 @@ namespace DaltaTia
 
         private void DeviceProcess(int current, int max)
         {
-            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = ProgramEvent.CHECK_PROCESS;
             e.processCurrent = current;
             e.processSize = max;
@@ -421,14 +421,14 @@ namespace DaltaTia
 
         private void GaltalixCom_Sended_Packet(object sender, GaltalixNetPacketEventArgs e)
         {
-            DaltaTiaPacketEventArgs newArgs = new DaltaTiaPacketEventArgs();
+            GaltalixNetProgramPacketEventArgs newArgs = new GaltalixNetProgramPacketEventArgs();
             newArgs.Packet = e.Packet;
             OnPackedSended(this, newArgs);
         }
 
         private void GaltalixCom_Recieve_Packet(object sender, GaltalixNetPacketEventArgs e)
         {
-            DaltaTiaPacketEventArgs newArgs = new DaltaTiaPacketEventArgs();
+            GaltalixNetProgramPacketEventArgs newArgs = new GaltalixNetProgramPacketEventArgs();
 
             // Same acknowledgement rule as Programmer8100: read-param replies with data byte 5
             // equal to 3.

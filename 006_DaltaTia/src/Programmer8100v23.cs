@@ -1,6 +1,6 @@
 using System;
 
-namespace DaltaTia
+namespace LanrotixProgrammer
 {
 
     //! Galtalix Net13Pin编程器包装类
@@ -520,14 +520,14 @@ namespace DaltaTia
         //解码器的硬件软件验证
         private void DeviceModule(bool check)
         {
-            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = ProgramEvent.CHECK_MODULE;
             e.result = check;
             this.OnDeviceProgram(this, e);
         }
         private void DeviceVersion(bool check)
         {
-            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = ProgramEvent.CHECK_SOFTWARE;
             e.result = check;
             this.OnDeviceProgram(this, e);
@@ -535,7 +535,7 @@ namespace DaltaTia
 
         private void DeviceMessage(string message)
         {
-            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = ProgramEvent.CHECK_MESSAGE;
             e.resultString = message;
             this.OnDeviceProgram(this, e);
@@ -545,7 +545,7 @@ namespace DaltaTia
         //解码器状态
         private void DeviceStatus(bool success, string message)
         {
-            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = success == true ? ProgramEvent.FLASH_SUCCESS : ProgramEvent.FLASH_FAIL;
 
             e.resultString = message;
@@ -556,7 +556,7 @@ namespace DaltaTia
 
         private void DeviceError(string message)
         {
-            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = ProgramEvent.CHECK_ERROR;
             e.resultString = message;
             this.OnDeviceProgram(this, e);
@@ -564,7 +564,7 @@ namespace DaltaTia
         }
         private void DeviceProcess(int current, int max)
         {
-            DaltaTiaCheckEventArgs e = new DaltaTiaCheckEventArgs();
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = ProgramEvent.CHECK_PROCESS;
             e.processCurrent = current;
             e.processSize = max;
@@ -606,7 +606,7 @@ namespace DaltaTia
         //返回串口设备产生的数据包
         private void GaltalixCom_Sended_Packet(object sender, IxdaFen.GaltalixNetPacketEventArgs e)
         {
-            DaltaTiaPacketEventArgs args = new DaltaTiaPacketEventArgs();
+            GaltalixNetProgramPacketEventArgs args = new GaltalixNetProgramPacketEventArgs();
             args.Packet = e.Packet;
             this.OnPackedSended(this, args);
         }
@@ -624,7 +624,7 @@ namespace DaltaTia
                 cv_check_count++;
             }
             //编程器收到的包都是编程器自己发出来的
-            DaltaTiaPacketEventArgs args = new DaltaTiaPacketEventArgs();
+            GaltalixNetProgramPacketEventArgs args = new GaltalixNetProgramPacketEventArgs();
             args.Packet = e.Packet;
             this.OnPacketRecieved(this, args);
         }

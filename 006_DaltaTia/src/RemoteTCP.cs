@@ -3,16 +3,16 @@ using System.Net;
 using EvneVia;
 using IxdaFen;
 
-namespace DaltaTia
+namespace LanrotixProgrammer
 {
     /// <summary>
     /// 包装了一个对DXDCNET中继站事件描述的事件响应处理
     /// </summary>
     public class RemoteTCP
     {
-        public event DaltaTiaPacketEventHandler EventRecievePacket;
-        public event DaltaTiaPacketEventHandler EventSendedPacket;
-        public event DaltaTiaStatusEventHandler EventStatusChange;
+        public event GaltalixNetProgramPacketEventHandler EventRecievePacket;
+        public event GaltalixNetProgramPacketEventHandler EventSendedPacket;
+        public event GaltalixNetProgramStatusEventHandler EventStatusChange;
 
 
 
@@ -141,7 +141,7 @@ namespace DaltaTia
         void Connection_PackedSended(object sender, GaltalixNetPacketEventArgs e)
         {
 
-            DaltaTiaPacketEventArgs args = new DaltaTiaPacketEventArgs();
+            GaltalixNetProgramPacketEventArgs args = new GaltalixNetProgramPacketEventArgs();
             args.Packet = e.Packet;
             args.Remote = e.Remote;
             if (EventSendedPacket!=null)
@@ -153,7 +153,7 @@ namespace DaltaTia
 
         void Connection_PacketRecieved(object sender, GaltalixNetPacketEventArgs e)
         {
-            DaltaTiaPacketEventArgs args = new DaltaTiaPacketEventArgs();
+            GaltalixNetProgramPacketEventArgs args = new GaltalixNetProgramPacketEventArgs();
             args.Packet = e.Packet;
             args.Remote = e.Remote;
             if (this.EventRecievePacket!=null)
@@ -193,7 +193,7 @@ namespace DaltaTia
         /// <param name="data"></param>
         void Client_OnSend(TcpClient connection, byte[] data)
         {
-            DaltaTiaPacketEventArgs args = new DaltaTiaPacketEventArgs();
+            GaltalixNetProgramPacketEventArgs args = new GaltalixNetProgramPacketEventArgs();
 
             // The raw bytes are wrapped in a packet object without being parsed, so only Data is
             // filled in.
@@ -207,7 +207,7 @@ namespace DaltaTia
 
         void Client_OnRecieve(TcpClient connection, byte[] data)
         {
-            DaltaTiaPacketEventArgs args = new DaltaTiaPacketEventArgs();
+            GaltalixNetProgramPacketEventArgs args = new GaltalixNetProgramPacketEventArgs();
 
             args.Packet = new GaltalixNet_Packet();
             args.Packet.Data = data;

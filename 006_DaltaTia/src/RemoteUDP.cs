@@ -3,14 +3,14 @@ using IxdaFen;
 using EvneVia;
 using System.Collections;
 
-namespace DaltaTia
+namespace LanrotixProgrammer
 {
     public class RemoteUDP
     {
 
-        public event DaltaTiaPacketEventHandler EventRecievePacket;
-        public event DaltaTiaPacketEventHandler EventSendedPacket;
-        public event DaltaTiaStatusEventHandler EventStatusChange;
+        public event GaltalixNetProgramPacketEventHandler EventRecievePacket;
+        public event GaltalixNetProgramPacketEventHandler EventSendedPacket;
+        public event GaltalixNetProgramStatusEventHandler EventStatusChange;
 
 
 
@@ -93,7 +93,7 @@ namespace DaltaTia
         //返回UDP通讯对象产生的数据包
         void GaltalixCom_Sended_Packet(object sender, GaltalixNetPacketEventArgs e)
         {
-            DaltaTiaPacketEventArgs args = new DaltaTiaPacketEventArgs();
+            GaltalixNetProgramPacketEventArgs args = new GaltalixNetProgramPacketEventArgs();
             args.Packet = e.Packet;
             args.Remote = e.Remote;
             this.OnPackedSended(this, args);
@@ -101,7 +101,7 @@ namespace DaltaTia
 
         void GaltalixCom_Recieve_Packet(object sender, GaltalixNetPacketEventArgs e)
         {
-            DaltaTiaPacketEventArgs args = new DaltaTiaPacketEventArgs();
+            GaltalixNetProgramPacketEventArgs args = new GaltalixNetProgramPacketEventArgs();
             args.Packet = e.Packet;
             args.Remote = e.Remote;
             this.OnPacketRecieved(this, args);
@@ -121,13 +121,13 @@ namespace DaltaTia
                 EventStatusChange(sender);
 
         }
-        protected void OnPacketRecieved(object sender, DaltaTiaPacketEventArgs e)
+        protected void OnPacketRecieved(object sender, GaltalixNetProgramPacketEventArgs e)
         {
             if (this.EventRecievePacket != null)
                 this.EventRecievePacket(sender, e);
         }
 
-        protected void OnPackedSended(object sender, DaltaTiaPacketEventArgs e)
+        protected void OnPackedSended(object sender, GaltalixNetProgramPacketEventArgs e)
         {
 
             if (this.EventSendedPacket != null)

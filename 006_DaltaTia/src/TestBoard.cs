@@ -5,7 +5,7 @@ using System;
 using System.Collections;
 using System.Threading;
 
-namespace DaltaTia
+namespace LanrotixProgrammer
 {
     /// <summary>
     /// Drives the test bench over one UDP connection. Every test runs synchronously on the calling
@@ -50,11 +50,11 @@ namespace DaltaTia
 
         #region 通信接口实现
         /// <summary>
-        /// Forwards every sent packet to this device's listeners, wrapped in DaltaTia event args.
+        /// Forwards every sent packet to this device's listeners, wrapped in the programmer event args.
         /// </summary>
         private void GaltalixCom_Sended_Packet(object sender, IxdaFen.GaltalixNetPacketEventArgs e)
         {
-            DaltaTiaPacketEventArgs args = new DaltaTiaPacketEventArgs();
+            GaltalixNetProgramPacketEventArgs args = new GaltalixNetProgramPacketEventArgs();
             args.Packet = e.Packet;
             this.OnPackedSended(this, args);
         }
@@ -102,7 +102,7 @@ namespace DaltaTia
                 #endregion
             }
 
-            DaltaTiaPacketEventArgs args = new DaltaTiaPacketEventArgs();
+            GaltalixNetProgramPacketEventArgs args = new GaltalixNetProgramPacketEventArgs();
             args.Packet = e.Packet;
             this.OnPacketRecieved(this, args);
         }

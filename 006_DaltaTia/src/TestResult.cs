@@ -1,4 +1,4 @@
-namespace DaltaTia
+namespace LanrotixProgrammer
 {
 	public class TESTBOARD_CONST
 	{

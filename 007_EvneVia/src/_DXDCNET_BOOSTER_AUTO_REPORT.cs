@@ -7,5 +7,7 @@ namespace EvneVia
     {
         ON = 0x01,
         OFF = 0x00,
+        DXDCNET_BOOSTER_AUTO_REPORT_ON = ON,
+        DXDCNET_BOOSTER_AUTO_REPORT_OFF = OFF,
     }
 }

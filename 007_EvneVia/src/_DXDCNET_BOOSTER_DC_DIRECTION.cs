@@ -7,5 +7,7 @@ namespace EvneVia
     {
         POSITIVE = 0x01,
         NEGATIVE = 0x00,
+        DXDCNET_BOOSTER_DC_DIRECTION_FORWARD = POSITIVE,
+        DXDCNET_BOOSTER_DC_DIRECTION_REVERSE = NEGATIVE,
     }
 }

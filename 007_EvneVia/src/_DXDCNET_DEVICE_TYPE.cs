@@ -19,5 +19,9 @@ namespace EvneVia
         T_POWER_COMMUNICATION = 0x0D,
         T_IR_SEND = 14,
         T_SPECIAL = 0x0f,
+
+        // 编程器应答以 T_SPECIAL 发出
+        DT_PROGRAMMER = T_SPECIAL,
+        DXDCNET_DEVICE_PROGRAMMER_8100_ROOT = T_SPECIAL,
     }
 }

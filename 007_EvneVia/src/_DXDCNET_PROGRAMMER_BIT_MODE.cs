@@ -7,5 +7,6 @@ namespace EvneVia
     {
         T_BIT_CHECK_MODE = 0,
         T_BIT_WRITE_MODE = 1,
+        DXDCNET_PROROMMER_READ_BIT = T_BIT_CHECK_MODE,
     }
 }

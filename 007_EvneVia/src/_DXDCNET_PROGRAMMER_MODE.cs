@@ -13,5 +13,7 @@ namespace EvneVia
         T_DIRECT_CHECK_MODE = 5,
         T_DIRECT_BIT_MODE = 6,
         T_DIRECT_WRITE_MODE = 7,
+
+        DXDCNET_PROROMMER_WRITE = T_DIRECT_WRITE_MODE,
     }
 }

@@ -8,5 +8,6 @@ namespace EvneVia
         T_SPEED_MODE_14 = 0x00,
         T_SPEED_MODE_28 = 0x01,
         T_SPEED_MODE_128 = 0x02,
+        DXDCNET_SPEED_MODE_128 = T_SPEED_MODE_128,
     }
 }
