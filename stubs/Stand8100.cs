@@ -18,7 +18,7 @@ namespace DorviRo.Stubs
 {
     public class Stand8100 : ConnectionBase, IDisposable
     {
-        private static int nextNumber = 90;
+        private static int nextNumber = 0;
         private static readonly object numberLock = new object();
 
         private Process socat;
@@ -95,33 +95,31 @@ namespace DorviRo.Stubs
 
         public override void OpenConnection()
         {
-            while (socat == null)
+            int number;
+            lock (numberLock)
             {
-                int number;
-                lock (numberLock)
+                // Each test process starts at its own decade, so two runs on one machine don't meet.
+                if (nextNumber == 0)
                 {
-                    while (File.Exists("/dev/ttyUSB" + nextNumber))
-                    {
-                        nextNumber++;
-                    }
-                    number = nextNumber++;
+                    nextNumber = 100 + Process.GetCurrentProcess().Id % 90 * 10;
                 }
-                PortName = "/dev/ttyUSB" + number;
-                farEnd = Path.Combine(Path.GetTempPath(), "stand8100-" + number);
-                // Dangling links left by a killed run.
-                File.Delete(PortName);
-                File.Delete(farEnd);
-                Process process = Process.Start(new ProcessStartInfo("socat",
-                    "pty,raw,echo=0,link=" + PortName + " pty,raw,echo=0,link=" + farEnd) { UseShellExecute = false });
-                for (int i = 0; i < 500 && !process.HasExited && !(File.Exists(PortName) && File.Exists(farEnd)); i++)
+                while (File.Exists("/dev/ttyUSB" + nextNumber))
                 {
-                    Thread.Sleep(10);
+                    nextNumber++;
                 }
-                // socat quits when another process took the name meanwhile: try the next one.
-                if (!process.HasExited)
-                {
-                    socat = process;
-                }
+                number = nextNumber++;
+            }
+            PortName = "/dev/ttyUSB" + number;
+            farEnd = Path.Combine(Path.GetTempPath(), "stand8100-" + number);
+            socat = Process.Start(new ProcessStartInfo("socat",
+                "pty,raw,echo=0,link=" + PortName + " pty,raw,echo=0,link=" + farEnd) { UseShellExecute = false });
+            for (int i = 0; i < 500 && !socat.HasExited && !(File.Exists(PortName) && File.Exists(farEnd)); i++)
+            {
+                Thread.Sleep(10);
+            }
+            if (socat.HasExited)
+            {
+                throw new InvalidOperationException("socat could not make the pty pair " + PortName + " (root is needed in /dev)");
             }
             port = new SerialPort(farEnd);
             port.ReadTimeout = 100;
