@@ -39,11 +39,12 @@ namespace DorviRo.Tests
             link = fixture.Link;
         }
 
-        /// <summary>Runs send and gathers the packets the link raises until count have come (5 s at most).</summary>
-        List<GaltalixNet_Packet> Receive(Action send, int count)
+        /// <summary>Runs send and gathers the packets of one command the link raises until count have come (5 s at most);
+        /// a late ack of an earlier test is not among them.</summary>
+        List<GaltalixNet_Packet> Receive(Action send, int count, _DXDCNET_COMMAND_TYPE command)
         {
             var packets = new List<GaltalixNet_Packet>();
-            GaltalixNetPacketEventHandler handler = (s, e) => { lock (packets) packets.Add(e.Packet); };
+            GaltalixNetPacketEventHandler handler = (s, e) => { if (e.Packet.Command_Type == command) lock (packets) packets.Add(e.Packet); };
             link.PacketRecieved += handler;
             try
             {
@@ -124,7 +125,7 @@ namespace DorviRo.Tests
                 stand.Send(frames[0].Skip(4).ToArray());
                 Thread.Sleep(300);
                 stand.Send(frames[1].Concat(frames[2]).ToArray());
-            }, 3);
+            }, 3, _DXDCNET_COMMAND_TYPE.T_COMMAND_LOCO_CONTROL_SPEED);
             Assert.Equal(frames, packets.Select(p => p.Data).ToArray());
         }
 
@@ -132,7 +133,7 @@ namespace DorviRo.Tests
         public void LocoSpeedGetsItsAck()
         {
             var speed = new enpkgLocoSpeed(1, true, 1000, _DXDCNET_LOCO_DIRECTION.T_LOCO_DIRECTION_F, 100, _DXDCNET_SPEED_MODE.T_SPEED_MODE_128);
-            GaltalixNet_Packet reply = Receive(() => link.Send(speed), 1).Single();
+            GaltalixNet_Packet reply = Receive(() => link.Send(speed), 1, _DXDCNET_COMMAND_TYPE.T_COMMAND_LOCO_CONTROL_SPEED_ACK).Single();
             Assert.Equal(_DXDCNET_COMMAND_TYPE.T_COMMAND_LOCO_CONTROL_SPEED_ACK, reply.Command_Type);
             var ack = new enpkgLocoSpeedAck(reply);
             Assert.Equal(1000, ack.Loco_Address);
