@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using LanrotixProjectUtility;
+using NorveTix;
 
 namespace ObvoTia
 {

@@ -5,7 +5,12 @@ namespace DorteLor
         DCC_5303 = 0,
         DCC_5313 = 1,
         DCC_5315 = 2,
-        DCC_5323 = 3
+        DCC_5323 = 3,
+        /// <summary>
+        /// The sound types of the two .dxsp modules (Decoder_Module.Txd and TC).
+        /// </summary>
+        Txd_Sound = DCC_5323,
+        TC_Sound = DCC_5313
     }
 
     public enum Decoder_Module : ushort
@@ -23,7 +28,15 @@ namespace DorteLor
         DCC8004 = 8004,
         DCC8005 = 8005,
         DCC8006 = 8006,
-        DCC8008 = 8008
+        DCC8008 = 8008,
+        /// <summary>
+        /// G8005A is the chip button whose TabIndex is 8005. Txd and TC are the modules kept as
+        /// .dxsp SoundProjects: 5323, the 53xx chip offered, and 5313, the 53xx default that
+        /// SoundProject opens any other 53xx file as.
+        /// </summary>
+        G8005A = DCC8005,
+        Txd = DCC5323,
+        TC = DCC5313
     }
 
     /// <summary>
@@ -34,7 +47,9 @@ namespace DorteLor
         STEAM = 0,
         DIESEL = 1,
         ELECTRIC = 1,
-        OTHER = 9
+        OTHER = 9,
+        DV = DIESEL,
+        Steam = STEAM
     }
 
     public enum Engine_Type : byte
@@ -42,7 +57,11 @@ namespace DorteLor
         STEAM = 0,
         DIESEL = 1,
         ELECTRIC = 1,
-        OTHER = 9
+        OTHER = 9,
+        Steam = STEAM,
+        Diesel_Electric = DIESEL,
+        ET_STEAM = STEAM,
+        ET_DIESEL_ELEC = DIESEL
     }
 
     /// <summary>

@@ -1,5 +1,5 @@
 using DorteLor._80XX;
-using LanrotixProjectUtility;
+using NorveTix;
 
 using System;
 using System.Collections.Generic;
@@ -10,8 +10,6 @@ using System.Threading;
 
 namespace DorteLor
 {
-    public delegate void SoundProjectEventHandler(object sender, string message, bool flag);
-    public delegate void SoundProjectSoundFileHandler(object new_id, bool flag, string message);
     /// <summary>
     /// 53xx声音工程
     /// </summary>
@@ -376,7 +374,7 @@ namespace DorteLor
             dr["MidState_1"] = 0;
             dr["MidState_2"] = 46;
             dr["MidState_3"] = 49;
-            dr["MidState_4"] = 26;
+            dr["MidState_4"] = 42;
             dt.Rows.Add(dr);
             //默认初始状态 D7
             dr = dt.NewRow();
@@ -408,7 +406,7 @@ namespace DorteLor
             dr["MidState_1"] = 0;
             dr["MidState_2"] = 62;
             dr["MidState_3"] = 65;
-            dr["MidState_4"] = 26;
+            dr["MidState_4"] = 58;
             dt.Rows.Add(dr);
             //默认初始状态 D9
             dr = dt.NewRow();
@@ -1098,10 +1096,12 @@ namespace DorteLor
                   Tables[TABLE_SOUND_FILE] != null || Tables[TABLE_RANDOM_CV] != null || Tables[TABLE_INPUT_HALL] != null)
                 {
                     //文件类型
-                    DECODER_TYPE decoder_type = DECODER_TYPE.DCC_5313;
-                    if (Decoder_Moudle == "5323") { decoder_type = DECODER_TYPE.DCC_5323; }
-                    //初始化随机值
+                    DECODER_TYPE decoder_type;
+                    if (!Enum.TryParse("DCC_" + Decoder_Moudle, out decoder_type)) { decoder_type = DECODER_TYPE.DCC_5313; }
+                    //初始化随机值 基本信息保留文件中的值
+                    string moudle = Decoder_Moudle; int flash_size = Flash_Size; int soft_version = SoftWare_Version;
                     InitDefaultCVTable(decoder_type);
+                    Decoder_Moudle = moudle; Flash_Size = flash_size; SoftWare_Version = soft_version;
                     //生成FileID列表
                     GenFileIDList();
                     // 统计各状态选择的文件数量
@@ -1263,6 +1263,8 @@ namespace DorteLor
                 ResetSoundFileCount();
                 Reset_Table_Random_Loop();
                 Reset_Table_User_Type();
+                // 文件ID与表位置对应表 (删除文件后位置会变)
+                GenFileIDList();
                 //2xxx Config
                 byte[] config_buffer = new byte[0x1000];
 
@@ -1472,11 +1474,13 @@ namespace DorteLor
                 FileStream fs = f.OpenRead();
                 if (fs.Length <= 44)
                 {
+                    fs.Close();
                     if (SoundFileAddCompleted != null) { SoundFileAddCompleted(null, false, "文件类型错误"); }
                     return "";
                 }
                 byte[] buffer = new byte[fs.Length];
-                fs.Read(buffer, 0, (int)fs.Length - 1);
+                fs.Read(buffer, 0, (int)fs.Length);
+                fs.Close();
                 if (System.Text.Encoding.Default.GetString(buffer, 0, 4) != "RIFF" ||
                     System.Text.Encoding.Default.GetString(buffer, 8, 4) != "WAVE" ||
                     System.Text.Encoding.Default.GetString(buffer, 12, 4) != "fmt "
@@ -1506,7 +1510,7 @@ namespace DorteLor
                     uint sound_length = BitConverter.ToUInt32(buffer, 40);
                     if (((int)sound_length + SoundDataLength) * 8 > this.Flash_Size)
                     {
-                        if (SoundFileAddCompleted != null) { SoundFileAddCompleted(null, true, "音效文件过大 超出容量"); }
+                        if (SoundFileAddCompleted != null) { SoundFileAddCompleted(null, false, "音效文件过大 超出容量"); }
                         return "";
                     }
                     byte[] sound_data = new byte[sound_length];

@@ -7,7 +7,7 @@ using System.Data;
 using System.Threading;
 using System.Threading.Tasks;
 using DorteLor._80XX;
-using LanrotixProjectUtility;
+using NorveTix;
 using DorteLor._53XX;
 using DorteLor.Data.Services;
 using DorteLor.Data.Dtos;
@@ -1050,7 +1050,7 @@ namespace DorteLor
             if (length + SystemFile_Size + SoundFlie_Size > Total_Size)
             {
                 if (SoundFileAddCompleted != null)
-                    SoundFileAddCompleted(null, true, "音效文件过大 超出容量");
+                    SoundFileAddCompleted(null, false, "音效文件过大 超出容量");
 
                 return true;
             }
@@ -1144,7 +1144,7 @@ namespace DorteLor
                 if (length + SystemFile_Size + SoundFlie_Size > Total_Size)
                 {
                     if (SoundFileAddCompleted != null)
-                        SoundFileAddCompleted(null, true, "音效文件过大 超出容量");
+                        SoundFileAddCompleted(null, false, "音效文件过大 超出容量");
 
                     return "";
                 }

@@ -76,13 +76,13 @@ namespace DorteLor
 
         public byte Speed_Limit_Min
         {
-            get { return ssp.Get_UserSoundHall_Value(number1, "Speed_Limit_Min"); }
+            get { return ssp.Get_UserSoundHall_Value(number2, "Speed_Limit_Min"); }
             set { ssp.Set_UserSoundHall_Value(number2, "Speed_Limit_Min", value); }
         }
 
         public byte Speed_Limit_Max
         {
-            get { return ssp.Get_UserSoundHall_Value(number1, "Speed_Limit_Max"); }
+            get { return ssp.Get_UserSoundHall_Value(number2, "Speed_Limit_Max"); }
             set { ssp.Set_UserSoundHall_Value(number2, "Speed_Limit_Max", value); }
         }
 

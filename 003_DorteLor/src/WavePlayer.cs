@@ -1,4 +1,4 @@
-using LanrotixProjectUtility;
+using NorveTix;
 using DorteLor._80XX;
 using System;
 using System.ComponentModel;

@@ -82,7 +82,7 @@ namespace DaltaTia
         public event DaltaTiaTestEventHandler EventDeviceTest;
 
         // internal data;
-        protected GaltalixSoundProject soundFile = null;
+        protected DorteLor.SoundProject soundFile = null;
 
         protected byte[] SoundData = null;
         protected byte[] SoundTableData = null;
@@ -101,7 +101,7 @@ namespace DaltaTia
 
             // This local shadows the soundFile field; the field is only set inside
             // LoadSoundProject.
-            GaltalixSoundProject soundFile = new GaltalixSoundProject();
+            DorteLor.SoundProject soundFile = new DorteLor.SoundProject();
 
             foreach (DataTable table in soundFile.Tables)
             {
@@ -118,7 +118,7 @@ namespace DaltaTia
         /// Caches the data arrays and custom-CV table from the project, reports the load, and
         /// splits SoundData into 256-byte packet groups kept in PackageGroup.
         /// </summary>
-        public void LoadSoundProject(GaltalixSoundProject project) {
+        public void LoadSoundProject(DorteLor.SoundProject project) {
             this.soundFile = project;
 
             SoundData = soundFile.SoundData;

@@ -26,7 +26,7 @@ namespace DaltaTia {
       Device8100.PackedSended += new GaltalixNetPacketEventHandler(this.GaltalixCom_Sended_Packet);
       // Placeholder empty project so the checks in WriteSoundFile can run before a project is
       // loaded; LoadSoundProject must still run before writing, or the data arrays stay null.
-      soundFile = new GaltalixSoundProject();
+      soundFile = new DorteLor.SoundProject();
     }
 
     public void OpenCom(string ComName) {

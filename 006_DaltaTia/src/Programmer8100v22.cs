@@ -32,7 +32,7 @@ namespace DaltaTia
             Device8100.PacketRecieved += new GaltalixNetPacketEventHandler(this.GaltalixCom_Recieve_Packet);
             Device8100.StatusChanged += new GaltalixNetStatusEventHandler(this.GaltalixCom_Status_Change);
             Device8100.PackedSended += new GaltalixNetPacketEventHandler(this.GaltalixCom_Sended_Packet);
-            soundFile = new GaltalixSoundProject();
+            soundFile = new DorteLor.SoundProject();
         }
 
         public void OpenCom(string ComName)

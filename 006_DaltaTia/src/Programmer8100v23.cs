@@ -33,7 +33,7 @@ namespace DaltaTia
 
             // An empty project is created so that WriteSoundFile can compare its model and version
             // fields even before a file is loaded.
-            soundFile = new NorveTix.GaltalixSoundProject();
+            soundFile = new DorteLor.SoundProject();
         }
 
 

@@ -33,7 +33,7 @@ namespace NorveTix
             File_Length = length;
         }
         //================================================
-        public SoundFile(byte id, ref GaltalixSoundProject dsc)
+        public SoundFile(byte id, ref DorteLor.SoundProject dsc)
         {
             try
             {
@@ -49,7 +49,7 @@ namespace NorveTix
             }
         }
         //================================================
-        public void FillDataSet(String table_name, ref GaltalixSoundProject ds)
+        public void FillDataSet(String table_name, ref DorteLor.SoundProject ds)
         {
             DataRow dr = ds.Tables[table_name].NewRow();
             dr["File_Name"] = this.File_Name;

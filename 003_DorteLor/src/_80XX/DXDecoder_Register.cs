@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Resources;
-using System.Windows.Controls;
 
 namespace DorteLor._80XX
 {

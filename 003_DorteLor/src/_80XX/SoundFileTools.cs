@@ -6,7 +6,7 @@ using System.Data;
 using System.IO;
 using System.Media;
 
-using LanrotixProjectUtility;
+using NorveTix;
 
 namespace DorteLor._80XX
 {
@@ -133,14 +133,14 @@ namespace DorteLor._80XX
         {
             get
             {
-                byte[] data_length_H32 = LanrotixProjectUtility.Utility.Integer_To_Byte(this.File_Length);
+                byte[] data_length_H32 = NorveTix.Utility.Integer_To_Byte(this.File_Length);
 
                 DATA_HEADER[4] = data_length_H32[3];
                 DATA_HEADER[5] = data_length_H32[2];
                 DATA_HEADER[6] = data_length_H32[1];
                 DATA_HEADER[7] = data_length_H32[0];
 
-                data_length_H32 = LanrotixProjectUtility.Utility.Integer_To_Byte(this.File_Length + 36);
+                data_length_H32 = NorveTix.Utility.Integer_To_Byte(this.File_Length + 36);
 
                 RIFF_HEADER[4] = data_length_H32[3];
                 RIFF_HEADER[5] = data_length_H32[2];

@@ -1,4 +1,3 @@
-using LanrotixProjectUtility;
 using System;
 using System.Data;
 

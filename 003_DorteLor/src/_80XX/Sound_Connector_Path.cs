@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using System.Data;
 
-using LanrotixProjectUtility;
-
 namespace DorteLor._80XX
 {
     /// <summary>

@@ -3,7 +3,7 @@ using System.Data;
 using System.IO;
 using System.Media;
 
-using LanrotixProjectUtility;
+using NorveTix;
 
 namespace DorteLor._80XX
 {
@@ -87,7 +87,7 @@ namespace DorteLor._80XX
 
                 // The utility's result is written reversed into the headers so the size lands in
                 // the header's little-endian byte order.
-                byte[] data_length_H32 = LanrotixProjectUtility.Utility.Integer_To_Byte(this.File_Length);
+                byte[] data_length_H32 = NorveTix.Utility.Integer_To_Byte(this.File_Length);
 
                 // The header arrays are fields that each call patches in place, so the size from
                 // the last call stays in them.
@@ -98,7 +98,7 @@ namespace DorteLor._80XX
 
                 // RIFF size is data length plus 36, the header bytes that come after the RIFF size
                 // field.
-                data_length_H32 = LanrotixProjectUtility.Utility.Integer_To_Byte(this.File_Length + 36);
+                data_length_H32 = NorveTix.Utility.Integer_To_Byte(this.File_Length + 36);
 
                 RIFF_HEADER[4] = data_length_H32[3];
                 RIFF_HEADER[5] = data_length_H32[2];

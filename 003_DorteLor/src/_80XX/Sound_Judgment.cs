@@ -1,5 +1,3 @@
-using LanrotixProjectUtility;
-using LanrotixProjectUtility.DragTreeView;
 using System;
 using System.Data;
 

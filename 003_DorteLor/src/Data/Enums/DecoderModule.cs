@@ -18,7 +18,13 @@ namespace DorteLor.Data.Enums
         Dcc8004 = 8004,
         Dcc8005 = 8005,
         Dcc8006 = 8006,
-        Dcc8008 = 8008
+        Dcc8008 = 8008,
+        /// <summary>
+        /// The two choices of the new-file dialog, as in SelectTypeWindow: WT32 is the 5323 chip
+        /// (engine type chosen), DCC the 8005 chip (hardware version 1).
+        /// </summary>
+        WT32 = Dcc5323,
+        DCC = Dcc8005
     }
 
 }

@@ -104,7 +104,7 @@ namespace DorteLor.Data.Repositories
             // value.
             return new NodeDto
             {
-                NodeId = (ushort)row["Node_ID"],
+                NodeId = Convert.ToUInt16(row["Node_ID"]),
                 SlotId = (byte)row["Slot_ID"],
                 NodeType = (byte)row["Node_Type"],
                 FileId = (ushort)row["File_ID"],

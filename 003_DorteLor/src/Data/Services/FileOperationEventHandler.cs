@@ -15,7 +15,8 @@ namespace DorteLor.Data.Services
         Started,
         InProgress,
         Completed,
-        Failed
+        Failed,
+        Progress = InProgress
     }
 
 }
