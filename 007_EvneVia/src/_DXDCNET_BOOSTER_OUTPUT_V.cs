@@ -29,5 +29,9 @@ namespace EvneVia
         V3_HO = 0xA0,
         V3_G = 0xB4,
         V3_OFF = 0x00,
+
+        // 测试台DCC输出电平(与DC测试的电压字节同为0.1V单位)
+        DXDCNET_BOOSTER_OUTPUT_V_MAX = V2_18,
+        DXDCNET_BOOSTER_OUTPUT_V_MID = V2_16,
     }
 }

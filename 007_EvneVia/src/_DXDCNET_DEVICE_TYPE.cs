@@ -23,5 +23,9 @@ namespace EvneVia
         // 编程器应答以 T_SPECIAL 发出
         DT_PROGRAMMER = T_SPECIAL,
         DXDCNET_DEVICE_PROGRAMMER_8100_ROOT = T_SPECIAL,
+        // 测试台以编程器应答回复状态请求
+        DXDCNET_DEVICE_TESTBOARD = T_SPECIAL,
+        // UDP通讯器
+        DXDCNET_DEVICE_PACKET_MODULE = T_POWER_COMMUNICATION,
     }
 }
