@@ -21,7 +21,7 @@ namespace LanrotixProgrammer
         private string RESULT_NORESPONSE = "测试台无响应";
         private string RESULT_BUSY = "测试台正在使用中";
         private string RESULT_SHORT = "测试台短路";
-        private string RESULT_UNCHECK = "测试台短路";
+        private string RESULT_UNCHECK = "测试台未检测";
 
         private TestResult result = new TestResult();
 
@@ -1568,10 +1568,15 @@ namespace LanrotixProgrammer
         }
 
         /// <summary>
-        /// Common stop handling for every test type. It currently has an empty body.
+        /// Common stop handling for every test type: tells the listeners which test has stopped.
         /// </summary>
         private void StopDeviceTest(TestEventType type)
         {
+            DaltaTiaTestEventArgs testEventArgs = new DaltaTiaTestEventArgs();
+            testEventArgs.EventCode = 0;
+            testEventArgs.EventType = type;
+            testEventArgs.EventString = "测试停止";
+            this.OnDeviceTest(this, testEventArgs);
         }
         #endregion
     }

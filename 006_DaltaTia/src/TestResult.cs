@@ -113,7 +113,27 @@ namespace LanrotixProgrammer
 		public int RailComValue = -1;
 		public void LoadData(byte[] data)
         {
-
+            // 测试结果报文: Data[5]~Data[8] 为结果位(高字节在前, 位定义同 TESTBOARD_CONST),
+            // Data[9]/Data[10] 输入/输出电压(0.1V), Data[11] 电流, Data[12] 电机速度, Data[13] Railcom值
+            int bits = (data[5] << 24) | (data[6] << 16) | (data[7] << 8) | data[8];
+            IsShort = (bits & TESTBOARD_CONST.DC_RESULT_SHORT) != 0;
+            IsCheck = (bits & TESTBOARD_CONST.DC_RESULT_CHECK) != 0;
+            VoltageIn = EvneVia.Formula.DataToVoltageV2(data[9]);
+            VoltageOut = EvneVia.Formula.DataToVoltageV2(data[10]);
+            CurrentAmp = data[11];
+            CheckFL = (bits & TESTBOARD_CONST.DC_RESULT_FL) != 0;
+            CheckRL = (bits & TESTBOARD_CONST.DC_RESULT_RL) != 0;
+            CheckF1 = (bits & TESTBOARD_CONST.DC_RESULT_F1) != 0;
+            CheckF2 = (bits & TESTBOARD_CONST.DC_RESULT_F2) != 0;
+            CheckF3 = (bits & TESTBOARD_CONST.DC_RESULT_F3) != 0;
+            CheckF4 = (bits & TESTBOARD_CONST.DC_RESULT_F4) != 0;
+            CheckF5 = (bits & TESTBOARD_CONST.DC_RESULT_F5) != 0;
+            CheckF6 = (bits & TESTBOARD_CONST.DC_RESULT_F6) != 0;
+            MotorRun = (bits & TESTBOARD_CONST.DC_RESULT_MOTOR_RUNNING) != 0;
+            MotorForward = (bits & TESTBOARD_CONST.DC_RESULT_MOTOR_FORWARD) != 0;
+            MotorReverse = (bits & TESTBOARD_CONST.DC_RESULT_MOTOR_REVERSE) != 0;
+            MotorSpeed = data[12];
+            RailComValue = (bits & TESTBOARD_CONST.DCC_RESULT_RAILCOM) != 0 ? data[13] : -1;
         }
 	}
 }
