@@ -20,7 +20,6 @@ using MessageBox = System.Windows.MessageBox;
 using MenuItem = System.Windows.Controls.MenuItem;
 using DragEventArgs = System.Windows.DragEventArgs;
 using Image = System.Windows.Controls.Image;
-using LanrotixCommand;
 using Menu = System.Windows.Controls.Menu;
 
 namespace dorviRo

@@ -1,5 +1,4 @@
 using dorviRo.Windows;
-using LanrotixProgrammer.Services;
 using IxdaFen;
 using System;
 using System.Collections.Generic;

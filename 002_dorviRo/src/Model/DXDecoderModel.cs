@@ -1,4 +1,3 @@
-using ObvoTia.DataDescriptor;
 using dorviRo.Utilities;
 
 namespace dorviRo.Model

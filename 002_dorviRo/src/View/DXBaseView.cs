@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using dorviRo.Factory;
-using dorviRo.ViewModel;
-using dorviRo.ViewSource;
 
 namespace dorviRo.View
 {

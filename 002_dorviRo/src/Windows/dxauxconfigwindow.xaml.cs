@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using dorviRo.Windows;
-using dorviRo.ViewModel;
 
 namespace dorviRo.Windows
 {
@@ -24,7 +23,7 @@ namespace dorviRo.Windows
             InitializeComponent();
         }
 
-        public AUX_Config_Type get_Config
+        public AUX_Config_Type Config
         {
             get { return aUX_Config_Type.get_Config; }
         }

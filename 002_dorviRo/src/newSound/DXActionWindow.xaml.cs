@@ -33,28 +33,17 @@ namespace dorviRo.newSound
             InitializeComponent();
             List<object> RegisterList = new List<object>();
 
-            // Registers offered as the target of an action. Display names come from
-            // DXConvert.ToRegister.
-            RegistType[] VaildRegister = {
-                RegistType.ORANGE_ENABLE,RegistType.GREEN_ENABLE,RegistType.PURPLE_ENABLE,RegistType.BLUE_ENABLE,RegistType.LEFT_FRONT_DIRECTION,RegistType.RIGHT_FRONT_DIRECTION,RegistType.CONDUCTOR,RegistType.MOTIONIZE,RegistType.MOTOR_VOLUME,RegistType.MOTOR_ARERT,RegistType.MOTOR_CAPABILITY,RegistType.ENGINE_DELAY,
-                RegistType.MOTOR_CAPABILITY_DELAY,RegistType.ACC_PRECEDE,RegistType.REG_SPEED_STEP,RegistType.REG_SPEED_ACC,RegistType.REG_SPEED_DEC,RegistType.LIMIT_ROW_STEP,RegistType.LIMIT_ROW_ACC,RegistType.LIMIT_ROW_DEC,RegistType.MOTOR_1_SPEED,RegistType.MOTOR_1_ACC,
-                RegistType.MOTOR_1_DEC,RegistType.MOTOR_1_VOLUME,RegistType.MOTOR_1_COEFFICIENT,RegistType.MOTOR_2_SPEED,RegistType.MOTOR_2_ACC,
-                RegistType.MOTOR_2_DEC,RegistType.MOTOR_2_VOLUME,RegistType.MOTOR_2_COEFFICIENT,RegistType.MOTOR_3_SPEED,RegistType.MOTOR_3_ACC,
-                RegistType.MOTOR_3_DEC,RegistType.MOTOR_3_VOLUME,RegistType.MOTOR_3_COEFFICIENT,RegistType.MOTOR_4_SPEED,RegistType.MOTOR_4_ACC,RegistType.MOTOR_4_DEC,RegistType.MOTOR_4_VOLUME,RegistType.MOTOR_4_COEFFICIENT,
-                RegistType.FN_FORCE_LOCK_BEGIN,RegistType.FN_FORCE_LOCK_END,RegistType.FN_FORCE_LOCK_TIME,
-                RegistType.CODER_A_1,RegistType.CODER_A_2,RegistType.CODER_A_3,RegistType.CODER_A_4,
-                RegistType.CODER_B_1,RegistType.CODER_B_2,RegistType.CODER_B_3,RegistType.CODER_B_4,
-                RegistType.CODER_CH_0,RegistType.CODER_CH_1,RegistType.CODER_CH_2,RegistType.CODER_CH_3,RegistType.CODER_CH_4,
-                RegistType.CODER_DT_0,RegistType.CODER_DT_1,RegistType.CODER_DT_2,RegistType.CODER_DT_3,RegistType.CODER_DT_4,
-                RegistType.SIG1_MOD ,RegistType.SIG2_MOD,
-            };
+            // Registers offered as the target of an action: the library's writable (_RW) registers.
+            // Display names come from DXConvert.ToRegister, or the member name where it has none.
+            RegistType[] VaildRegister = System.Enum.GetValues(typeof(RegistType)).Cast<RegistType>()
+                .Where(r => r.ToString().EndsWith("_RW")).ToArray();
 
             for (int i = 0; i < VaildRegister.Count(); i++)
             {
                 RegistType r = VaildRegister[i];
                 RegisterList.Add(new
                 {
-                    Name = DXConvert.ToRegister(r),
+                    Name = DXConvert.ToRegister(r) == "" ? r.ToString() : DXConvert.ToRegister(r),
                     Value = r
                 });
             }
@@ -65,107 +54,81 @@ namespace dorviRo.newSound
 
             BoolList.Add(new
             {
-                Name = DXConvert.ToBool(ParameterBool.TRUE),
-                Value = ParameterBool.TRUE
+                Name = DXConvert.ToBool(ParameterBool.True),
+                Value = ParameterBool.True
             });
 
 
             BoolList.Add(new
             {
-                Name = DXConvert.ToBool(ParameterBool.FALSE),
-                Value = ParameterBool.FALSE
+                Name = DXConvert.ToBool(ParameterBool.False),
+                Value = ParameterBool.False
             });
 
 
             OperationList.Add(new
             {
-                Name = DXConvert.ToActionOperation(ActionOperationType.SET),
-                Value = ActionOperationType.SET
+                Name = DXConvert.ToActionOperation(ActionOperationType.Equal),
+                Value = ActionOperationType.Equal
             });
             OperationList.Add(new
             {
-                Name = DXConvert.ToActionOperation(ActionOperationType.ADD),
-                Value = ActionOperationType.ADD
+                Name = DXConvert.ToActionOperation(ActionOperationType.Add),
+                Value = ActionOperationType.Add
             });
             OperationList.Add(new
             {
-                Name = DXConvert.ToActionOperation(ActionOperationType.SUB),
-                Value = ActionOperationType.SUB
+                Name = DXConvert.ToActionOperation(ActionOperationType.Cut),
+                Value = ActionOperationType.Cut
             });
             OperationList.Add(new
             {
-                Name = DXConvert.ToActionOperation(ActionOperationType.MUL),
-                Value = ActionOperationType.MUL
+                Name = DXConvert.ToActionOperation(ActionOperationType.Mult),
+                Value = ActionOperationType.Mult
             });
             OperationList.Add(new
             {
-                Name = DXConvert.ToActionOperation(ActionOperationType.DIV),
-                Value = ActionOperationType.DIV
+                Name = DXConvert.ToActionOperation(ActionOperationType.Div),
+                Value = ActionOperationType.Div
             });
             OperationList.Add(new
             {
-                Name = DXConvert.ToActionOperation(ActionOperationType.MOD),
-                Value = ActionOperationType.MOD
+                Name = DXConvert.ToActionOperation(ActionOperationType.Mod),
+                Value = ActionOperationType.Mod
             });
             OperationList.Add(new
             {
-                Name = DXConvert.ToActionOperation(ActionOperationType.SHL),
-                Value = ActionOperationType.SHL
+                Name = DXConvert.ToActionOperation(ActionOperationType.Xor),
+                Value = ActionOperationType.Xor
             });
             OperationList.Add(new
             {
-                Name = DXConvert.ToActionOperation(ActionOperationType.SHR),
-                Value = ActionOperationType.SHR
+                Name = DXConvert.ToActionOperation(ActionOperationType.Nor),
+                Value = ActionOperationType.Nor
             });
             OperationList.Add(new
             {
-                Name = DXConvert.ToActionOperation(ActionOperationType.AND),
-                Value = ActionOperationType.AND
+                Name = DXConvert.ToActionOperation(ActionOperationType.Bit),
+                Value = ActionOperationType.Bit
             });
             OperationList.Add(new
             {
-                Name = DXConvert.ToActionOperation(ActionOperationType.OR),
-                Value = ActionOperationType.OR
+                Name = DXConvert.ToActionOperation(ActionOperationType.Or),
+                Value = ActionOperationType.Or
             });
             operationComboBox.ItemsSource = OperationList;
             operationComboBox.SelectedIndex = -1;
 
-            // Registers offered as the parameter source. This is a different set from the target
-            // list.
-            RegistType[] rList = {
-            RegistType.DIRECTION_GT_NG,RegistType.SLOW_DIRECTION,RegistType.DIRECTION_GT_GT,RegistType.DIRECTION_STOP,
-              RegistType.DIRECTION_REVERSE,RegistType.DIRECTION_FORWARD,RegistType.ORANGE_ENABLE,RegistType.GREEN_ENABLE,RegistType.MOTOR_HIGH_VOLUME,RegistType.CONDUCTOR,
-              RegistType.SIG1_SPD,RegistType.SIG2_SPD,
-              RegistType.SIG3_LIGHT,RegistType.SIG4_LIGHT,RegistType.SPEED_PRECEDE,RegistType.SPEED_STEP,RegistType.SPEED_ACC,RegistType.SPEED_DEC,RegistType.VOLUME_FADE,
-              RegistType.VOLUME_FADE_STEP3,RegistType.VOLUME_FADE_STEP7,RegistType.SPEED_LIMIT,RegistType.SPEED_LIMIT_DETECT,RegistType.SPEED_LIMIT_FATOR,RegistType.MOTOR_VOLUME_STEP7,RegistType.MOTOR_VOLUME_STEP3
-            , RegistType.MIX_LIGHT1 , RegistType.MIX_LIGHT2 , RegistType.MIX_LIGHT3 , RegistType.MIX_LIGHT4 ,
-            RegistType.LINK_LIGHT1,
-            RegistType.LIGHT_POLE_LEFT_L4,RegistType.LIGHT_POLE_LEFT_R3,RegistType.LIGHT_POLE_RIGHT_L4,RegistType.LIGHT_POLE_RIGHT_R3,
-
-            RegistType.LIGHT_POLE_NUMBER_L4,RegistType.LIGHT_POLE_NUMBER_R3,
-            RegistType.LIGHT_POLE_PIX,RegistType.LIGHT_POLE_MIX,
-            RegistType.LIGHT_POLE_LIGHT,
-
-            RegistType.SIG1_SPD_UP,RegistType.SIG1_SPD_DOWN,
-
-            RegistType.MOTIONIZE,RegistType.MOTOR_VOLUME,RegistType.MOTOR_ARERT,RegistType.MOTOR_CAPABILITY,
-            RegistType.ENGINE_DELAY,RegistType.MOTOR_CAPABILITY_DELAY,RegistType.ACC_PRECEDE,RegistType.REG_SPEED_STEP,RegistType.REG_SPEED_ACC,RegistType.REG_SPEED_DEC,
-            RegistType.LIMIT_ROW_STEP,RegistType.LIMIT_ROW_ACC,RegistType.LIMIT_ROW_DEC,
-            RegistType.MOTOR_1_SPEED,RegistType.MOTOR_1_ACC,RegistType.MOTOR_1_DEC,RegistType.MOTOR_1_VOLUME,RegistType.MOTOR_1_COEFFICIENT,
-            RegistType.MOTOR_2_SPEED,RegistType.MOTOR_2_ACC,
-
-            RegistType.SIG2_SPD_UP,RegistType.SIG2_SPD_DOWN,
-            RegistType.SIG3_SPD_UP,RegistType.SIG3_SPD_DOWN,
-            RegistType.SIG4_SPD_UP,RegistType.SIG4_SPD_DOWN,
-
-             RegistType.FN_LIGHT_SEPARATOR,
-            };
+            // Registers offered as the parameter source: every register the decoder can read, so
+            // this is a wider set than the target list.
+            RegistType[] rList = System.Enum.GetValues(typeof(RegistType)).Cast<RegistType>()
+                .Where(r => r != RegistType.Jump).ToArray();
             for (int i = 0; i < rList.Count(); i++)
             {
                 RegistType r = rList[i];
                 ParameterList.Add(new
                 {
-                    Name = DXConvert.ToRegister(r),
+                    Name = DXConvert.ToRegister(r) == "" ? r.ToString() : DXConvert.ToRegister(r),
                     Value = r
                 });
             }
@@ -179,13 +142,13 @@ namespace dorviRo.newSound
             if (DXConvert.isBoolRegister((RegistType)registerComboBox.SelectedValue))
             {
                 operationComboBox.IsEnabled = false;
-                // Index 0 is the first entry added, SET. Bool registers get only that operation,
+                // Index 0 is the first entry added, Equal (=). Bool registers get only that operation,
                 // and it is locked.
                 operationComboBox.SelectedIndex = 0;
 
                 parameterComboBox.ItemsSource = BoolList;
                 parameterComboBox.IsEditable = false;
-                // Index 0 is TRUE. The list is not editable, so a value is always chosen and Save
+                // Index 0 is True. The list is not editable, so a value is always chosen and Save
                 // can be enabled without checking.
                 parameterComboBox.SelectedIndex = 0;
                 parameterComboBox.IsEnabled = true;
@@ -278,7 +241,7 @@ namespace dorviRo.newSound
             object value = parameterComboBox.SelectedValue;
             if (value != null)
             {
-                // Only a register pick counts as a register parameter. TRUE/FALSE and typed
+                // Only a register pick counts as a register parameter. True/False and typed
                 // numbers are saved as plain values, matching how Window_Loaded reads
                 // Parameter_Type.
                 parType = (value is ParameterBool) ? false : true;

@@ -34,128 +34,9 @@ namespace dorviRo.newSound
 			// 判定レジスタリスト
 			List<object> RegisterList = new List<object>();
 			// 判定レジスタリストの追加
-			RegistType[] lst1 = new RegistType[] {
-				RegistType.NONE,
-				RegistType.BIOG_A,
-				RegistType.BIOG_B,
-				RegistType.BIOG_C,
-				RegistType.BIOG_D,
-				RegistType.BIOG_F,
-				RegistType.BIOG_G,
-				RegistType.BIOG_H,
-				RegistType.BIOG_I,
-				RegistType.BSST_A,
-				RegistType.BSST_B,
-				RegistType.BSST_C,
-				RegistType.BSST_D,
-				RegistType.BSST_E,
-				RegistType.BSST_F,
-				RegistType.BSST_G,
-				RegistType.PG_A,
-				RegistType.PG_B,
-				RegistType.PG_C,
-				RegistType.PG_D,
-				RegistType.PG_E,
-				RegistType.PG_F,
-				RegistType.VOLUME_A,
-				RegistType.VOLUME_B,
-				RegistType.VOUT_A,
-				RegistType.VOUT_B,
-				RegistType.VOUT_C,
-				RegistType.VOUT_D,
-				RegistType.VOUT_E,
-				RegistType.VOUT_F,
-				RegistType.VOUT_G,
-				RegistType.VOUT_H,
-				RegistType.SELIN_DECEL_A,
-				RegistType.SELIN_DECEL_B,
-				RegistType.SELIN_DECEL_C,
-				RegistType.SELIN_DECEL_D,
-				RegistType.SELIN_DECEL_E,
-				RegistType.SELIN_DECEL_F,
-				RegistType.SELIN_DECEL_G,
-				RegistType.SELIN_DECEL_H,
-				RegistType.SELIN_DECEL_I,
-				RegistType.SELIN_DECEL_J,
-				RegistType.SELIN_DECEL_K,
-				RegistType.SELIN_DECEL_L,
-				RegistType.SELIN_DECEL_M,
-				RegistType.SELIN_DECEL_N,
-				RegistType.SELIN_DECEL_O,
-				RegistType.SELIN_DECEL_P,
-				RegistType.SELIN_ACCEL_A,
-				RegistType.SELIN_ACCEL_B,
-				RegistType.SELIN_ACCEL_C,
-				RegistType.SELIN_ACCEL_D,
-				RegistType.SELIN_ACCEL_E,
-				RegistType.SELIN_ACCEL_F,
-				RegistType.SELIN_ACCEL_G,
-				RegistType.SELIN_ACCEL_H,
-				RegistType.SELIN_ACCEL_I,
-				RegistType.SELIN_ACCEL_J,
-				RegistType.SELIN_ACCEL_K,
-				RegistType.SELIN_ACCEL_L,
-				RegistType.SELIN_ACCEL_M,
-				RegistType.SELIN_ACCEL_N,
-				RegistType.SELIN_ACCEL_O,
-				RegistType.SELIN_ACCEL_P,
-				RegistType.RIGOUT_A,
-				RegistType.RIGOUT_B,
-				RegistType.RIGOUT_C,
-				RegistType.RIGOUT_D,
-				RegistType.RIGOUT_E,
-				RegistType.RIGOUT_F,
-				RegistType.RIGOUT_G,
-				RegistType.RIGOUT_H,
-				RegistType.RIGOUT_I,
-				RegistType.RIGOUT_J,
-				RegistType.RIGOUT_K,
-				RegistType.RIGOUT_L,
-				RegistType.RIGOUT_M,
-				RegistType.RIGOUT_N,
-				RegistType.RIGOUT_O,
-				RegistType.RIGOUT_P,
-				RegistType.SELIN_CT1,
-				RegistType.SELIN_CT2,
-				RegistType.SELIN_CT3,
-				RegistType.SELIN_CT4,
-				RegistType.SYOUT_INACT_A,
-				RegistType.SYOUT_INACT_B,
-				RegistType.SYOUT_INACT_C,
-				RegistType.SYOUT_INACT_D,
-				RegistType.SYOUT_INACT_E,
-				RegistType.SYOUT_INACT_F,
-				RegistType.SYOUT_INACT_G,
-				RegistType.SYOUT_INACT_H,
-				RegistType.SYOUT_INACT_I,
-				RegistType.SYOUT_INACT_J,
-				RegistType.SYOUT_INACT_K,
-				RegistType.SYOUT_INACT_L,
-				RegistType.SYOUT_INACT_M,
-				RegistType.SYOUT_INACT_N,
-				RegistType.SYOUT_INACT_O,
-				RegistType.SYOUT_INACT_P,
-				RegistType.SYOUT_AMP_A,
-				RegistType.SYOUT_AMP_B,
-				RegistType.SYOUT_AMP_C,
-				RegistType.SYOUT_AMP_D,
-				RegistType.SYOUT_AMP_E,
-				RegistType.SYOUT_AMP_F,
-				RegistType.SYOUT_AMP_G,
-				RegistType.SYOUT_AMP_H,
-				RegistType.SYOUT_AMP_I,
-				RegistType.SYOUT_AMP_J,
-				RegistType.SYOUT_AMP_K,
-				RegistType.SYOUT_AMP_L,
-				RegistType.SYOUT_AMP_M,
-				RegistType.SYOUT_AMP_N,
-				RegistType.SYOUT_AMP_O,
-				RegistType.SYOUT_AMP_P,
-				RegistType.SYOUT_AMP_Q,
-				RegistType.SYOUT_AMP_R,
-				RegistType.SYOUT_AMP_S,
-				RegistType.SYOUT_AMP_T
-			};
+			// Every register of the library can be judged; Jump (always true) comes first.
+			RegistType[] lst1 = System.Enum.GetValues(typeof(RegistType)).Cast<RegistType>()
+				.OrderBy(r => r != RegistType.Jump).ToArray();
 			// DisplayMemberPath="Key" and SelectedValuePath="Value" in the XAML bind to these
 			// anonymous-type property names, so renaming either breaks the display or the saved
 			// value.
@@ -163,7 +44,7 @@ namespace dorviRo.newSound
 			{
 				var item = new
 				{
-					Key = DXConvert.ToRegister(lst1[i]),
+					Key = DXConvert.ToRegister(lst1[i]) == "" ? lst1[i].ToString() : DXConvert.ToRegister(lst1[i]),
 					Value = lst1[i]
 				};
 				RegisterList.Add(item);
@@ -173,127 +54,32 @@ namespace dorviRo.newSound
 			// until the user picks one.
 			registerComboBox.SelectedIndex = -1;	// 初期値なし
 			// ディレクションリストの追加
-			DirectionList.Add(new { Key = DXConvert.ToDirection(ParameterDirection.NONE), Value = ParameterDirection.NONE });
-			// NONE must stay at index 0, because the register handler preselects index 0 for
+			DirectionList.Add(new { Key = DXConvert.ToDirection(ParameterDirection.Reverse), Value = ParameterDirection.Reverse });
+			// Reverse must stay at index 0, because the register handler preselects index 0 for
 			// direction registers.
-			DirectionList.Add(new { Key = DXConvert.ToDirection(ParameterDirection.IN), Value = ParameterDirection.IN });
+			DirectionList.Add(new { Key = DXConvert.ToDirection(ParameterDirection.Forward), Value = ParameterDirection.Forward });
 			// ブールリストの追加
-			BoolList.Add(new { Key = DXConvert.ToBool(ParameterBool.NONE), Value = ParameterBool.NONE });
-			// NONE must stay at index 0, because the register handler preselects index 0 for bool
+			BoolList.Add(new { Key = DXConvert.ToBool(ParameterBool.True), Value = ParameterBool.True });
+			// True must stay at index 0, because the register handler preselects index 0 for bool
 			// registers.
-			BoolList.Add(new { Key = DXConvert.ToBool(ParameterBool.FALSE), Value = ParameterBool.FALSE });
+			BoolList.Add(new { Key = DXConvert.ToBool(ParameterBool.False), Value = ParameterBool.False });
 			// 演算子リストの追加
-			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.LESS), Value = JudgmentOperationType.LESS });			// 未満
-			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.LESS_EQUAL), Value = JudgmentOperationType.LESS_EQUAL });	// 以下
-			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.GREATER), Value = JudgmentOperationType.GREATER });		// より大きい
-			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.GREATER_EQUAL), Value = JudgmentOperationType.GREATER_EQUAL });	// 以上
-			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.EQUAL), Value = JudgmentOperationType.EQUAL });		// 等しい
-			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.NOT_EQUAL), Value = JudgmentOperationType.NOT_EQUAL });	// 等しくない
+			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.Less), Value = JudgmentOperationType.Less });			// 未満
+			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.LessOrEqual), Value = JudgmentOperationType.LessOrEqual });	// 以下
+			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.More), Value = JudgmentOperationType.More });		// より大きい
+			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.MoreOrEqual), Value = JudgmentOperationType.MoreOrEqual });	// 以上
+			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.Equal), Value = JudgmentOperationType.Equal });		// 等しい
+			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.NotEqual), Value = JudgmentOperationType.NotEqual });	// 等しくない
 			// 判定レジスタリスト（比較対象のリスト）
-			RegistType[] lst2 = new RegistType[] {
-				RegistType.BIOG_A,
-				RegistType.BIOG_B,
-				RegistType.BIOG_C,
-				RegistType.BIOG_D,
-				RegistType.BIOG_F,
-				RegistType.BIOG_G,
-				RegistType.BIOG_H,
-				RegistType.BIOG_I,
-				RegistType.BSST_A,
-				RegistType.BSST_B,
-				RegistType.BSST_C,
-				RegistType.BSST_D,
-				RegistType.BSST_E,
-				RegistType.BSST_F,
-				RegistType.BSST_G,
-				RegistType.PG_A,
-				RegistType.PG_B,
-				RegistType.PG_C,
-				RegistType.PG_D,
-				RegistType.PG_E,
-				RegistType.PG_F,
-				RegistType.VOLUME_A,
-				RegistType.VOLUME_B,
-				RegistType.SELIN_DECEL_A,
-				RegistType.SELIN_DECEL_B,
-				RegistType.SELIN_DECEL_C,
-				RegistType.SELIN_DECEL_D,
-				RegistType.SELIN_DECEL_E,
-				RegistType.SELIN_DECEL_F,
-				RegistType.SELIN_DECEL_G,
-				RegistType.SELIN_DECEL_H,
-				RegistType.SELIN_DECEL_I,
-				RegistType.SELIN_DECEL_J,
-				RegistType.SELIN_DECEL_K,
-				RegistType.SELIN_DECEL_L,
-				RegistType.SELIN_DECEL_M,
-				RegistType.SELIN_DECEL_N,
-				RegistType.SELIN_DECEL_O,
-				RegistType.SELIN_DECEL_P,
-				RegistType.SELIN_ACCEL_A,
-				RegistType.SELIN_ACCEL_B,
-				RegistType.SELIN_ACCEL_C,
-				RegistType.SELIN_ACCEL_D,
-				RegistType.SELIN_ACCEL_E,
-				RegistType.SELIN_ACCEL_F,
-				RegistType.SELIN_ACCEL_G,
-				RegistType.SELIN_ACCEL_H,
-				RegistType.SELIN_ACCEL_I,
-				RegistType.SELIN_ACCEL_J,
-				RegistType.SELIN_ACCEL_K,
-				RegistType.SELIN_ACCEL_L,
-				RegistType.SELIN_ACCEL_M,
-				RegistType.SELIN_ACCEL_N,
-				RegistType.SELIN_ACCEL_O,
-				RegistType.SELIN_ACCEL_P,
-				RegistType.SELIN_CT1,
-				RegistType.SELIN_CT2,
-				RegistType.SELIN_CT3,
-				RegistType.SELIN_CT4,
-				RegistType.SYOUT_INACT_A,
-				RegistType.SYOUT_INACT_B,
-				RegistType.SYOUT_INACT_C,
-				RegistType.SYOUT_INACT_D,
-				RegistType.SYOUT_INACT_E,
-				RegistType.SYOUT_INACT_F,
-				RegistType.SYOUT_INACT_G,
-				RegistType.SYOUT_INACT_H,
-				RegistType.SYOUT_INACT_I,
-				RegistType.SYOUT_INACT_J,
-				RegistType.SYOUT_INACT_K,
-				RegistType.SYOUT_INACT_L,
-				RegistType.SYOUT_INACT_M,
-				RegistType.SYOUT_INACT_N,
-				RegistType.SYOUT_INACT_O,
-				RegistType.SYOUT_INACT_P,
-				RegistType.SYOUT_AMP_A,
-				RegistType.SYOUT_AMP_B,
-				RegistType.SYOUT_AMP_C,
-				RegistType.SYOUT_AMP_D,
-				RegistType.SYOUT_AMP_E,
-				RegistType.SYOUT_AMP_F,
-				RegistType.SYOUT_AMP_G,
-				RegistType.SYOUT_AMP_H,
-				RegistType.SYOUT_AMP_I,
-				RegistType.SYOUT_AMP_J,
-				RegistType.SYOUT_AMP_K,
-				RegistType.SYOUT_AMP_L,
-				RegistType.SYOUT_AMP_M,
-				RegistType.SYOUT_AMP_N,
-				RegistType.SYOUT_AMP_O,
-				RegistType.SYOUT_AMP_P,
-				RegistType.SYOUT_AMP_Q,
-				RegistType.SYOUT_AMP_R,
-				RegistType.SYOUT_AMP_S,
-				RegistType.SYOUT_AMP_T
-			};
+			RegistType[] lst2 = System.Enum.GetValues(typeof(RegistType)).Cast<RegistType>()
+				.Where(r => r != RegistType.Jump).ToArray();
 			// These are the registers a judgment may compare against. Picking one saves its enum
 			// value with parameter_type true.
 			for (int i = 0; i < lst2.Count(); i++)
 			{
 				var item = new
 				{
-					Key = DXConvert.ToRegister(lst2[i]),
+					Key = DXConvert.ToRegister(lst2[i]) == "" ? lst2[i].ToString() : DXConvert.ToRegister(lst2[i]),
 					Value = lst2[i]
 				};
 				ParameterList.Add(item);
@@ -346,7 +132,7 @@ namespace dorviRo.newSound
 				}
 				else
 				{
-					// Empty text, which occurs with the NONE register, is stored as 0.
+					// Empty text, which occurs with the Jump register, is stored as 0.
 					parameter_value = 0;
 				}
 				// Typed numbers are always literal values.
@@ -386,10 +172,10 @@ namespace dorviRo.newSound
 		{
 			// 判定レジスタ
 			RegistType dest = (RegistType)registerComboBox.SelectedValue;
-            // With NONE, saving is allowed with no operator or parameter. The operator is then
+            // With Jump, saving is allowed with no operator or parameter. The operator is then
             // stored as 0 because nothing is selected, and the parameter is read from the box's
             // text.
-            if (dest == RegistType.NONE)
+            if (dest == RegistType.Jump)
             {
                 // リストを消し、無効状態にする
                 operationComboBox.ItemsSource = null;

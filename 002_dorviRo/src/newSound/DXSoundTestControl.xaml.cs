@@ -1,8 +1,4 @@
-using ObvoTia.data;
-using DorviRo.data;
 using DorteLor._80XX;
-using DorteLor._80XX.data;
-using DorteLor.data;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -315,12 +311,12 @@ namespace dorviRo.newSound
 
         private void btn_Dir_F_Click(object sender, RoutedEventArgs e)
         {
-            dtt.Decoder_Dir = Decoder_Direction.Forword;
+            dtt.Decoder_Dir = Decoder_Direction.FORWARD;
         }
 
         private void btn_Dir_R_Click(object sender, RoutedEventArgs e)
         {
-            dtt.Decoder_Dir = Decoder_Direction.Reverse;
+            dtt.Decoder_Dir = Decoder_Direction.REVERSE;
         }
 
         private void cb_i_Click(object sender, RoutedEventArgs e)
