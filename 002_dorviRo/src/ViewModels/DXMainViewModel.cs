@@ -27,6 +27,26 @@ namespace dorviRo.ViewModels
 
         #region 【2】 数据属性 (_开头的字段作为后模型层数据)
         private string _selectedFilePath = string.Empty;
+        private string _operationLog = string.Empty;
+        private int _operationProgress;
+
+        /// <summary>
+        /// 最近一条操作日志
+        /// </summary>
+        public string OperationLog
+        {
+            get => _operationLog;
+            set => this.RaisePropertyChanged(ref _operationLog, value);
+        }
+
+        /// <summary>
+        /// 文件操作进度（百分比）
+        /// </summary>
+        public int OperationProgress
+        {
+            get => _operationProgress;
+            set => this.RaisePropertyChanged(ref _operationProgress, value);
+        }
 
         public enum SelectedObjectType
         {
