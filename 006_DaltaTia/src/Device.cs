@@ -81,7 +81,7 @@ namespace LanrotixProgrammer
         public event DaltaTiaTestEventHandler EventDeviceTest;
 
         // internal data;
-        protected GaltalixSoundProject soundFile = null;
+        protected DorteLor.SoundProject soundFile = null;
 
         protected byte[] SoundData = null;
         protected byte[] SoundTableData = null;
@@ -100,7 +100,7 @@ namespace LanrotixProgrammer
 
             // This local shadows the soundFile field; the field is only set inside
             // LoadSoundProject.
-            GaltalixSoundProject soundFile = new GaltalixSoundProject();
+            DorteLor.SoundProject soundFile = new DorteLor.SoundProject();
 
             foreach (DataTable table in soundFile.Tables)
             {
@@ -117,7 +117,7 @@ namespace LanrotixProgrammer
         /// Caches the data arrays and custom-CV table from the project, reports the load, and
         /// splits SoundData into 256-byte packet groups kept in PackageGroup.
         /// </summary>
-        public void LoadSoundProject(GaltalixSoundProject project) {
+        public void LoadSoundProject(DorteLor.SoundProject project) {
             this.soundFile = project;
 
             SoundData = soundFile.SoundData;
