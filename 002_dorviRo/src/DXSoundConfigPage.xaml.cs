@@ -120,36 +120,24 @@ namespace dorviRo
 
         /// <summary>
         /// SelectionChanged is a bubbling routed event, so selectors inside the tab pages can also
-        /// raise it here. The panel is chosen only from the tab index. Tabs 3 and 4 leave the panel
-        /// as it was. The chosen panel is shown with whatever it last loaded and is not reloaded
-        /// here. A new Frame is made each time, while the config view instances are reused and keep
-        /// the handlers wired in initConfigView.
+        /// raise it here. Tabs 0 to 2 show and reload the panel that fits their tree's current
+        /// item, as a click on that item does, so a panel never edits another item than the one it
+        /// shows. Tabs 3 and 4 leave the panel as it was. A new Frame is made each time, while the
+        /// config view instances are reused and keep the handlers wired in initConfigView.
         /// </summary>
         private void tabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (tabControl.SelectedIndex == 0)
             {
-                configContent.Content = new Frame { Content = motoConfigView };
+                motoSoundView_ItemClick(null, null);
             }
             else if (tabControl.SelectedIndex == 1)
             {
-                // The user panel is shown for tab 1 even while an input item is selected.
-                configContent.Content = new Frame { Content = userConfigView };
+                userSoundView_ItemClick(null, null);
             }
             else if(tabControl.SelectedIndex == 2)
             {
-                // The brake item picks the brake panel, and every other random item the random
-                // panel.
-                if (randomSoundView.CurrentItem == randomSoundView.BreakItem)
-                {
-                    // The brake panel is shown without reloading.
-                    configContent.Content = new Frame { Content = breakConfigView };
-                }
-                else
-                {
-                    // The random panel is shown without reloading.
-                    configContent.Content = new Frame { Content = randomConfigView };
-                }
+                randomSoundView_ItemClick(null, null);
             }
         }
 
@@ -256,7 +244,7 @@ namespace dorviRo
                 soundListView.listView.Items.Add(new
                 {
                     id = i,
-                    name = file.File_Name,
+                    FileName = file.File_Name,
                     size = file.File_Length
                 });
             }

@@ -388,7 +388,7 @@ namespace dorviRo
                     Page_Control.Content = new System.Windows.Controls.Frame() { Content = page };
                 }));
                 FlashSizeControl.MaxSize = (uint)Sound.sound_project.Flash_Size;
-                FlashSizeControl.CurrentSize =(uint) Sound.sound_project.SoundDataLength;
+                FlashSizeControl.CurrentSize =(uint) Sound.sound_project.SoundDataLength * 8;
             }
         }
 
@@ -419,8 +419,8 @@ namespace dorviRo
             if (module == Decoder_Module.Txd || module == Decoder_Module.TC)
             {
                 var txd_type = module == Decoder_Module.Txd ? DECODER_TYPE.Txd_Sound : DECODER_TYPE.TC_Sound;
-                // An engine type of 0 maps to DV, and any other value maps to Steam.
-                var engine_type = type == 0 ? ENGINE_TYPE.DV : ENGINE_TYPE.Steam;
+                // An engine type of 0 maps to Steam, and any other value maps to DV.
+                var engine_type = type == 0 ? ENGINE_TYPE.Steam : ENGINE_TYPE.DV;
                 Sound.sound_project = new SoundProject(txd_type, engine_type);
                 Sound.sound_project.OnLoad += Sound_project_OnLoad;
                 Sound.sound_project.OnSave += Sound_project_OnSave;

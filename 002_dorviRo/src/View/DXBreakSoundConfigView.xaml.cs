@@ -126,11 +126,10 @@ namespace dorviRo.View
 
             string c = item2.Content.ToString();
 
-            // Int32.Parse throws FormatException if a count box is empty or holds non-numeric
-            // text.
-            int loopCountA = Int32.Parse(SoundCountView0.CountTextBox.Text);
-            int loopCountB = Int32.Parse(SoundCountView1.CountTextBox.Text);
-            int loopCountC = Int32.Parse(SoundCountView2.CountTextBox.Text);
+            // Unparsable text, such as an empty box, leaves 0, which skips the slot.
+            int.TryParse(SoundCountView0.CountTextBox.Text, out int loopCountA);
+            int.TryParse(SoundCountView1.CountTextBox.Text, out int loopCountB);
+            int.TryParse(SoundCountView2.CountTextBox.Text, out int loopCountC);
 
             if (a != "" && loopCountA > 0)
             {

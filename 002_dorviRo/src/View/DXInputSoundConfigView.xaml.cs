@@ -31,6 +31,12 @@ namespace dorviRo.View
         public DXInputSoundConfigView()
         {
             InitializeComponent();
+            // The input type is the low 7 bits of User_Type (bit 7 is Reverse) and the host
+            // selects by the stored value, so item i is the value i.
+            for (int i = 0; i < 128; i++)
+            {
+                soundTypeBox.Items.Add(i);
+            }
         }
         /// <summary>
         /// 菜单选项
@@ -109,10 +115,10 @@ namespace dorviRo.View
             var sound0 = item0.Content.ToString();
             var sound1 = item1.Content.ToString();
             var sound2 = item2.Content.ToString();
-            // Each count box must hold integer text when Play is pressed.
-            int n0 = int.Parse(SoundCountView0.CountTextBox.Text);
-            int n1 = int.Parse(SoundCountView1.CountTextBox.Text);
-            int n2 = int.Parse(SoundCountView2.CountTextBox.Text);
+            // Unparsable text, such as an empty box, leaves 0, which skips the slot.
+            int.TryParse(SoundCountView0.CountTextBox.Text, out int n0);
+            int.TryParse(SoundCountView1.CountTextBox.Text, out int n1);
+            int.TryParse(SoundCountView2.CountTextBox.Text, out int n2);
             // A slot joins the sequence only if it has a file name and a count above zero, in slot
             // order. Example: a x2, empty, b x3 gives names [a, b] and counts [2, 3].
             if (sound0 != "" && n0 > 0)

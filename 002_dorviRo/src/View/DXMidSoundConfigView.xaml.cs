@@ -110,16 +110,15 @@ namespace dorviRo.View
             var sound5 = item5.Content.ToString();
             var sound6 = item6.Content.ToString();
             var sound7 = item7.Content.ToString();
-            // All eight count boxes must hold integer text when Play is pressed, even for empty
-            // slots.
-            int n0 = int.Parse(SoundCountView0.CountTextBox.Text);
-            int n1 = int.Parse(SoundCountView1.CountTextBox.Text);
-            int n2 = int.Parse(SoundCountView2.CountTextBox.Text);
-            int n3 = int.Parse(SoundCountView3.CountTextBox.Text);
-            int n4 = int.Parse(SoundCountView4.CountTextBox.Text);
-            int n5 = int.Parse(SoundCountView5.CountTextBox.Text);
-            int n6 = int.Parse(SoundCountView6.CountTextBox.Text);
-            int n7 = int.Parse(SoundCountView7.CountTextBox.Text);
+            // Unparsable text, such as an empty box, leaves 0, which skips the slot.
+            int.TryParse(SoundCountView0.CountTextBox.Text, out int n0);
+            int.TryParse(SoundCountView1.CountTextBox.Text, out int n1);
+            int.TryParse(SoundCountView2.CountTextBox.Text, out int n2);
+            int.TryParse(SoundCountView3.CountTextBox.Text, out int n3);
+            int.TryParse(SoundCountView4.CountTextBox.Text, out int n4);
+            int.TryParse(SoundCountView5.CountTextBox.Text, out int n5);
+            int.TryParse(SoundCountView6.CountTextBox.Text, out int n6);
+            int.TryParse(SoundCountView7.CountTextBox.Text, out int n7);
             // A slot joins the sequence only if it has a file name and a count above zero, in slot
             // order. Example: slot 0 a x1, slots 1 to 5 empty, slot 6 b x4 gives names [a, b] and
             // counts [1, 4].

@@ -261,14 +261,14 @@ namespace dorviRo.View
             string Item6 = item6.Content.ToString();
             string Item7 = item7.Content.ToString();
 
-            int itemCount0 = int.Parse(SoundCountView0.CountTextBox.Text);
-            int itemCount1 = int.Parse(SoundCountView1.CountTextBox.Text);
-            int itemCount2 = int.Parse(SoundCountView2.CountTextBox.Text);
-            int itemCount3 = int.Parse(SoundCountView3.CountTextBox.Text);
-            int itemCount4 = int.Parse(SoundCountView4.CountTextBox.Text);
-            int itemCount5 = int.Parse(SoundCountView5.CountTextBox.Text);
-            int itemCount6 = int.Parse(SoundCountView6.CountTextBox.Text);
-            int itemCount7 = int.Parse(SoundCountView7.CountTextBox.Text);
+            int.TryParse(SoundCountView0.CountTextBox.Text, out int itemCount0);
+            int.TryParse(SoundCountView1.CountTextBox.Text, out int itemCount1);
+            int.TryParse(SoundCountView2.CountTextBox.Text, out int itemCount2);
+            int.TryParse(SoundCountView3.CountTextBox.Text, out int itemCount3);
+            int.TryParse(SoundCountView4.CountTextBox.Text, out int itemCount4);
+            int.TryParse(SoundCountView5.CountTextBox.Text, out int itemCount5);
+            int.TryParse(SoundCountView6.CountTextBox.Text, out int itemCount6);
+            int.TryParse(SoundCountView7.CountTextBox.Text, out int itemCount7);
 
             // Slots are taken in order 0 to 7 and skipped when empty or set below 1, so the two
             // lists stay index-aligned. For example, with slots 0 and 2 loaded at counts 3 and 1

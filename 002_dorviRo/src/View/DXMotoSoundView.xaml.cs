@@ -416,7 +416,7 @@ namespace dorviRo.View
             }
             switchItem(hitControl);
             //回调，主要要目的是，显示指定的UI界面
-            ItemClick.Invoke(hitControl, null);
+            ItemClick?.Invoke(hitControl, null);
         }
         #endregion
     }

@@ -79,6 +79,9 @@ namespace dorviRo.View
                 DXCVModel item = gridList.SelectedItem as DXCVModel;
                 if (item != null)
                 {
+                    // The stored CV at the row's position goes with the row, so row i still mirrors
+                    // RandomCV[i]; a row past the stored ones removes nothing.
+                    _sound_project.RemoveCVbyPosition(DataList.IndexOf(item));
                     DataList.Remove(item);
                     gridList.Items.Refresh();
                 }
@@ -88,8 +91,14 @@ namespace dorviRo.View
                 DXCVModel item = gridList.SelectedItem as DXCVModel;
                 if (item != null)
                 {
+                    // A cleared row is no longer stored: its CV is removed and the row moves to the
+                    // end, among the rows not yet saved, so row i still mirrors RandomCV[i].
+                    _sound_project.RemoveCVbyPosition(DataList.IndexOf(item));
+                    DataList.Remove(item);
+                    DataList.Add(item);
                     item.Address = "";
                     item.Value = "";
+                    gridList.Items.Refresh();
                 }
             }
         }
@@ -158,9 +167,8 @@ namespace dorviRo.View
 
         private void TextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // Edits apply to the selected row, not to the row that owns the text box. With nothing
-            // selected the change is ignored.
-            DXCVModel currentModel =  gridList.SelectedItem as DXCVModel;
+            // Edits apply to the row that owns the text box, whether or not it is selected.
+            DXCVModel currentModel =  (sender as TextBox).DataContext as DXCVModel;
             if (currentModel == null) 
             {
                 return;
@@ -206,7 +214,7 @@ namespace dorviRo.View
                 
                 // Saves on every change that leaves both fields valid. If there are more rows than
                 // stored entries, the edited row counts as new and is stored by address; otherwise
-                // the entry at the selected index is replaced.
+                // the entry at the edited row's index is replaced.
                 if (_sound_project.RandomCV == null)
                 {
                     _sound_project.SetCVbyAddress(int.Parse(currentModel.Address), byte.Parse(currentModel.Value));
@@ -219,7 +227,7 @@ namespace dorviRo.View
                     }
                     else
                     {
-                        _sound_project.ReplaceCVbyPosition(gridList.SelectedIndex, int.Parse(currentModel.Address), byte.Parse(currentModel.Value));
+                        _sound_project.ReplaceCVbyPosition(DataList.IndexOf(currentModel), int.Parse(currentModel.Address), byte.Parse(currentModel.Value));
                     }
                 }    
                 Console.WriteLine(currentModel.Address + currentModel.Value);

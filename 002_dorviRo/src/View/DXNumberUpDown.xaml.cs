@@ -35,7 +35,8 @@ namespace dorviRo.View
         public DXNumberUpDown()
         {
             InitializeComponent();
-
+            // Value starts at 0 without a change callback, so the box is filled here.
+            UpdateText();
         }
         /// <summary>
         /// value数值改变处理
@@ -329,6 +330,24 @@ namespace dorviRo.View
                 this.Value = int.Parse(pasteText);
                 CountTextBox.CaretIndex = pasteText.Length;
                 NumberChangedEvent?.Invoke(Value, null);
+                // The box already shows Value, so the paste itself must not insert the text again.
+                e.CancelCommand();
+            }
+        }
+        /// <summary>
+        /// 文本改变时同步 value
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void CountTextBox_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            // Hosts show a number by writing CountTextBox.Text, so Value follows whole-number text
+            // and the buttons step from the number shown. Text that already matches Value, such as
+            // UpdateText writes, changes nothing.
+            int count;
+            if (int.TryParse(CountTextBox.Text, out count) && count != Value)
+            {
+                Value = count;
             }
         }
         /// <summary>

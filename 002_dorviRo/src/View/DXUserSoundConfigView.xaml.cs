@@ -40,6 +40,13 @@ namespace dorviRo.View
         public DXUserSoundConfigView()
         {
             InitializeComponent();
+            // User_Type and User_Label are stored as whole bytes and the host selects by the
+            // stored value, so item i is the value i.
+            for (int i = 0; i <= 255; i++)
+            {
+                soundTypeBox.Items.Add(i);
+                soundIconBox.Items.Add(i);
+            }
         }
 
         private void MenuItem_Click(object sender, RoutedEventArgs e)
@@ -128,10 +135,10 @@ namespace dorviRo.View
             string fileName0 = item0.Content.ToString();
             string fileName1 = item1.Content.ToString();
             string fileName2 = item2.Content.ToString();
-            // int.Parse throws on empty or non-numeric text.
-            var count0 = int.Parse(SoundCountView0.CountTextBox.Text);
-            var count1 = int.Parse(SoundCountView1.CountTextBox.Text);
-            var count2 = int.Parse(SoundCountView2.CountTextBox.Text);
+            // Unparsable text, such as an empty box, leaves 0, which skips the slot.
+            int.TryParse(SoundCountView0.CountTextBox.Text, out int count0);
+            int.TryParse(SoundCountView1.CountTextBox.Text, out int count1);
+            int.TryParse(SoundCountView2.CountTextBox.Text, out int count2);
             if (fileName0!="" && count0>0)
             {
                 fileList.Add(fileName0);
