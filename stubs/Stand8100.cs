@@ -35,6 +35,10 @@ namespace DorviRo.Stubs
         /// on the track") is the answer to every status, programming and update request.</summary>
         public _DXDCNET_PROGRAMMER_ACK_MODE Track = _DXDCNET_PROGRAMMER_ACK_MODE.T_PROGRAMMER_ACK;
 
+        /// <summary>A decoder that refuses to be written: update requests get NOACK and nothing is kept,
+        /// while CVs still read and write.</summary>
+        public bool RefuseUpdates;
+
         public byte HardwareVersion = 1;
         public byte SoftwareVersion = 12;
         /// <summary>Twelve bytes: 0-5 go out in the LOW MAC packet, 6-11 in the HIGH one.</summary>
@@ -246,10 +250,12 @@ namespace DorviRo.Stubs
                     enpkgUpdateRequest request = new enpkgUpdateRequest();
                     request.Data = packet.Data;
                     UpdateRequests.Add(request.Update_Mode);
-                    updating = Track == _DXDCNET_PROGRAMMER_ACK_MODE.T_PROGRAMMER_ACK;
+                    _DXDCNET_PROGRAMMER_ACK_MODE answer = Track == _DXDCNET_PROGRAMMER_ACK_MODE.T_PROGRAMMER_ACK && RefuseUpdates
+                        ? _DXDCNET_PROGRAMMER_ACK_MODE.T_PROGRAMMER_NOACK : Track;
+                    updating = answer == _DXDCNET_PROGRAMMER_ACK_MODE.T_PROGRAMMER_ACK;
                     updateMode = request.Update_Mode;
                     groupData = null;
-                    Ack(Track);
+                    Ack(answer);
                     break;
                 case _DXDCNET_COMMAND_TYPE.T_COMMAND_DECODER_UPDATE_DATA:
                     UpdateFrame(packet);

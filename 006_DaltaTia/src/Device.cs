@@ -61,11 +61,36 @@ namespace LanrotixProgrammer
         public int softwareVer;
         public double size;
         public bool result;
-        public string resultString;
+        public string catchMessage;
         public int processCurrent;
         public int processSize;
 
         public UInt64 soundMac;
+
+        /// <summary>
+        /// 窗口显示的消息；为空时窗口显示 catchMessage
+        /// </summary>
+        public ProgramMessage? message;
+        /// <summary>
+        /// 消息的补充说明（如编程器应答的原因）
+        /// </summary>
+        public string detailMessage;
+        /// <summary>
+        /// 从操作开始到此事件的秒数
+        /// </summary>
+        public int timeSpan;
+        /// <summary>
+        /// 正在写入的数据地址
+        /// </summary>
+        public uint program_address;
+    }
+
+    /// <summary>
+    /// 加载音效工程的事件数据：size 为音效数据占存储器的百分比
+    /// </summary>
+    public class GaltalixNetSoundProjectEventArgs : EventArgs
+    {
+        public double size;
     }
 
     /// <summary>
@@ -78,6 +103,7 @@ namespace LanrotixProgrammer
         public event GaltalixNetProgramPacketEventHandler EventSendedPacket;
         public event GaltalixNetProgramStatusEventHandler EventStatusChange;
         public event GaltalixNetProgramEventHandler EventProgram;
+        public event GaltalixNetSoundProjectEventHandler EventSoundProject;
         public event DaltaTiaTestEventHandler EventDeviceTest;
 
         // internal data;
@@ -90,6 +116,24 @@ namespace LanrotixProgrammer
         protected int cv_check_count = 0;
 
         protected Device() { }
+
+        private bool isBusy = false;
+        /// <summary>
+        /// 正在执行编程操作
+        /// </summary>
+        public bool IsBusy
+        {
+            get { return isBusy; }
+        }
+
+        /// <summary>
+        /// 开始或结束编程操作，并通知状态改变
+        /// </summary>
+        protected void SetBusy(bool busy)
+        {
+            isBusy = busy;
+            OnStatusChanged(this);
+        }
 
         /// <summary>
         /// Reads a project file into a fresh project object, so the project passed later never
@@ -140,7 +184,15 @@ namespace LanrotixProgrammer
                 e.soundMac = soundFile.Sound_Mac_ID;
                 EventProgram(this, e);
             }
+            OnSoundProject((((double)SoundData.Length) * 800) / soundFile.Flash_Size);
+            LoadPackageGroup();
+        }
 
+        /// <summary>
+        /// Splits SoundData into 256-byte packet groups kept in PackageGroup.
+        /// </summary>
+        protected void LoadPackageGroup()
+        {
             // Rounds up to whole 256-byte blocks: 1000 bytes gives 3 full blocks plus 1 partial,
             // so 4 groups.
             int PACK_COUNT = SoundData.Length / 256 + (SoundData.Length % 256 > 0 ? 1 : 0);
@@ -196,8 +248,19 @@ namespace LanrotixProgrammer
 
         protected void OnDeviceProgram(Object sender, GaltalixNetProgramEventArgs e)
         {
+            e.timeSpan = (int)(DateTime.Now - startCounter).TotalSeconds;
             if (EventProgram != null)
                 EventProgram(sender, e);
+        }
+
+        protected void OnSoundProject(double size)
+        {
+            if (EventSoundProject != null)
+            {
+                GaltalixNetSoundProjectEventArgs e = new GaltalixNetSoundProjectEventArgs();
+                e.size = size;
+                EventSoundProject(this, e);
+            }
         }
 
         protected void OnStatusChanged(Object sender)

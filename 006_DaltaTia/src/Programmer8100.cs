@@ -38,7 +38,7 @@ namespace LanrotixProgrammer {
     }
 
     public byte CVRead(int index) {
-      return Device8100.CVRead(Convert.ToByte((byte)index));
+      return Device8100.CVRead((ushort)index);
     }
 
     public bool CVWrite(int index, byte value) {
@@ -224,9 +224,7 @@ namespace LanrotixProgrammer {
           Device8100.Send(Updatequest);
 
           Thread.Sleep(10000);
-          // This uses Device.Ack_TimeOut_Check (this object's counter) rather than Device8100's,
-          // unlike the other waits.
-          if (Ack_TimeOut_Check(8000)) {
+          if (Device8100.Ack_TimeOut_Check(8000)) {
             Device8100.Programmer_Reset();
             DeviceStatus(false, "擦除失败.");
             return;
@@ -302,21 +300,21 @@ namespace LanrotixProgrammer {
     private void DeviceMessage(string message) {
       GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
       e.eventType = ProgramEvent.CHECK_MESSAGE;
-      e.resultString = message;
+      e.catchMessage = message;
       OnDeviceProgram(this, e);
     }
 
     private void DeviceStatus(bool success, string message) {
       GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
       e.eventType = success ? ProgramEvent.WRITE_SUCCESS : ProgramEvent.WRITE_ERROR;
-      e.resultString = message;
+      e.catchMessage = message;
       OnDeviceProgram(this, e);
     }
 
     private void DeviceError(string message) {
       GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
       e.eventType = ProgramEvent.CHECK_ERROR;
-      e.resultString = message;
+      e.catchMessage = message;
       OnDeviceProgram(this, e);
     }
 

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Collections;
 using NorveTix;
 using System.Timers;
+using System.IO.Ports;
 
 namespace LanrotixProgrammer
 {
@@ -47,7 +48,7 @@ namespace LanrotixProgrammer
 
         public byte CVRead(int index)
         {
-            return Device8100.CVRead(Convert.ToByte((byte)index));
+            return Device8100.CVRead((ushort)index);
         }
 
         public bool CVWrite(int index, byte value)
@@ -61,6 +62,28 @@ namespace LanrotixProgrammer
         public bool IsConnected
         {
             get { return Device8100.IsConnected; }
+        }
+
+        /// <summary>
+        /// 加载音效工程并写入解码器（音效编程窗口的工作线程调用）
+        /// </summary>
+        public void LoadSoundProject(DorteLor.SoundProject project, bool flash)
+        {
+            startCounter = DateTime.Now;
+            SetBusy(true);
+            try
+            {
+                LoadSoundProject(project);
+                WriteSoundFile(flash);
+            }
+            catch (Exception ex)
+            {
+                DeviceStatus(false, ex.Message);
+            }
+            finally
+            {
+                SetBusy(false);
+            }
         }
 
         /// <summary>
@@ -119,9 +142,8 @@ namespace LanrotixProgrammer
         }
 
         /// <summary>
-        /// Adds the configuration phase ahead of the table and sound phases. Unlike Programmer8100,
-        /// a failing custom CV is reported but the loop continues, and the run then reports success
-        /// as well.
+        /// Adds the configuration phase ahead of the table and sound phases. As in Programmer8100,
+        /// a failing custom CV is reported and stops the run.
         /// </summary>
         private void FlashUpdate(bool refresh)
         {
@@ -283,7 +305,7 @@ namespace LanrotixProgrammer
                     Device8100.Send(Updatequest);
 
                     Thread.Sleep(10000);
-                    if (Ack_TimeOut_Check(8000))
+                    if (Device8100.Ack_TimeOut_Check(8000))
                     {
                         Device8100.Programmer_Reset();
                         DeviceStatus(false, "擦除失败.");
@@ -326,7 +348,8 @@ namespace LanrotixProgrammer
                 }
                 Device8100.Programmer_Reset();
             }
-            if (random_cv.Rows.Count > 0)
+            // 完整流程：配置块已带定制CV，再逐个重写
+            if (FullProcess && random_cv.Rows.Count > 0)
             {
                 Thread.Sleep(2000);
 
@@ -339,16 +362,14 @@ namespace LanrotixProgrammer
                     }
                     catch
                     {
-                        // No return here: the remaining rows are still written and success is
-                        // reported afterwards.
                         DeviceStatus(false, "重写CV值失败！");
+                        return;
                     }
                 }
             }
             Thread.Sleep(2000);
 
-            // Writes 8 to CV8 after all data and custom CVs are in place, even when a CV write
-            // failed.
+            // Writes 8 to CV8 after all data and custom CVs are in place.
             Device8100.CVWrite(8, 8);
 
             TimeSpan usedTime = DateTime.Now - startCounter;
@@ -374,16 +395,21 @@ namespace LanrotixProgrammer
         private void DeviceMessage(string message)
         {
             GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
-            e.eventType = ProgramEvent.CHECK_MESSAGE;
-            e.resultString = message;
+            // 编程窗口在日志中记录此阶段的 catchMessage
+            e.eventType = ProgramEvent.TRANSFORAMT_HEADER_DATA;
+            e.catchMessage = message;
             OnDeviceProgram(this, e);
         }
 
         private void DeviceStatus(bool success, string message)
         {
             GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
-            e.eventType = success ? ProgramEvent.WRITE_SUCCESS : ProgramEvent.WRITE_ERROR;
-            e.resultString = message;
+            // 结果：窗口以 message 区分成功与失败，并记录 catchMessage
+            e.eventType = ProgramEvent.WRITE_PRODUCT_CONFIRM;
+            e.result = success;
+            e.message = success ? ProgramMessage.DECODER_PROGRAM_SUCCESS : ProgramMessage.DECODER_PROGRAM_ERROR;
+            e.catchMessage = message;
+            e.detailMessage = message;
             OnDeviceProgram(this, e);
         }
 
@@ -391,7 +417,7 @@ namespace LanrotixProgrammer
         {
             GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = ProgramEvent.CHECK_ERROR;
-            e.resultString = message;
+            e.catchMessage = message;
             OnDeviceProgram(this, e);
         }
 
@@ -417,6 +443,161 @@ namespace LanrotixProgrammer
             return Device8100 != null && Device8100.IsConnected;
         }
 
+        #region 自动连接
+
+        private Thread threadAutoConnect;
+        private volatile bool autoConnect = false;
+        private int hardwareVersion = 0;
+        private int softwareVersion = 0;
+        private readonly AutoResetEvent versionRead = new AutoResetEvent(false);
+
+        /// <summary>
+        /// 已连接编程器的串口名称
+        /// </summary>
+        public string PortName
+        {
+            get { return Device8100.PortName; }
+        }
+
+        /// <summary>
+        /// 已连接编程器的MAC地址
+        /// </summary>
+        public string DeviceMac
+        {
+            get { return Device8100.ConnectDeviceMACString; }
+        }
+
+        /// <summary>
+        /// 编程器硬件版本（版本报文字节5）
+        /// </summary>
+        public int HardwareVersion
+        {
+            get { return hardwareVersion; }
+        }
+
+        /// <summary>
+        /// 编程器软件版本（版本报文字节6），与主窗口的 CurrentVersion 直接比较
+        /// </summary>
+        public int SoftwareVersion
+        {
+            get { return softwareVersion; }
+        }
+
+        /// <summary>
+        /// 写入前检测产品：解码器的厂商与型号，或编程器的硬件版本
+        /// </summary>
+        public bool Check { get; set; }
+
+        /// <summary>
+        /// 完整流程：写入音效工程后再逐个重写其定制CV
+        /// </summary>
+        public bool FullProcess { get; set; }
+
+        /// <summary>
+        /// 开始自动连接：未连接时每秒扫描系统列出的串口，连接第一个有8100应答的串口
+        /// </summary>
+        public void StartAutoConnect()
+        {
+            autoConnect = true;
+            if (threadAutoConnect == null || !threadAutoConnect.IsAlive)
+            {
+                threadAutoConnect = new Thread(AutoConnect);
+                threadAutoConnect.IsBackground = true;
+                threadAutoConnect.Name = "AUTO_CONNECT";
+                threadAutoConnect.Start();
+            }
+        }
+
+        /// <summary>
+        /// 停止自动连接（已打开的连接保持）
+        /// </summary>
+        public void StopAutoConnect()
+        {
+            autoConnect = false;
+        }
+
+        private void AutoConnect()
+        {
+            while (autoConnect)
+            {
+                if (!Device8100.IsConnected && !IsBusy)
+                {
+                    foreach (string port in SerialPort.GetPortNames())
+                    {
+                        if (!autoConnect || Device8100.IsConnected)
+                        {
+                            break;
+                        }
+                        if (Probe(port))
+                        {
+                            Connect(port);
+                        }
+                    }
+                }
+                Thread.Sleep(1000);
+            }
+        }
+
+        /// <summary>
+        /// 在串口上询问版本，700毫秒内有版本报文回复的是8100
+        /// </summary>
+        private bool Probe(string port)
+        {
+            Connection_Programmer8100 probe = new Connection_Programmer8100();
+            ManualResetEvent answered = new ManualResetEvent(false);
+            probe.PacketRecieved += (sender, e) =>
+            {
+                if (e.Packet.Command_Type == _DXDCNET_COMMAND_TYPE.GALTALIX_CMD_READ_PROGRAMMER_INFO)
+                {
+                    answered.Set();
+                }
+            };
+            try
+            {
+                probe.OpenConnection(port);
+                probe.Send(new enpkgVersionRequest(0, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0));
+                return answered.WaitOne(700);
+            }
+            catch
+            {
+                return false;
+            }
+            finally
+            {
+                probe.CloseConnection();
+            }
+        }
+
+        /// <summary>
+        /// 打开编程器串口，读取MAC与版本后通知状态改变
+        /// </summary>
+        private void Connect(string port)
+        {
+            hardwareVersion = 0;
+            softwareVersion = 0;
+            versionRead.Reset();
+            try
+            {
+                Device8100.OpenConnection(port);
+            }
+            catch
+            {
+                return;
+            }
+            // MAC先请求：版本到达时两半MAC已收到
+            Device8100.Send(new enpkgMacRequest(0, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0));
+            Device8100.Send(new enpkgVersionRequest(0, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0));
+            if (!versionRead.WaitOne(1000))
+            {
+                // 版本未回复：不是可用的8100，继续扫描
+                Device8100.CloseConnection();
+                return;
+            }
+            OnStatusChanged(this);
+        }
+
+        #endregion
+
         #region Other
 
         private void GaltalixCom_Sended_Packet(object sender, GaltalixNetPacketEventArgs e)
@@ -435,6 +616,14 @@ namespace LanrotixProgrammer
             if (e.Packet.Command_Type == _DXDCNET_COMMAND_TYPE.CMD_READ_PARAM && e.Packet.Data[5] == 3)
             {
                 cv_check_count++;
+            }
+            // 编程器版本：窗口收到此报文时读取 HardwareVersion/SoftwareVersion
+            if (e.Packet.Command_Type == _DXDCNET_COMMAND_TYPE.GALTALIX_CMD_READ_PROGRAMMER_INFO)
+            {
+                enpkgVersionData version = new enpkgVersionData(e.Packet);
+                hardwareVersion = version.Hardware_Version;
+                softwareVersion = version.SoftWare_Version;
+                versionRead.Set();
             }
 
             newArgs.Packet = e.Packet;

@@ -69,9 +69,7 @@ namespace LanrotixProgrammer
         /// <returns></returns>
         public byte CVRead(int index)
         {
-            // The index is cut to its low byte before widening, so indices above 255 wrap, for
-            // example 300 reads CV 44.
-            return Device8100.CVRead((ushort)(byte)index);
+            return Device8100.CVRead((ushort)index);
         }
 
         /// <summary>
@@ -412,9 +410,7 @@ namespace LanrotixProgrammer
                     // The fixed 10 second sleep comes before a further ack wait of up to 8000, so
                     // the erase can hold this thread for a long time.
                     System.Threading.Thread.Sleep(10000);
-                    // This call uses this.Ack_TimeOut_Check from the base class, not
-                    // Device8100.Ack_TimeOut_Check.
-                    if (this.Ack_TimeOut_Check(8000))
+                    if (Device8100.Ack_TimeOut_Check(8000))
                     {
                         Device8100.Programmer_Reset();
                         this.DeviceStatus(false, "擦除失败.");
@@ -537,7 +533,7 @@ namespace LanrotixProgrammer
         {
             GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = ProgramEvent.CHECK_MESSAGE;
-            e.resultString = message;
+            e.catchMessage = message;
             this.OnDeviceProgram(this, e);
 
         }
@@ -548,7 +544,7 @@ namespace LanrotixProgrammer
             GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = success == true ? ProgramEvent.FLASH_SUCCESS : ProgramEvent.FLASH_FAIL;
 
-            e.resultString = message;
+            e.catchMessage = message;
             this.OnDeviceProgram(this, e);
         }
 
@@ -558,7 +554,7 @@ namespace LanrotixProgrammer
         {
             GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
             e.eventType = ProgramEvent.CHECK_ERROR;
-            e.resultString = message;
+            e.catchMessage = message;
             this.OnDeviceProgram(this, e);
 
         }

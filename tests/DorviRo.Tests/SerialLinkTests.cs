@@ -28,6 +28,7 @@ namespace DorviRo.Tests
         }
     }
 
+    [Collection("Stand8100")]
     public class SerialLinkTests : IClassFixture<SerialLinkFixture>
     {
         readonly Stand8100 stand;
