@@ -39,6 +39,10 @@ namespace DorviRo.Stubs
         /// while CVs still read and write.</summary>
         public bool RefuseUpdates;
 
+        /// <summary>A decoder that stops acking: once this many groups are acked, later groups are
+        /// neither kept nor acked.</summary>
+        public int GroupsToAck = int.MaxValue;
+
         public byte HardwareVersion = 1;
         public byte SoftwareVersion = 12;
         /// <summary>Twelve bytes: 0-5 go out in the LOW MAC packet, 6-11 in the HIGH one.</summary>
@@ -387,6 +391,11 @@ namespace DorviRo.Stubs
             {
                 groupData = null;
                 Ack(Track);
+                return;
+            }
+            if (GroupsAcked >= GroupsToAck)
+            {
+                groupData = null;
                 return;
             }
             lock (kept)

@@ -83,6 +83,12 @@ namespace IxdaFen
             }
             isConnected = false;
             serialPort.Close();
+            // The read thread may still be inside Read on the closed descriptor; a port opened next
+            // can get the same descriptor, so wait until that thread has ended.
+            if (threadRead != null && threadRead != Thread.CurrentThread)
+            {
+                threadRead.Join();
+            }
             OnStatusChanged(this);
         }
 

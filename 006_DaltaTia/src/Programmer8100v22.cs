@@ -7,6 +7,7 @@ using System.Collections;
 using NorveTix;
 using System.Timers;
 using System.IO.Ports;
+using ObvoTia;
 
 namespace LanrotixProgrammer
 {
@@ -297,7 +298,7 @@ namespace LanrotixProgrammer
 
                 if (ChipModule == "5303")
                 {
-                    DeviceMessage("擦除Flash中......");
+                    ProgramStep(ProgramEvent.ERASE_CHIP, ProgramMessage.ERASE, "擦除Flash中......");
 
                     // Updatequest is still the configuration request here, reassigned for the
                     // erase.
@@ -594,6 +595,306 @@ namespace LanrotixProgrammer
                 return;
             }
             OnStatusChanged(this);
+        }
+
+        #endregion
+
+        #region 音效数据集与固件更新
+
+        private DxmData dxmFile = null;
+        private bool dxmSelf = false;
+        private ArrayList DXMBootGroup = new ArrayList();
+        private ArrayList DXMGroup = new ArrayList();
+
+        /// <summary>
+        /// 加载80XX音效数据集并写入解码器：解码器映像按 .dxsp 音效数据的方式分组写入
+        /// </summary>
+        public void LoadSoundDataSet(DorteLor.SoundProjectDataSet dataSet, bool flash)
+        {
+            startCounter = DateTime.Now;
+            SetBusy(true);
+            try
+            {
+                ProgramStep(ProgramEvent.TRANSFORAMT_HEADER_DATA, ProgramMessage.LOAD_SOUND_FILE, dataSet.Sound_Name);
+                SoundData = dataSet.Decoder_80XX_SoundConfig(flash);
+                OnSoundProject(((double)SoundData.Length) * 100 / dataSet.Total_Size);
+                LoadPackageGroup();
+
+                if (Check && !CheckDecoder(((ushort)dataSet.Decoder_Module).ToString()))
+                {
+                    return;
+                }
+                if (!ProgrammerReady())
+                {
+                    return;
+                }
+                ProgramStep(ProgramEvent.TRANSFORAMT_HEADER_DATA, ProgramMessage.WRITE_FLASH, null);
+                if (WriteGroups(_DXDCNET_UPDATE_MODE.M_V2_SOUND_WRITE, PackageGroup, 1280, 200, ProgramMessage.MESSAGE_ERROR_WRITE_SOUND_FILE_FAILED))
+                {
+                    ProgramResult(true, null, null);
+                }
+            }
+            catch (Exception ex)
+            {
+                ProgramResult(false, ProgramMessage.MESSAGE_ERROR_WRITE_EXCEPTION_PROGRAM_FAILED, ex.Message);
+            }
+            finally
+            {
+                SetBusy(false);
+            }
+        }
+
+        /// <summary>
+        /// 解析解码器固件文件，生成引导块与程序块的写入组；校验失败的文件不被加载
+        /// </summary>
+        public void LoadDecoderDXMFile(DxmData dxm)
+        {
+            LoadDXMFile(dxm, false);
+        }
+
+        /// <summary>
+        /// 更新解码器固件：引导块与程序块分别以解码器更新模式写入
+        /// </summary>
+        public void WriteDecoderDXM()
+        {
+            WriteDXM(false);
+        }
+
+        /// <summary>
+        /// 解析8100自身的固件文件
+        /// </summary>
+        public void LoadSelfDXMFile(DxmData dxm)
+        {
+            LoadDXMFile(dxm, true);
+        }
+
+        /// <summary>
+        /// 更新8100自身固件：引导块与程序块分别以 T_UPDATE_SELF_BOOT、T_UPDATE_SELF 写入
+        /// </summary>
+        public void WriteSelfDXM()
+        {
+            WriteDXM(true);
+        }
+
+        private void LoadDXMFile(DxmData dxm, bool self)
+        {
+            startCounter = DateTime.Now;
+            dxmFile = null;
+            DXMBootGroup.Clear();
+            DXMGroup.Clear();
+            ProgramStep(ProgramEvent.TRANSFORAMT_HEADER_DATA, ProgramMessage.LOAD_FIRMWARE_FILE, null);
+            try
+            {
+                if (dxm.Block_Count == 0 || !dxm.checkData())
+                {
+                    ProgramStep(ProgramEvent.TRANSFORAMT_HEADER_DATA, ProgramMessage.MESSAGE_ERROR_FILE_NO_DATA, "校验失败");
+                    return;
+                }
+                for (int i = 0; i < dxm.Boot_Block_Count; i++)
+                {
+                    DXMBootGroup.Add(BlockGroup(Convert.ToUInt32(dxm.Tables["Boot_Block_Table"].Rows[i]["Boot_Block_Address"]), dxm.getBootBlock64(i)));
+                }
+                for (int i = 0; i < dxm.Block_Count; i++)
+                {
+                    DXMGroup.Add(BlockGroup(Convert.ToUInt32(dxm.Tables["Block_Table"].Rows[i]["Block_Address"]), dxm.getBlock64(i)));
+                }
+                dxmFile = dxm;
+                dxmSelf = self;
+            }
+            catch (Exception ex)
+            {
+                DXMBootGroup.Clear();
+                DXMGroup.Clear();
+                ProgramStep(ProgramEvent.TRANSFORAMT_HEADER_DATA, ProgramMessage.MESSAGE_ERROR_FILE_NO_DATA, ex.Message);
+            }
+        }
+
+        private void WriteDXM(bool self)
+        {
+            startCounter = DateTime.Now;
+            SetBusy(true);
+            try
+            {
+                if (dxmFile == null || dxmSelf != self)
+                {
+                    ProgramResult(false, ProgramMessage.MESSAGE_ERROR_FILE_NO_DATA, null);
+                    return;
+                }
+                if (Check)
+                {
+                    if (self)
+                    {
+                        ProgramStep(ProgramEvent.WRITE_PRODUCT_CONFIRM, ProgramMessage.CHECK_HARDWARE, null);
+                        if (dxmFile.HardWare_Version != HardwareVersion)
+                        {
+                            ProgramResult(false, ProgramMessage.MESSAGE_WARNING_UPGREED_HARDWARE_VERSION_ERROR, dxmFile.HardWare_Version + " / " + HardwareVersion);
+                            return;
+                        }
+                    }
+                    else if (!CheckDecoder(JhEncrypt.Decrypt(dxmFile.Target_Hardware)))
+                    {
+                        return;
+                    }
+                }
+                if (!ProgrammerReady())
+                {
+                    return;
+                }
+                if (DXMBootGroup.Count > 0)
+                {
+                    ProgramStep(ProgramEvent.WRITE_BOOT, ProgramMessage.WRITE_DECODER_BOOT, null);
+                    if (!WriteGroups(self ? _DXDCNET_UPDATE_MODE.T_UPDATE_SELF_BOOT : _DXDCNET_UPDATE_MODE.T_UPDATE_DECODER_MCU_PART,
+                        DXMBootGroup, 280, 100, ProgramMessage.MESSAGE_ERROR_DECODER_IS_NO_RESPONSE))
+                    {
+                        return;
+                    }
+                }
+                ProgramStep(ProgramEvent.TRANSFORAMT_HEADER_DATA, ProgramMessage.WRITE_DECODER_FIRMWARE, null);
+                if (WriteGroups(self ? _DXDCNET_UPDATE_MODE.T_UPDATE_SELF : _DXDCNET_UPDATE_MODE.T_UPDATE_DECODER_MCU_MAIN,
+                    DXMGroup, 280, 100, ProgramMessage.MESSAGE_ERROR_DECODER_IS_NO_RESPONSE))
+                {
+                    ProgramResult(true, null, null);
+                }
+            }
+            catch (Exception ex)
+            {
+                ProgramResult(false, ProgramMessage.MESSAGE_ERROR_WRITE_EXCEPTION_PROGRAM_FAILED, ex.Message);
+            }
+            finally
+            {
+                SetBusy(false);
+            }
+        }
+
+        /// <summary>
+        /// 一个数据块的写入组：地址帧后每4字节一个数据帧，不足4字节以0xFF补齐
+        /// </summary>
+        private ArrayList BlockGroup(uint address, byte[] data)
+        {
+            ArrayList group = new ArrayList();
+            byte count = (byte)((data.Length + 3) / 4);
+            group.Add(new enpkgDecoderUpdateData(0, true, count, Utility.Integer_To_Byte(address)));
+            for (byte k = 0; k < count; k++)
+            {
+                byte[] snip = new byte[4];
+                for (int j = 0; j < 4; j++)
+                {
+                    snip[j] = k * 4 + j < data.Length ? data[k * 4 + j] : (byte)0xFF;
+                }
+                group.Add(new enpkgDecoderUpdateData(0, false, k, snip));
+            }
+            return group;
+        }
+
+        /// <summary>
+        /// 检测编程轨上的解码器：厂商（CV8=30）与型号（CV127、CV128）
+        /// </summary>
+        private bool CheckDecoder(string module)
+        {
+            ProgramStep(ProgramEvent.WRITE_PRODUCT_CONFIRM, ProgramMessage.CHECK_PRODUCT, null);
+            byte maker = Device8100.CVRead(8);
+            if (maker != 30)
+            {
+                ProgramResult(false, ProgramMessage.MESSAGE_WARNING_IS_NOT_DX_PRODUCT, maker.ToString());
+                return false;
+            }
+            ProgramStep(ProgramEvent.WRITE_PRODUCT_CONFIRM, ProgramMessage.MESSAGE_CONNECTED, null);
+            string chip = ((Device8100.CVRead(127) & 31) * 256 + Device8100.CVRead(128)).ToString();
+            if (chip != module)
+            {
+                ProgramResult(false, ProgramMessage.MESSAGE_WARNING_UPGREED_FIRMWARE_TYPE_ERROR, chip);
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// 编程器是否应答状态请求
+        /// </summary>
+        private bool ProgrammerReady()
+        {
+            Device8100.Send(new enpkgStatusRequest(0, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0));
+            if (Device8100.Ack_TimeOut_Check(70))
+            {
+                ProgramResult(false, ProgramMessage.MESSAGE_ERROR_DECODER_IS_NO_RESPONSE, "编程器无应答");
+                return false;
+            }
+            Thread.Sleep(300);
+            return true;
+        }
+
+        /// <summary>
+        /// 以更新模式发出更新请求，等待 wait 毫秒后逐组写入（每组一次应答，最多重发10次），最后复位编程器
+        /// </summary>
+        private bool WriteGroups(_DXDCNET_UPDATE_MODE mode, ArrayList groups, int wait, int TimeOut, ProgramMessage failed)
+        {
+            Device8100.Send(new enpkgUpdateRequest(0, mode, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0));
+            if (Device8100.Ack_TimeOut_Check(70))
+            {
+                Device8100.Programmer_Reset();
+                ProgramResult(false, failed, "禁止写入");
+                return false;
+            }
+            Thread.Sleep(wait);
+            for (int i = 0; i < groups.Count; i++)
+            {
+                ArrayList group = (ArrayList)groups[i];
+                byte[] address = ((enpkgDecoderUpdateData)group[0]).Update_Data;
+                uint program_address = (uint)(address[0] << 24 | address[1] << 16 | address[2] << 8 | address[3]);
+                ProgramProcess(program_address, i + 1, groups.Count);
+                int writeCounter;
+                for (writeCounter = 0; writeCounter < 10; writeCounter++)
+                {
+                    Device8100.Send(group);
+                    if (!Device8100.Ack_TimeOut_Check(TimeOut))
+                        break;
+                }
+                if (writeCounter >= 10)
+                {
+                    Device8100.Programmer_Reset();
+                    ProgramResult(false, failed, "0x" + program_address.ToString("X8"));
+                    return false;
+                }
+                Thread.Sleep(10);
+            }
+            Device8100.Programmer_Reset();
+            return true;
+        }
+
+        private void ProgramStep(ProgramEvent stage, ProgramMessage message, string detail)
+        {
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
+            e.eventType = stage;
+            e.message = message;
+            e.detailMessage = detail;
+            OnDeviceProgram(this, e);
+        }
+
+        private void ProgramProcess(uint address, int current, int max)
+        {
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
+            e.eventType = ProgramEvent.WRITE_FLASH;
+            e.program_address = address;
+            e.processCurrent = current;
+            e.processSize = max;
+            OnDeviceProgram(this, e);
+        }
+
+        /// <summary>
+        /// 报告结果：失败时先报告原因，再报告 DECODER_PROGRAM_ERROR
+        /// </summary>
+        private void ProgramResult(bool success, ProgramMessage? reason, string detail)
+        {
+            if (reason != null)
+            {
+                ProgramStep(ProgramEvent.WRITE_PRODUCT_CONFIRM, reason.Value, detail);
+            }
+            GaltalixNetProgramEventArgs e = new GaltalixNetProgramEventArgs();
+            e.eventType = ProgramEvent.WRITE_PRODUCT_CONFIRM;
+            e.result = success;
+            e.message = success ? ProgramMessage.DECODER_PROGRAM_SUCCESS : ProgramMessage.DECODER_PROGRAM_ERROR;
+            e.detailMessage = detail;
+            OnDeviceProgram(this, e);
         }
 
         #endregion

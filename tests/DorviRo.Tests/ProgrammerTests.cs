@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -7,6 +8,8 @@ using DorteLor;
 using DorviRo.Stubs;
 using EvneVia;
 using LanrotixProgrammer;
+using NorveTix;
+using ObvoTia;
 using Xunit;
 
 namespace DorviRo.Tests
@@ -33,10 +36,16 @@ namespace DorviRo.Tests
 
         public void Dispose()
         {
-            programmer.StopAutoConnect();
-            programmer.CloseCom();
-            stand.Dispose();
-            Directory.Delete(dir, true);
+            try
+            {
+                programmer.StopAutoConnect();
+                programmer.CloseCom();
+            }
+            finally
+            {
+                stand.Dispose();
+                Directory.Delete(dir, true);
+            }
         }
 
         /// <summary>The last event the windows log (Check/Confirm stages) and its message.</summary>
@@ -143,6 +152,129 @@ namespace DorviRo.Tests
             Assert.Equal(ProgramMessage.DECODER_PROGRAM_ERROR, outcome.message);
             Assert.Equal("禁止写入", outcome.catchMessage);
             Assert.Equal(0, stand.GroupsAcked);
+            Assert.False(programmer.IsBusy);
+        }
+
+        [Fact]
+        public void BurnedDataSetImageIsInTheDecoder()
+        {
+            // A new 8004 project (Window2.SelectWindow_saveClick1); the decoder on the track is an 8004.
+            var dataSet = new SoundProjectDataSet();
+            stand.CV[127] = 8004 >> 8;
+            stand.CV[128] = 8004 & 0xFF;
+            programmer.OpenCom(stand.PortName);
+
+            programmer.Check = true;
+            programmer.LoadSoundDataSet(dataSet, true);
+
+            Assert.Equal(ProgramMessage.DECODER_PROGRAM_SUCCESS, Outcome().message);
+            byte[] image = dataSet.Decoder_80XX_SoundConfig(true);
+            Assert.Equal(image, stand.Kept(_DXDCNET_UPDATE_MODE.M_V2_SOUND_WRITE, 0, image.Length));
+        }
+
+        static byte Xor(byte[] data)
+        {
+            byte ck = 0;
+            foreach (byte b in data) ck ^= b;
+            return ck;
+        }
+
+        static readonly byte[] Boot = { 1, 2, 3, 4, 5, 6, 7, 8 };
+        static readonly byte[] Main1 = Enumerable.Range(0, 64).Select(i => (byte)(i * 3 + 1)).ToArray();
+        static readonly byte[] Main2 = { 0x12, 0x34, 0x56, 0x78, 0x9A, 0xBC, 0xDE, 0xF0, 0x01 };
+
+        /// <summary>A .dxm as its maker writes it (encrypted blocks, XOR of the plain bytes), opened as
+        /// DXDecoderUpdateWindow opens it; tamper spoils the last block's check byte.</summary>
+        DxmData Dxm(string target, int hardware, bool tamper = false)
+        {
+            var dxm = new DxmData();
+            DataRow info = dxm.Tables["Project_Base_Info"].NewRow();
+            info["Target_Hardware"] = JhEncrypt.Encrypt(target);
+            info["SoftWare_Version"] = 23;
+            info["HardWare_Version"] = hardware;
+            dxm.Tables["Project_Base_Info"].Rows.Add(info);
+            dxm.Boot_Block_Insert(0x0000, Boot.Length, JhEncrypt.Encrypt(Boot), Xor(Boot));
+            dxm.Block_Insert(0x8000, Main1.Length, JhEncrypt.Encrypt(Main1), Xor(Main1));
+            dxm.Block_Insert(0x8040, Main2.Length, JhEncrypt.Encrypt(Main2), (byte)(Xor(Main2) ^ (tamper ? 1 : 0)));
+            string file = Path.Combine(dir, "fw.dxm");
+            dxm.WriteXml(file);
+            var opened = new DxmData();
+            opened.OpenProject(file);
+            return opened;
+        }
+
+        [Fact]
+        public void UpdatedDecoderFirmwareIsInTheDecoder()
+        {
+            stand.CV[127] = 8005 >> 8;
+            stand.CV[128] = 8005 & 0xFF;
+            programmer.OpenCom(stand.PortName);
+
+            // DXDecoderUpdateWindow.Button_Click, then ProgramDecoder
+            programmer.Check = true;
+            programmer.LoadDecoderDXMFile(Dxm("8005", 2));
+            programmer.WriteDecoderDXM();
+
+            Assert.Equal(ProgramMessage.DECODER_PROGRAM_SUCCESS, Outcome().message);
+            Assert.Contains(events, e => e.eventType == ProgramEvent.WRITE_BOOT && e.message == ProgramMessage.WRITE_DECODER_BOOT);
+            Assert.Equal(Boot, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_DECODER_MCU_PART, 0, Boot.Length));
+            Assert.Equal(Main1, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_DECODER_MCU_MAIN, 0x8000, Main1.Length));
+            Assert.Equal(Main2, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_DECODER_MCU_MAIN, 0x8040, Main2.Length));
+        }
+
+        [Fact]
+        public void UpdatedProgrammerFirmwareIsInTheProgrammer()
+        {
+            // The programmer as Window2 reaches it: by its own scan, with its version read.
+            var connected = new ManualResetEventSlim();
+            programmer.EventStatusChange += s => { if (programmer.IsConnected && programmer.SoftwareVersion > 0) connected.Set(); };
+            programmer.StartAutoConnect();
+            Assert.True(connected.Wait(20000));
+            Assert.Equal(stand.PortName, programmer.PortName);
+
+            programmer.Check = true;
+            programmer.LoadSelfDXMFile(Dxm("8100", stand.HardwareVersion));
+            programmer.WriteSelfDXM();
+
+            Assert.Equal(ProgramMessage.DECODER_PROGRAM_SUCCESS, Outcome().message);
+            Assert.Equal(Boot, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_SELF_BOOT, 0, Boot.Length));
+            Assert.Equal(Main1, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_SELF, 0x8000, Main1.Length));
+            Assert.Equal(Main2, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_SELF, 0x8040, Main2.Length));
+        }
+
+        [Fact]
+        public void TamperedFirmwareIsRefusedBeforeAnythingIsSent()
+        {
+            programmer.OpenCom(stand.PortName);
+            int sent = 0;
+            programmer.EventSendedPacket += (s, e) => sent++;
+
+            programmer.Check = true;
+            programmer.LoadDecoderDXMFile(Dxm("8005", 2, tamper: true));
+            programmer.WriteDecoderDXM();
+
+            Assert.Contains(events, e => e.message == ProgramMessage.MESSAGE_ERROR_FILE_NO_DATA);
+            Assert.Equal(ProgramMessage.DECODER_PROGRAM_ERROR, Outcome().message);
+            Assert.Equal(0, sent);
+            Assert.Empty(stand.UpdateRequests);
+        }
+
+        [Fact]
+        public void DecoderThatStopsAckingEndsWithTheFailure()
+        {
+            stand.CV[127] = 8005 >> 8;
+            stand.CV[128] = 8005 & 0xFF;
+            // The boot block is acked, the first program block never is.
+            stand.GroupsToAck = 1;
+            programmer.OpenCom(stand.PortName);
+
+            programmer.Check = true;
+            programmer.LoadDecoderDXMFile(Dxm("8005", 2));
+            programmer.WriteDecoderDXM();
+
+            Assert.Contains(events, e => e.message == ProgramMessage.MESSAGE_ERROR_DECODER_IS_NO_RESPONSE && e.detailMessage == "0x00008000");
+            Assert.Equal(ProgramMessage.DECODER_PROGRAM_ERROR, Outcome().message);
+            Assert.Equal(new byte[] { 0xFF, 0xFF }, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_DECODER_MCU_MAIN, 0x8000, 2));
             Assert.False(programmer.IsBusy);
         }
     }
