@@ -255,7 +255,7 @@ namespace DorteLor
                         Convert.ToByte(row[0])
                         , Convert.ToUInt32(row[1])
                         , Convert.ToUInt16(row[2])
-                        , row[3].ToString() == "1" ? "true" : "false"
+                        , (Convert.ToByte(row[1]) & 1) > 0 ? "true" : "false"
                         );
                 }
                 return strPrint;
@@ -271,7 +271,7 @@ namespace DorteLor
                 for (int i = 0; i < Tables[TABLE_LIST.TABLE_NODE].Rows.Count; ++i)
                 {
                     DataRow row = Tables[TABLE_LIST.TABLE_NODE].Rows[i];
-                    strPrint += string.Format("{0,15:d}{1,15:d}{2,15:d}{3,15}{4,15:d}{5,15:d}{6,15:d}{7,15:f}{8,15:f}{9,15:f}{10,15:f}{10,15} \n",
+                    strPrint += string.Format("{0,15:d}{1,15:d}{2,15:d}{3,15}{4,15:d}{5,15:d}{6,15:d}{7,15:f}{8,15:f}{9,15:f}{10,15:f}{11,15} \n",
                         Convert.ToUInt16(row[0])
                         , Convert.ToByte(row[1])
                         , Convert.ToByte(row[2])
@@ -299,13 +299,13 @@ namespace DorteLor
                 for (int i = 0; i < Tables[TABLE_LIST.TABLE_CONNECTOR].Rows.Count; ++i)
                 {
                     DataRow row = Tables[TABLE_LIST.TABLE_CONNECTOR].Rows[i];
-                    strPrint += string.Format("{0,15:d}{1,15:d}{2,15}{3,15:d}{4,15:d}{4,15:d} \n",
+                    strPrint += string.Format("{0,15:d}{1,15:d}{2,15}{3,15:d}{4,15:d}{5,15:d} \n",
                         Convert.ToUInt16(row[0])
                         , Convert.ToByte(row[1])
-                        , Convert.ToUInt16(row[2])
+                        , Convert.ToInt16(row[2])
                         , Convert.ToByte(row[3])
                         , Convert.ToByte(row[4])
-                        , Convert.ToUInt16(row[5])
+                        , Convert.ToInt16(row[5])
                         );
                 }
                 return strPrint;
@@ -369,7 +369,6 @@ namespace DorteLor
                         , Convert.ToUInt32(row[2])
                         , Convert.ToDouble(row[3])
                         , Convert.ToDouble(row[4])
-                        , Convert.ToDouble(row[5])
                         );
                 }
                 return strPrint;
