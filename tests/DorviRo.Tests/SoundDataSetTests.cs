@@ -292,5 +292,71 @@ namespace DorviRo.Tests
             Assert.Equal(dataSet.RandomCV.Select(cv => cv.CV_Value), image.Skip(0x10000).Take(380));
             Assert.Equal(dataSet.SoundFiles[0].Sound_Data.Concat(dataSet.SoundFiles[1].Sound_Data), image.Skip(0x20000));
         }
+
+        [Fact]
+        public void SoundTestMovesFromNodeToNodeAsTheJudgmentsDecideAndAppliesTheActions()
+        {
+            var dataSet = New();
+            var (slot, n1, n2, c1, c2) = Graph(dataSet);
+            // start → n1 once the target speed is above 10, adding 5 to parameter 1;
+            // n1 → n2 once parameter 1 is 5 and the speed has reached the target
+            c1.Replace_Judgment(c1.Judgments[0], (byte)RegistType.ControllerCommandSpeed_R, (byte)JudgmentOperationType.More, false, 10);
+            c1.Add_Action((byte)RegistType.ExchangeParameter1_RW, (byte)ActionOperationType.Add, false, 5);
+            c2.Replace_Judgment(c2.Judgments[0], (byte)RegistType.ExchangeParameter1_RW, (byte)JudgmentOperationType.Equal, false, 5);
+            c2.Add_Judgment((byte)RegistType.CurrentSpeed_R, (byte)JudgmentOperationType.Equal, true, (byte)RegistType.ControllerCommandSpeed_R);
+            // n1 → start in reverse only
+            var back = Connect(slot, n1, slot.Nodes[0]);
+            back.Replace_Judgment(back.Judgments[0], (byte)RegistType.CommandDirection_R, (byte)JudgmentOperationType.Equal, false, (int)ParameterDirection.Reverse);
+            dataSet.RandomCV[4].CV_Value = 200;
+
+            // DXSoundTestControl seeds the register from the CVs; DXSoundTestTask ticks it and
+            // DXNode.Node_Sound_Test lets the running node follow its connectors
+            var register = new DXDecoder_Register
+            {
+                _decoder_cv_2 = dataSet.RandomCV[1].CV_Value,
+                _decoder_cv_3 = dataSet.RandomCV[2].CV_Value,
+                _decoder_cv_4 = dataSet.RandomCV[3].CV_Value,
+                _decoder_cv_5 = dataSet.RandomCV[4].CV_Value,
+                _decoder_cv_6 = dataSet.RandomCV[5].CV_Value,
+            };
+            int running = 0;
+            void Tick()
+            {
+                register.task();
+                foreach (var node in slot.Nodes)
+                {
+                    int next = 0;
+                    if (running == node.Node_ID && !node.PlayNodeSound() && node.get_node_connector(ref register, ref next))
+                        running = next;
+                }
+            }
+
+            Tick(); Tick();
+            Assert.Equal(0, running);
+            register.set_decoder_speed = 66;
+            Tick();
+            Assert.Equal(100, register._decoder_moto_target_speed / 256);
+            Assert.Equal(n2.Node_ID, running);
+            Assert.Equal(5, register._decoder_user_register[0]);
+            Tick();
+            Assert.Equal(n2.Node_ID, running);
+            Assert.Equal(5, register._decoder_user_register[0]);
+        }
+
+        [Theory]
+        [InlineData(ActionOperationType.Bit, 8)]
+        [InlineData(ActionOperationType.Or, 14)]
+        [InlineData(ActionOperationType.Xor, 6)]
+        [InlineData(ActionOperationType.Nor, ~14)]
+        public void BitActionsWorkOutTheirOperation(ActionOperationType operation, int result)
+        {
+            var connector = Graph(New()).c1;
+            var action = connector.Add_Action((byte)RegistType.ExchangeParameter2_RW, (byte)operation, true, (byte)RegistType.ExchangeParameter1_RW);
+            var register = new DXDecoder_Register();
+            register._decoder_user_register[0] = 10;
+            register._decoder_user_register[1] = 12;
+            action.do_action(ref register);
+            Assert.Equal(result, register._decoder_user_register[1]);
+        }
     }
 }

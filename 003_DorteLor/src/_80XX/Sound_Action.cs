@@ -580,8 +580,9 @@ namespace DorteLor._80XX
         private void do_operator_int(ref int result, int value)
         {
             // Operation_Type is already limited to 7 bits, so this mask leaves the value
-            // unchanged. The integer path handles assign, add, subtract, multiply, divide and
-            // modulo. Codes not listed here leave result as it was.
+            // unchanged. The integer path handles assign, add, subtract, multiply, divide, modulo
+            // and the bit operations AND, OR, XOR and NOR. Codes not listed here leave result as
+            // it was.
             switch ((DECODER_OPERATOR_TYPE)(Operation_Type & 0xff))
             {
                 case DECODER_OPERATOR_TYPE.OPERATOR_TYPE_EQUAL:
@@ -605,12 +606,16 @@ namespace DorteLor._80XX
                     result = result % value;
                     break;
                 case DECODER_OPERATOR_TYPE.OPERATOR_TYPE_AND:
+                    result = result & value;
                     break;
                 case DECODER_OPERATOR_TYPE.OPERATOR_TYPE_OR:
+                    result = result | value;
                     break;
                 case DECODER_OPERATOR_TYPE.OPERATOR_TYPE_XOR:
+                    result = result ^ value;
                     break;
                 case DECODER_OPERATOR_TYPE.OPERATOR_TYPE_NOR:
+                    result = ~(result | value);
                     break;
             }
         }

@@ -654,10 +654,10 @@ namespace DorteLor._80XX
                     // as events, inputs and direction are not listed, so they fall to default and
                     // compare against Parameter_Value itself.
                     case DECODER_REGISTER_TYPE.REGISTER_TYPE_SPEED_TARGET_R:
-                        limit = decoder_register._decoder_moto_target_speed;
+                        limit = decoder_register._decoder_moto_target_speed / 0x100;
                         break;
                     case DECODER_REGISTER_TYPE.REGISTER_TYPE_SPEED_VALUE_R:
-                        limit = decoder_register._decoder_moto_current_speed;
+                        limit = decoder_register._decoder_moto_current_speed / 0x100;
                         break;
                     case DECODER_REGISTER_TYPE.REGISTER_TYPE_DRIVE_ACCELERATION_VALUE_R:
                         // This is the same signed, truncated difference as the data side, so the
