@@ -343,6 +343,186 @@ namespace DorviRo.Tests
             Assert.Equal(5, register._decoder_user_register[0]);
         }
 
+        /// <summary>DXSlotSettingControl.ExportButton_Click: the slot without its start node, the sounds its nodes use.</summary>
+        static DXSoundXml ExportSlot(SoundProjectDataSet dataSet, Sound_Slot slot)
+        {
+            var files = slot.Nodes.Where(n => n.File_ID > 0).Select(n => n.File_ID).Distinct()
+                .Select(id => dataSet.SoundFiles.First(s => s.File_ID == id));
+            return new DXSoundXml
+            {
+                Slots = new List<SlotDto> { new SlotDto { SlotPriority = slot.Slot_Priority, SlotStartNode = slot.Slot_StartNode, StartAddress = slot.Start_Address, SlotName = slot.Slot_Name } },
+                Nodes = slot.Nodes.Where(n => n.Node_ID != slot.Slot_StartNode).Select(n => new NodeDto
+                {
+                    NodeId = n.Node_ID, NodeName = n.Node_Name, StartAddress = n.Start_Address, FileId = n.File_ID, NodeConfig = n.Node_Config, RepeatAmount = n.Repeat_Amount,
+                    SoundVolume = n.Sound_Volume, NodeX = n.Node_X, NodeY = n.Node_Y, NodeW = n.Node_W, NodeH = n.Node_H, NodeType = n.Node_Type
+                }).ToList(),
+                SoundFiles = files.Select(s => new SoundFileDto { FileId = s.File_ID, StartAddress = s.Start_Address, FileName = s.File_Name, FileFlag = s.File_Flag, FileLength = s.File_Length, FileData = s.Sound_Data }).ToList(),
+                Connectors = slot.Connectors.Select(c => new ConnectorDto { ConnectorType = c.Connector_Type, ConnectorId = c.Connector_ID, StartAddress = c.Start_Address, NodeId = c.Node_ID, NodeIndexId = c.Node_Index_ID, OutNodeId = c.OUT_Node_ID }).ToList(),
+                ConnectorPaths = slot.Connectors.SelectMany(c => c.Path).Select(p => new ConnectorPathDto { ConnectorId = p.Connector_ID, PathIndexId = p.Slot_ID, PathX = p.Path_X, PathY = p.Path_Y }).ToList(),
+                Judgments = slot.Connectors.SelectMany(c => c.Judgments).Select(j => new JudgmentDto { ConnectorId = j.Connector_ID, RegisterType = j.Register_Type, OperationType = j.OperationType, ParameterValue = j.Parameter_Value }).ToList(),
+                Actions = slot.Connectors.SelectMany(c => c.Actions).Select(a => new ActionDto { ConnectorId = a.Connector_ID, RegisterType = a.Register_Type, OperationConfig = a.Operation_Config, ParameterValue = a.Parameter_Value }).ToList(),
+            };
+        }
+
+        /// <summary>DXSlotSettingControl.ImportButton_Click: the slot's graph replaced by the file's.</summary>
+        static void ImportSlot(SoundProjectDataSet dataSet, Sound_Slot slot, DXSoundXml xml)
+        {
+            Assert.False(dataSet.isSoundFull((uint)xml.SoundFiles.Sum(f => f.FileLength)));
+            SlotDto slotDto = xml.Slots.First();
+            slot.Slot_Priority = slotDto.SlotPriority;
+            slot.Slot_StartNode = slotDto.SlotStartNode;
+            slot.Start_Address = slotDto.StartAddress;
+            slot.Slot_Name = slotDto.SlotName;
+            foreach (var item in slot.Connectors) slot.DeleteConnector(item);
+            foreach (var item in slot.Nodes.Where(n => n.Node_ID != 0)) slot.DeleteNode(item);
+            var files = xml.SoundFiles.ToDictionary(f => f.FileId, f => Convert.ToUInt16(dataSet.AddSoundFile(f.FileName, f.FileLength, f.FileData, f.StartAddress, f.FileFlag)));
+            var nodes = xml.Nodes.Select(node =>
+            {
+                Sound_Node added = slot.AddNode();
+                added.Node_Name = node.NodeName;
+                added.Start_Address = node.StartAddress;
+                if (files.TryGetValue(node.FileId, out ushort fileID)) added.File_ID = fileID;
+                added.Node_Config = node.NodeConfig;
+                added.Repeat_Amount = node.RepeatAmount;
+                added.Sound_Volume = node.SoundVolume;
+                added.Node_X = node.NodeX; added.Node_Y = node.NodeY; added.Node_W = node.NodeW; added.Node_H = node.NodeH;
+                added.Node_Type = node.NodeType;
+                return added;
+            }).ToList();
+            var connectors = new Dictionary<string, Sound_Connector>();
+            foreach (var connector in xml.Connectors)
+            {
+                Sound_Connector added = slot.AddConnector();
+                added.Start_Address = connector.StartAddress;
+                int from = xml.Nodes.FindIndex(n => n.NodeId == connector.NodeId), to = xml.Nodes.FindIndex(n => n.NodeId == connector.OutNodeId);
+                added.Node_ID = from < 0 ? connector.NodeId : nodes[from].Node_ID;
+                added.OUT_Node_ID = to < 0 ? connector.OutNodeId : nodes[to].Node_ID;
+                added.Node_Index_ID = connector.NodeIndexId;
+                connectors.Add(connector.ConnectorId.ToString(), added);
+            }
+            foreach (var path in xml.ConnectorPaths) connectors[path.ConnectorId.ToString()].Add_Path(Convert.ToInt32(path.PathIndexId), path.PathX, path.PathY);
+            foreach (var judgment in xml.Judgments) connectors[judgment.ConnectorId.ToString()].Add_Judgment(judgment.RegisterType, judgment.OperationType, judgment.ParameterValue);
+            foreach (var action in xml.Actions) connectors[action.ConnectorId.ToString()].Add_Action(action.RegisterType, action.OperationConfig, action.ParameterValue);
+        }
+
+        /// <summary>What a slot's graph plays and decides, independent of ids and addresses.</summary>
+        static string[] Shape(SoundProjectDataSet dataSet, Sound_Slot slot)
+        {
+            string Sound(Sound_Node node) => node == null || node.File_ID == 0 ? "" : string.Join(",", dataSet.SoundFiles.Where(s => s.File_ID == node.File_ID).Select(s => s.File_Flag + ":" + Convert.ToBase64String(s.Sound_Data)));
+            return slot.Nodes.Select(n => $"{n.Node_Name} {n.rect} {n.Node_Config} {n.Sound_Volume} {Sound(n)}")
+                .Concat(slot.Connectors.Select(c => $"{c.Node?.Node_Name}>{c.OUT_Node?.Node_Name} {string.Join(" ", c.Path.Select(p => p.Path_Point))} {BitConverter.ToString(c.Connector_data.Skip(8).ToArray())}"))
+                .ToArray();
+        }
+
+        [Fact]
+        public void SlotExportedToXmlAndImportedIntoAnotherSetKeepsItsGraphAndSounds()
+        {
+            var source = New();
+            var (slot, n1, n2, c1, c2) = Graph(source);
+            slot.Slot_Name = "Horn";
+            source.AddSoundFile(Wav("a.wav", 22050));
+            n1.File_ID = 1;
+            n1.Is_Loop = true;
+            c1.Add_Action((byte)RegistType.ExchangeParameter1_RW, (byte)ActionOperationType.Add, true, (byte)RegistType.ExchangeParameter2_RW);
+            c2.Insert_Path(new System.Windows.Point(300, 10));
+            c2.Add_Judgment((byte)RegistType.ExchangeParameter1_RW, (byte)JudgmentOperationType.Less, false, -3);
+
+            var service = new FileService();
+            string file = Path.Combine(dir, $"{slot.Slot_Name}.xml");
+            service.WriteModelToXml(file, ExportSlot(source, slot));
+
+            // another slot's node holds id 1, the target slot has a graph of its own
+            var target = New();
+            _ = target.Slots[1].Nodes;
+            target.Slots[1].AddNode();
+            var into = Graph(target).slot;
+            ImportSlot(target, into, service.ReadXmlToModel<DXSoundXml>(file));
+
+            Assert.Equal("Horn", into.Slot_Name);
+            Assert.Equal(Shape(source, slot), Shape(target, into));
+            // nodes 1 and 2 came in as 2 and 3, the connectors follow them
+            Assert.Equal(new ushort[] { 0, 2, 3 }, into.Nodes.Select(n => n.Node_ID));
+        }
+
+        [Fact]
+        public void RandomCVsExportedToXmlAndImportedComeBack()
+        {
+            var dataSet = New();
+            dataSet.RandomCV[4].CV_Value = 200;
+            dataSet.RandomCV[379].CV_Value = 7;
+            var service = new FileService();
+            string file = Path.Combine(dir, "cv.xml");
+
+            // DXReadWriteCVViewModel.ExportRandomActionAsync
+            var xml = new CvValuesXml { Items = dataSet.RandomCV.Select(cv => new CvValueItemXml { Address = cv.CV_Address, Value = cv.CV_Value }).ToList() };
+            service.WriteModelToXmlAsync(file, xml).Wait();
+
+            var other = New();
+            // ImportRandomActionAsync
+            foreach (var item in service.ReadXmlToModelAsync<CvValuesXml>(file).Result.Items)
+                other.RandomCV[item.Address - 1].CV_Value = Convert.ToByte(item.Value);
+            Assert.Equal(dataSet.RandomCV.Select(cv => cv.CV_Value), other.RandomCV.Select(cv => cv.CV_Value));
+            Assert.Equal(200, other.Decoder_80XX_SoundConfig(false)[0x10000 + 4]);
+        }
+
+        [Fact]
+        public void UnitOfWorkRepositoriesReadAndWriteTheSameDataSetFile()
+        {
+            var dataSet = New();
+            var (slot, n1, n2, c1, c2) = Graph(dataSet);
+            dataSet.AddSoundFile(Wav("a.wav", 11025));
+            n1.File_ID = 1;
+            c1.Add_Action((byte)RegistType.ExchangeParameter1_RW, (byte)ActionOperationType.Or, false, 4);
+            string file = Path.Combine(dir, "uow.dxsd");
+            Save(dataSet, file);
+
+            // DXMainViewModel.OpenFileAction loads the file into the unit of work's data set
+            var unit = new DecoderUnitOfWork();
+            var service = new FileService();
+            service.LoadXml(unit.DataSet, file);
+            var info = unit.InfoRepo.Query().Single();
+            Assert.Equal(DorteLor.Data.Enums.DecoderModule.Dcc8005, info.DecoderModule);
+            Assert.Equal("255", NorveTix.JhEncrypt.Decrypt(info.DealerId));
+            Assert.Equal(64, unit.SlotRepo.Query().Count());
+            Assert.Equal(new ushort[] { 1, 2 }, unit.NodeRepo.Query().Where(n => n.SlotId == 1 && n.NodeId > 0).Select(n => n.NodeId));
+            var connector = unit.ConnectorRepo.Query().First(c => c.ConnectorId == c1.Connector_ID);
+            Assert.Equal((0, (int)n1.Node_ID), (connector.NodeId, connector.OutNodeId));
+            Assert.Equal(4, unit.ConnectorPathRepo.Query().Count());
+            Assert.Equal(new byte[] { 0xFF, 0xFF }, unit.JudgmentRepo.Query().Select(j => j.RegisterType));
+            Assert.Equal(c1.Connector_ID, unit.ActionRepo.Query().Single().ConnectorId);
+            Assert.Equal(dataSet.SoundFiles[0].Sound_Data, unit.SoundFileRepo.Query().Single().FileData);
+            Assert.Equal(380, unit.RandomCvRepo.Query().Count());
+
+            // edits through the repositories reach the file the program opens
+            var node = unit.NodeRepo.Query().Single(n => n.NodeId == 2);
+            node.NodeName = "Brake";
+            unit.NodeRepo.Update(node, (short)2, (byte)1);
+            connector.ConnectorType = 1;
+            unit.ConnectorRepo.Update(connector, connector.ConnectorId);
+            var judgment = unit.JudgmentRepo.Query().Last();
+            judgment.RegisterType = (byte)RegistType.ExchangeParameter1_RW;
+            judgment.ParameterValue = 4;
+            unit.JudgmentRepo.Update(judgment, judgment.JudgmentId);
+            var slotDto = unit.SlotRepo.Query().First();
+            slotDto.SlotName = "Bell";
+            unit.SlotRepo.Update(slotDto, slotDto.SlotId);
+            unit.ActionRepo.Delete(unit.ActionRepo.Query().Single().ActionId);
+            unit.RandomCvRepo.Update(new RandomCvDto { CvAddress = 5, CvValue = 99, CvDescription = "MAX SPEED" }, (ushort)5);
+            string edited = Path.Combine(dir, "uow-edited.dxsd");
+            service.SaveXml(unit.DataSet, edited);
+
+            var opened = Open(edited);
+            var slot1 = opened.Slots[0];
+            Assert.Equal("Brake", slot1.Nodes[2].Node_Name);
+            Assert.Equal(1, slot1.Connectors[0].Connector_Type);
+            Assert.Empty(slot1.Connectors[0].Actions);
+            Assert.Equal("Bell", slot1.Slot_Name);
+            Assert.Equal(new byte[] { 0x20, 0, 4, 0 }, slot1.Connectors[1].Judgments.Single().Judgment_Byte);
+            Assert.Equal(99, opened.RandomCV[4].CV_Value);
+            Assert.Equal("255", opened.Dealer_ID);
+            Assert.Equal(dataSet.SoundFiles[0].Sound_Data, opened.SoundFiles[0].Sound_Data);
+        }
+
         [Theory]
         [InlineData(ActionOperationType.Bit, 8)]
         [InlineData(ActionOperationType.Or, 14)]

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using DorteLor;
-using DorteLor._80XX;
 using DorteLor.Data.Dtos;
 using DorteLor.Data.Repositories;
 using Xunit;
@@ -186,49 +185,6 @@ namespace DorviRo.Tests
             Assert.Equal(3, decoder[1280]);               // CV1 default
             Assert.Equal(200, decoder[1280 + 4]);         // CV5 as set
             Assert.Equal(0, decoder[1280 + 5]);
-        }
-
-        [Fact]
-        public void DataSetConnectorLinksNodesJudgesActsAndGoesIntoTheImage()
-        {
-            // Window2.SelectWindow_saveClick1 for the G8005A chip; the page reads the slot's
-            // nodes and connectors before editing, as DXCustomPanelConrtrol does
-            var dataSet = new SoundProjectDataSet(Decoder_Module.G8005A, Engine_Type.Diesel_Electric, 1);
-            Assert.Equal(380, dataSet.RandomCV.Length);
-            Assert.Equal(3, dataSet.RandomCV[0].CV_Value);
-            Assert.Equal("MIN SPEED", dataSet.RandomCV[1].CV_Description);
-            var slot = dataSet.Slots[0];
-            _ = slot.Nodes; _ = slot.Connectors;
-            var node = slot.AddNode();
-            var connector = slot.AddConnector();
-            connector.Node_ID = 0;
-            connector.OUT_Node_ID = node.Node_ID;
-            connector.Insert_Path(new System.Windows.Point(1, 2));
-            connector.Insert_Path(new System.Windows.Point(3, 4));
-            connector.Add_Judgment(0xFF, 0x00, 0x00);
-            connector.Add_Action((byte)RegistType.ExchangeParameter1_RW, (byte)ActionOperationType.Equal, false, 5);
-
-            Assert.Same(slot.Nodes[0], connector.Node);
-            Assert.Same(node, connector.OUT_Node);
-            Assert.Equal(new[] { 3.0 }, connector.Path.Skip(1).Select(p => p.Path_X));
-
-            var register = new DXDecoder_Register();
-            int next = -1;
-            Assert.True(connector.get_connector_node(ref register, ref next));
-            Assert.Equal(node.Node_ID, next);
-            Assert.Equal(5, register._decoder_user_register[0]);
-
-            byte[] image = dataSet.Decoder_80XX_SoundConfig(false);
-            int at = (int)(connector.Start_Address - 0x98000000);
-            Assert.Equal(connector.Connector_data, image.Skip(at).Take(connector.Data_length).ToArray());
-            Assert.Equal(16, connector.Data_length);
-            Assert.Equal(new byte[] { 0xFF, 0, 0, 0, 0x20, 0, 5, 0 }, connector.Connector_data.Skip(8).ToArray());
-            Assert.Equal(connector.Start_Address, BitConverter.ToUInt32(image, (int)(slot.Start_Address - 0x98000000) + 12));
-
-            Assert.True(slot.DeleteConnector(connector));
-            Assert.Equal(0, dataSet.Tables[TABLE_LIST.TABLE_CONNECTOR_PATH].Rows.Count);
-            Assert.Equal(0, dataSet.Tables[TABLE_LIST.TABLE_JUDGMENT].Rows.Count);
-            Assert.Equal(0, dataSet.Tables[TABLE_LIST.TABLE_ACTION].Rows.Count);
         }
 
         [Fact]

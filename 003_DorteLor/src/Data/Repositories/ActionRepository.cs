@@ -42,7 +42,7 @@ namespace DorteLor.Data.Repositories
             // Rows marked Deleted are skipped, because reading a column of a deleted row throws;
             // only the first live row with this ID is changed.
             DataRow row = _table.Rows.Cast<DataRow>()
-                .FirstOrDefault(r => r.RowState != DataRowState.Deleted && (uint)r["Action_ID"] == actionId);
+                .FirstOrDefault(r => r.RowState != DataRowState.Deleted && Convert.ToUInt32(r["Action_ID"]) == actionId);
 
             if (row == null)
                 throw new KeyNotFoundException($"未找到Action_ID={actionId}的记录");
@@ -57,7 +57,7 @@ namespace DorteLor.Data.Repositories
 
             uint actionId = (uint)primaryKeys[0];
             DataRow row = _table.Rows.Cast<DataRow>()
-                .FirstOrDefault(r => r.RowState != DataRowState.Deleted && (uint)r["Action_ID"] == actionId);
+                .FirstOrDefault(r => r.RowState != DataRowState.Deleted && Convert.ToUInt32(r["Action_ID"]) == actionId);
 
             // An unknown ID does nothing. The row stays in the table as Deleted until the changes
             // are committed, and Query skips it until then.

@@ -41,7 +41,7 @@ namespace DorteLor.Data.Repositories
             // Deleted rows are skipped because their values cannot be read. Path_ID is assumed
             // unique, so only the first match is updated.
             DataRow row = _table.Rows.Cast<DataRow>()
-                .FirstOrDefault(r => r.RowState != DataRowState.Deleted && (uint)r["Path_ID"] == pathId);
+                .FirstOrDefault(r => r.RowState != DataRowState.Deleted && Convert.ToUInt32(r["Path_ID"]) == pathId);
 
             if (row == null)
                 throw new KeyNotFoundException($"未找到Path_ID={pathId}的记录");
@@ -56,7 +56,7 @@ namespace DorteLor.Data.Repositories
 
             uint pathId = (uint)primaryKeys[0];
             DataRow row = _table.Rows.Cast<DataRow>()
-                .FirstOrDefault(r => r.RowState != DataRowState.Deleted && (uint)r["Path_ID"] == pathId);
+                .FirstOrDefault(r => r.RowState != DataRowState.Deleted && Convert.ToUInt32(r["Path_ID"]) == pathId);
 
             // A missing Path_ID is ignored rather than reported. The delete only takes effect in
             // Query and becomes final on CommitChanges.
