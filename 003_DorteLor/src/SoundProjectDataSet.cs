@@ -849,12 +849,15 @@ namespace DorteLor
         {
             try
             {
-                foreach (Sound_Connector connector in this.Connectors)
+                // 经由所属的 Slot 删除, Slot 缓存的连接器列表也随之更新
+                foreach (Sound_Slot slot in this.Slots)
                 {
-                    if (connector.Node == null || connector.OUT_Node == null|| connector.Path.Length == 0)
+                    foreach (Sound_Connector connector in slot.Connectors)
                     {
-                       
-                        connector.Delete();
+                        if (connector.Node == null || connector.OUT_Node == null|| connector.Path.Length == 0)
+                        {
+                            slot.DeleteConnector(connector);
+                        }
                     }
                 }
 

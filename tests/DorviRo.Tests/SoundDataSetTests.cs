@@ -201,6 +201,7 @@ namespace DorviRo.Tests
             Assert.Equal(new ushort[] { 0, 1, 2 }, slot.Nodes.Select(n => n.Node_ID));
             Assert.Same(slot.Nodes[0], c1.Node);
             Assert.Same(n1, c1.OUT_Node);
+            Assert.Equal(new[] { 80.0, 300 }, c2.Path.Select(p => p.Path_X));
             Assert.Equal(new[] { c1 }, slot.Nodes[0].Connectors);
             Assert.Equal(new[] { c1 }, n1.InputConnectors);
 
@@ -219,8 +220,6 @@ namespace DorviRo.Tests
             Assert.True(c2.Judgments[0].Delete());
             Assert.Single(c2.Judgments);
 
-            Assert.Equal(new[] { 80.0, 300 }, c2.Path.Select(p => p.Path_X));
-
             // deleting n2 leaves c2 without an end; a connector without path is incomplete too
             var c3 = slot.AddConnector();
             c3.Node_ID = 0;
@@ -232,6 +231,12 @@ namespace DorviRo.Tests
 
             string file = Path.Combine(dir, "edited.dxsd");
             Save(dataSet, file);
+            // editing goes on and the BIN is exported: the slot no longer lists the dropped ones
+            dataSet.AddSoundFile(Wav("a.wav", 44100));
+            n1.File_ID = 1;
+            var back = Connect(slot, n1, slot.Nodes[0]);
+            Assert.Equal(new[] { c1, back }, slot.Connectors);
+            _ = dataSet.Decoder_80XX_SoundConfig(true);
             var opened = Open(file);
             var slot1 = opened.Slots[0];
             Assert.Equal("Horn", slot1.Slot_Name);
