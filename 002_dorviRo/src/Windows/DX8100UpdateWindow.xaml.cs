@@ -148,6 +148,9 @@ namespace dorviRo.Windows
         {
             switch (e.eventType)
             {
+                case ProgramEvent.TRANSFORAMT_HEADER_DATA:
+                case ProgramEvent.WRITE_PRODUCT_CONFIRM:
+                case ProgramEvent.ERASE_CHIP:
                 case ProgramEvent.WRITE_BOOT:
                     ShowCheckMessage(e);
                     break;
@@ -176,6 +179,9 @@ namespace dorviRo.Windows
                     break;
                 case ProgramMessage.ERASE:
                     message = "正在擦除";
+                    break;
+                case ProgramMessage.WRITE_DECODER_BOOT:
+                    message = "写入引导程序";
                     break;
                 case ProgramMessage.WRITE_DECODER_FIRMWARE:
                     message = "写入主程序";
