@@ -388,7 +388,7 @@ namespace dorviRo
                     Page_Control.Content = new System.Windows.Controls.Frame() { Content = page };
                 }));
                 FlashSizeControl.MaxSize = (uint)Sound.sound_project.Flash_Size;
-                FlashSizeControl.CurrentSize =(uint) Sound.sound_project.SoundDataLength;
+                FlashSizeControl.CurrentSize =(uint) Sound.sound_project.SoundDataLength * 8;
             }
         }
 
@@ -434,6 +434,8 @@ namespace dorviRo
                 Sound.dataSet.Dealer_ID = "255";
                 Sound.dataSet.OnLoad += Sound_project_OnLoad;
                 Sound.dataSet.OnSave += Sound_project_OnSave;
+                Sound.dataSet.SoundFileAddCompleted += DataSet_SoundFileAddCompleted;
+                Sound.dataSet.SoundFileDeleteCompleted += DataSet_SoundFileAddCompleted;
                 Sound_project_OnLoad(Sound.dataSet, "", true);
             }
         }

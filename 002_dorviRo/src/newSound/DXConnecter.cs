@@ -536,6 +536,9 @@ namespace dorviRo.newSound
         /// <param name="e"></param>
         private void SoundC_connectEvent(Sound_Connector sender, EventArgs e)
         {
+            // The markers follow the connector's judgments and actions (one each, same order).
+            ConditionColors = sender.Judgments.Select(j => Brushes.Red).ToArray();
+            ActionColors = sender.Actions.Select(a => Brushes.PaleGreen).ToArray();
             // Forwards the connector's event so that listeners of this element receive it with
             // this element as sender.
             connectEvent?.Invoke(this, EventArgs.Empty);
@@ -548,7 +551,7 @@ namespace dorviRo.newSound
                 return;
             }
             // Selection takes priority over Full. A link missing one of its nodes is drawn red.
-            Brush brush = Select ? Brushes.DodgerBlue : Full ? Brushes.White : Brushes.Red;
+            Brush brush = Select ? Brushes.DodgerBlue : Full ? Brushes.Black : Brushes.Red;
 
             // Draws Count-1 segments between consecutive points.
             for (int i = 0; i < Paths.Count; i++)

@@ -52,6 +52,7 @@ namespace dorviRo.newSound
         private void DeleteJudgment_Click(object sender, RoutedEventArgs e)
         {
             (JudgmentListBox.SelectedItem as Sound_Judgment)?.Delete();
+            (this.DataContext as Sound_Connector)?.Changed();
             RefreshLists();
         }
 
@@ -69,6 +70,7 @@ namespace dorviRo.newSound
         private void DeleteAction_Click(object sender, RoutedEventArgs e)
         {
             (ActionListBox.SelectedItem as Sound_Action)?.Delete();
+            (this.DataContext as Sound_Connector)?.Changed();
             RefreshLists();
         }
     }

@@ -124,6 +124,9 @@ namespace dorviRo.newSound
             var node = new DXNode
             {
                 DataContext = soundNode,
+                // A sound dragged from the sound table or the desktop is taken by Node_Drop; the
+                // start node is switched off again when the slot is loaded.
+                AllowDrop = true,
             };
             node.Drop += Node_Drop;
             node.Selected += CanvansChild_Selected;
@@ -193,7 +196,7 @@ namespace dorviRo.newSound
             }
             else
             {
-                other_index = (soundConnector.Path.Length > 2) ? soundConnector.Path.Length - 2 : 1;
+                other_index = (soundConnector.Path.Length > 2) ? soundConnector.Path.Length - 2 : 0;
                 soundConnector.OUT_Node_ID = node.Node_ID;
                 adjacentNodePath = (soundConnector.Path.Length > 2) ? new Rect(soundConnector.Path[other_index].Path_Point, new Size()) :
                 (soundConnector.Node == null ? new Rect(soundConnector.Path.First().Path_Point, new Size()) : soundConnector.Node.rect);
@@ -238,6 +241,7 @@ namespace dorviRo.newSound
                             // The returned string must parse as a number between 0 and 65535, or
                             // Convert.ToUInt16 throws.
                             soundNode.File_ID = Convert.ToUInt16(path);
+                            soundNode.File_Flag = Sound.dataSet.SoundFiles.First(s => s.File_ID == soundNode.File_ID).File_Flag;
                         }
                     }
                 }
@@ -383,6 +387,8 @@ namespace dorviRo.newSound
         /// </summary>
         private void Connecter_Click(object sender, RoutedEventArgs e)
         {
+            // Already in connect mode: the preview lines are on the canvas once.
+            if (ConnecterInit) return;
             ConnecterInit = true;
             canvas.Children.Add(LastLine);
             canvas.Children.Add(ConnecterLine);
@@ -419,6 +425,12 @@ namespace dorviRo.newSound
                     double heightdis = pointMouse.Y - selectionStart.Y;
                     selectionBorder.Width = Math.Abs(widthdis);
                     selectionBorder.Height = Math.Abs(heightdis);
+                    // The anchors of the previous direction are dropped, or a stale Left/Top
+                    // would win over the Right/Bottom set below once the drag crosses its start.
+                    Canvas.SetLeft(selectionBorder, double.NaN);
+                    Canvas.SetRight(selectionBorder, double.NaN);
+                    Canvas.SetTop(selectionBorder, double.NaN);
+                    Canvas.SetBottom(selectionBorder, double.NaN);
                     // The rectangle is anchored at the press point on the side it grows away from.
                     // Right and Bottom are measured from the canvas's far edges, so
                     // canvas.ActualWidth - selectionStart.X keeps the right edge at the press
@@ -428,12 +440,12 @@ namespace dorviRo.newSound
                         Canvas.SetLeft(selectionBorder, selectionStart.X);
                         Canvas.SetTop(selectionBorder, selectionStart.Y);
                     }
-                    else if (widthdis > 0 && heightdis < 0)//左下
+                    else if (widthdis >= 0 && heightdis < 0)//左下
                     {
                         Canvas.SetLeft(selectionBorder, selectionStart.X);
                         Canvas.SetBottom(selectionBorder, canvas.ActualHeight - selectionStart.Y);
                     }
-                    else if (widthdis < 0 && heightdis > 0)//右上
+                    else if (widthdis < 0 && heightdis >= 0)//右上
                     {
                         Canvas.SetRight(selectionBorder, canvas.ActualWidth - selectionStart.X);
                         Canvas.SetTop(selectionBorder, selectionStart.Y);
@@ -807,8 +819,8 @@ namespace dorviRo.newSound
         {
             return !(rect1.BottomRight.X < rect2.TopLeft.X
                   || rect1.TopLeft.X > rect2.BottomRight.X
-                  || rect1.BottomRight.Y > rect2.TopLeft.Y
-                  || rect1.TopLeft.Y < rect2.BottomRight.Y
+                  || rect1.BottomRight.Y < rect2.TopLeft.Y
+                  || rect1.TopLeft.Y > rect2.BottomRight.Y
                   );
         }
 
@@ -847,6 +859,9 @@ namespace dorviRo.newSound
         /// </summary>
         private void Dxsound_test_testEvent(DXSoundTestTask sender, EventArgs e)
         {
+            // The graph only moves while the test runs; a speed or direction change made while it
+            // is stopped, and the last event after Stop, only refresh the test view.
+            if (!sender.is_Run) return;
             foreach (var item in canvas.Children)
             {
                 if (item is DXNode dxNode)
@@ -878,6 +893,7 @@ namespace dorviRo.newSound
         /// </summary>
         private void CopyExecuted(object sender, ExecutedRoutedEventArgs e)
         {
+            cutPending = false;
             List<UIElement> itemList = GetCanvansSelectedElement();
             Sound_Slot? soundSlot = (Sound_Slot)DataContext;
             StringCollection nodeIds = new StringCollection();
@@ -1050,6 +1066,19 @@ namespace dorviRo.newSound
                 var connector = CreateConnecterForData(item);
                 canvas.Children.Add(connector);
             }
+            if (cutPending)
+            {
+                cutPending = false;
+                foreach (var item in canvas.Children.OfType<FrameworkElement>().Where(c => copyNodes.Contains(c.DataContext as Sound_Node) || copyConnectors.Contains(c.DataContext as Sound_Connector)).ToList())
+                {
+                    canvas.Children.Remove(item);
+                }
+                copyConnectors.ForEach(item => copySlot.DeleteConnector(item));
+                copyNodes.ForEach(item => copySlot.DeleteNode(item));
+                // The cut IDs are gone; a second paste must not pick up nodes that reuse them.
+                Clipboard.Clear();
+                ItemSelectChanged?.Invoke(null, EventArgs.Empty);
+            }
         }
 
         /// <summary>
@@ -1063,8 +1092,15 @@ namespace dorviRo.newSound
         }
         #endregion
         #region ContextMenu
+        /// <summary>
+        /// The clipboard holds only IDs, so a cut copies them and the originals are deleted by
+        /// the next paste, once their copies exist.
+        /// </summary>
+        private bool cutPending;
         private void CutMenuItem_Click(object sender, RoutedEventArgs e)
         {
+            CopyExecuted(null, null);
+            cutPending = true;
         }
 
         private void CopyMenuItem_Click(object sender, RoutedEventArgs e)

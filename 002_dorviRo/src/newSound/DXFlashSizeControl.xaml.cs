@@ -45,8 +45,8 @@ namespace dorviRo.newSound
         }
 
         /// <summary>
-        /// Only the bar maximum and capacity text refresh here. Used, free and percentage refresh
-        /// on CurrentSize changes, so set MaxSize first.
+        /// The bar maximum and capacity text refresh here, and with them free and percentage,
+        /// which also depend on the capacity.
         /// </summary>
         private static void MaxSizeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -59,6 +59,7 @@ namespace dorviRo.newSound
 
             control.ProgressView.Maximum = newSize;
             control.MaxTextBox.Text = control.ByteConversionGBMBKB(newSize);
+            control.updateSoundSizeView();
         }
 
         public double MaxSize

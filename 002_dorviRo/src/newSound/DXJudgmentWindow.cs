@@ -64,11 +64,12 @@ namespace dorviRo.newSound
 			// registers.
 			BoolList.Add(new { Key = DXConvert.ToBool(ParameterBool.False), Value = ParameterBool.False });
 			// 演算子リストの追加
+			// Equal must stay at index 0, because bool and direction registers lock the operator at index 0.
+			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.Equal), Value = JudgmentOperationType.Equal });		// 等しい
 			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.Less), Value = JudgmentOperationType.Less });			// 未満
 			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.LessOrEqual), Value = JudgmentOperationType.LessOrEqual });	// 以下
 			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.More), Value = JudgmentOperationType.More });		// より大きい
 			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.MoreOrEqual), Value = JudgmentOperationType.MoreOrEqual });	// 以上
-			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.Equal), Value = JudgmentOperationType.Equal });		// 等しい
 			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.NotEqual), Value = JudgmentOperationType.NotEqual });	// 等しくない
 			// 判定レジスタリスト（比較対象のリスト）
 			RegistType[] lst2 = System.Enum.GetValues(typeof(RegistType)).Cast<RegistType>()

@@ -59,6 +59,8 @@ namespace dorviRo.newSound
         private void loopCheckBox_Unchecked(object sender, RoutedEventArgs e)
         {
             repeatNumber.IsEnabled = true;
+            // Is_Loop cleared the count to 0 when it was set, without a change notice.
+            repeatNumber.GetBindingExpression(dorviRo.View.DXNumberUpDown.ValueProperty)?.UpdateTarget();
         }
         private void InterruptCheckBox_Unchecked(object sender, RoutedEventArgs e)
         {

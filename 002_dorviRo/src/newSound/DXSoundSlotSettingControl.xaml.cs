@@ -89,7 +89,8 @@ public partial class DXSlotSettingControl : UserControl
             UInt32 fl = 0;
             foreach (var f in dXSoundXml.SoundFiles)
             {
-                fl += f.FileLength;
+                // Files already in the project are reused below and take no new space.
+                if (!Sound.dataSet.SoundFiles.Any(s => s.File_Name == f.FileName)) fl += f.FileLength;
             }
             if (Sound.dataSet.isSoundFull(fl))
             {
@@ -124,7 +125,10 @@ public partial class DXSlotSettingControl : UserControl
             Dictionary<UInt16, UInt16> soundFil = new Dictionary<ushort, ushort>();
             foreach (var soundFile in dXSoundXml.SoundFiles)
             {
-                string id = Sound.dataSet.AddSoundFile(soundFile.FileName, soundFile.FileLength, soundFile.FileData, soundFile.StartAddress, soundFile.FileFlag);
+                // A file already in the project under the same name is reused, as AddSoundFile(string)
+                // does, so importing the same XML again does not store its sound data twice.
+                SoundFileTools same = Sound.dataSet.SoundFiles.FirstOrDefault(s => s.File_Name == soundFile.FileName);
+                string id = same != null ? same.File_ID.ToString() : Sound.dataSet.AddSoundFile(soundFile.FileName, soundFile.FileLength, soundFile.FileData, soundFile.StartAddress, soundFile.FileFlag);
                 soundFil.Add(soundFile.FileId, Convert.ToUInt16(id));
             }
 
@@ -159,6 +163,7 @@ public partial class DXSlotSettingControl : UserControl
             {
                 Sound_Connector sc = slot.AddConnector();
                 sc.Start_Address = connector.StartAddress;
+                sc.Connector_Type = connector.ConnectorType;
                 sc.Node_ID = connector.NodeId;
                 sc.OUT_Node_ID = connector.OutNodeId;
                 sc.Node_Index_ID = connector.NodeIndexId;

@@ -87,14 +87,14 @@ namespace dorviRo.newSound
             dtt.xDecoder_Register._decoder_cv_120 = Sound.dataSet.RandomCV[119].CV_Value;
             dtt.xDecoder_Register._decoder_cv_121 = Sound.dataSet.RandomCV[120].CV_Value;
             dtt.xDecoder_Register._decoder_cv_122 = Sound.dataSet.RandomCV[121].CV_Value;
-            dtt.xDecoder_Register._decoder_cv_234 = Sound.dataSet.RandomCV[234].CV_Value;
-            dtt.xDecoder_Register._decoder_cv_235 = Sound.dataSet.RandomCV[235].CV_Value;
-            dtt.xDecoder_Register._decoder_cv_236 = Sound.dataSet.RandomCV[236].CV_Value;
-            dtt.xDecoder_Register._decoder_cv_237 = Sound.dataSet.RandomCV[237].CV_Value;
-            dtt.xDecoder_Register._decoder_cv_238 = Sound.dataSet.RandomCV[238].CV_Value;
-            dtt.xDecoder_Register._decoder_cv_239 = Sound.dataSet.RandomCV[239].CV_Value;
-            dtt.xDecoder_Register._decoder_cv_240 = Sound.dataSet.RandomCV[240].CV_Value;
-            dtt.xDecoder_Register._decoder_cv_241 = Sound.dataSet.RandomCV[241].CV_Value;
+            dtt.xDecoder_Register._decoder_cv_234 = Sound.dataSet.RandomCV[233].CV_Value;
+            dtt.xDecoder_Register._decoder_cv_235 = Sound.dataSet.RandomCV[234].CV_Value;
+            dtt.xDecoder_Register._decoder_cv_236 = Sound.dataSet.RandomCV[235].CV_Value;
+            dtt.xDecoder_Register._decoder_cv_237 = Sound.dataSet.RandomCV[236].CV_Value;
+            dtt.xDecoder_Register._decoder_cv_238 = Sound.dataSet.RandomCV[237].CV_Value;
+            dtt.xDecoder_Register._decoder_cv_239 = Sound.dataSet.RandomCV[238].CV_Value;
+            dtt.xDecoder_Register._decoder_cv_240 = Sound.dataSet.RandomCV[239].CV_Value;
+            dtt.xDecoder_Register._decoder_cv_241 = Sound.dataSet.RandomCV[240].CV_Value;
 
             // This first refresh also sets the Play/Stop caption from is_Run.
             do_view();

@@ -55,6 +55,8 @@ namespace dorviRo.newSound
             run_slot_id = 0;
             if (!testRun)
             {
+                // Nodes played in an earlier run play again.
+                foreach (Sound_Node node in Sound.dataSet.CurrentSlot.Nodes) node.Play_Sound_stop();
                 testThread = new Thread(SoundTestTask);
                 testThread.IsBackground = true;
                 testThread.Start();
@@ -63,8 +65,8 @@ namespace dorviRo.newSound
         public void Stop()
         {
             testRun = false;
-            // The next Start works on a new DXDecoder_Register instance.
-            xDecoder_Register = new DXDecoder_Register();
+            // The register keeps its CVs and inputs for the next Start; only the sounds stop.
+            foreach (Sound_Node node in Sound.dataSet.CurrentSlot.Nodes) node.Play_Sound_stop();
         }
 
         private void SoundTestTask()

@@ -230,7 +230,9 @@ namespace DorteLor._80XX
         {
             return (byte)((operation & 0x7F) | (parameter_type ? 0x80 : 0));
         }
-        private void Changed()
+        /** @brief   判定・動作の変更を通知する (判定・動作を削除した後にも呼ぶ)
+        */
+        public void Changed()
         {
             DoNotification("FullName");
             connectEvent?.Invoke(this, EventArgs.Empty);

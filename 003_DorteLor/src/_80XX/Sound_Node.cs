@@ -27,8 +27,8 @@ namespace DorteLor._80XX
         /// </summary>
         private Thread playsoundThread;
         /// <summary>
-        /// Set when a preview finishes and cleared only by get_node_connector, so each node
-        /// previews once per connector match.
+        /// Set when a preview finishes and cleared by get_node_connector and Play_Sound_stop, so
+        /// each node previews once per connector match.
         /// </summary>
         private bool is_play_end;
         private bool is_playing;
@@ -511,11 +511,13 @@ namespace DorteLor._80XX
             }
         }
         /** @brief   ノードで記述されるサウンドを停止する
+            * @detail  停止したノードは次の試験で再び再生できる
             * @param   なし
             * @return  なし
         */
         public void Play_Sound_stop()
         {
+            this.is_play_end = false;
             for (int i = 0; i < dataSet.SoundFiles.Length; i++)
             {
                 if (File_ID == dataSet.SoundFiles[i].File_ID)
