@@ -434,6 +434,8 @@ namespace dorviRo
                 Sound.dataSet.Dealer_ID = "255";
                 Sound.dataSet.OnLoad += Sound_project_OnLoad;
                 Sound.dataSet.OnSave += Sound_project_OnSave;
+                Sound.dataSet.SoundFileAddCompleted += DataSet_SoundFileAddCompleted;
+                Sound.dataSet.SoundFileDeleteCompleted += DataSet_SoundFileAddCompleted;
                 Sound_project_OnLoad(Sound.dataSet, "", true);
             }
         }
