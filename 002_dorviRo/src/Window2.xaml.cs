@@ -424,6 +424,8 @@ namespace dorviRo
                 Sound.sound_project = new SoundProject(txd_type, engine_type);
                 Sound.sound_project.OnLoad += Sound_project_OnLoad;
                 Sound.sound_project.OnSave += Sound_project_OnSave;
+                Sound.sound_project.SoundFileAddCompleted += SoundProject_SoundFileAddCompleted;
+                Sound.sound_project.SoundFileDeleteCompleted += SoundProject_SoundFileAddCompleted;
                 // Called directly so a new project gets the same page, buttons and size display as
                 // a freshly loaded file.
                 Sound_project_OnLoad(Sound.sound_project, "", true);
