@@ -184,15 +184,6 @@ namespace DorviRo.Stubs
             return Send(packet.Data);
         }
 
-        public override bool Send(ArrayList group)
-        {
-            foreach (GaltalixNet_Packet packet in group)
-            {
-                Send(packet);
-            }
-            return true;
-        }
-
         private void ReadLoop()
         {
             byte[] buffer = new byte[1024];

@@ -16,7 +16,20 @@ namespace IxdaFen
     {
         public abstract bool Send(GaltalixNet_Packet packet);
         public abstract bool Send(byte[] data);
-        public abstract bool Send(ArrayList group);
+        /// <summary>
+        /// 逐个发送数据包组合中的数据包；整组一次写出的连接重写它
+        /// </summary>
+        public virtual bool Send(ArrayList group)
+        {
+            foreach (GaltalixNet_Packet packet in group)
+            {
+                if (!Send(packet))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
 
         public event GaltalixNetStatusEventHandler StatusChanged;
         public event GaltalixNetPacketEventHandler PacketRecieved;

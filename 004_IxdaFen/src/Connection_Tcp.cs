@@ -171,17 +171,5 @@ namespace IxdaFen
             }
             return sent;
         }
-
-        public override bool Send(ArrayList group)
-        {
-            foreach (GaltalixNet_Packet packet in group)
-            {
-                if (!Send(packet))
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
     }
 }

@@ -147,20 +147,5 @@ namespace IxdaFen
             OnPackedSended(this, e);
             return true;
         }
-
-        /// <summary>
-        /// 逐个发送数据包组合中的数据包
-        /// </summary>
-        public override bool Send(ArrayList group)
-        {
-            foreach (GaltalixNet_Packet packet in group)
-            {
-                if (!Send(packet))
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
     }
 }

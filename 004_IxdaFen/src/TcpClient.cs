@@ -103,17 +103,5 @@ namespace IxdaFen
                 OnSend(this, data);
             return true;
         }
-
-        public override bool Send(ArrayList group)
-        {
-            foreach (GaltalixNet_Packet packet in group)
-            {
-                if (!Send(packet))
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
     }
 }
