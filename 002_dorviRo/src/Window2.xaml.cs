@@ -52,6 +52,10 @@ namespace dorviRo
             y.Source = new BitmapImage(new Uri(fileLocation));
             x.Icon = MenuBinX;
             x.Click += InputBin_Click;
+            // The export item goes into the File menu, just above Exit. Its header follows the
+            // language dictionary, which Window_Loaded replaces after this constructor has run.
+            x.SetResourceReference(MenuItem.HeaderProperty, "导出");
+            FileMenuItem.Items.Insert(FileMenuItem.Items.IndexOf(OutMenuItem), x);
             MenuItem InputBin = new MenuItem() { Icon = y, Padding = new Thickness(0, 0, 0, 20), BorderThickness = new Thickness(0, 0, 0, 0) };
             InputBin.Click += InputBin_Click;
         }

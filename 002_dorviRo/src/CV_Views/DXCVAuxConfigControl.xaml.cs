@@ -18,11 +18,11 @@ namespace dorviRo.CV_Views
         private DXAUXConfigWindow a_config;
 
         /// <summary>
-        /// Values held in device mode, keyed by output CV number (33 to 52). Only created in
-        /// UserControl_Loaded when IsReadWrite is true; an entry exists only after a read or an
-        /// accepted dialog.
+        /// Values held in device mode, keyed by output CV number (33 to 52). UserControl_Loaded
+        /// empties it again when IsReadWrite is true; an entry exists only after a read or an
+        /// accepted dialog. In local mode it holds what the read buttons got from the device.
         /// </summary>
-        private Dictionary<int, AUX_Config_Type> Datas;
+        private Dictionary<int, AUX_Config_Type> Datas = new Dictionary<int, AUX_Config_Type>();
 
         /// <summary>
         /// False means edits go to the project's RandomCV list. True means values are read from and
@@ -114,10 +114,10 @@ namespace dorviRo.CV_Views
         }
 
         /// <summary>
-        /// Builds the label text. A positive OutMode is shown as an output source; anything else is
-        /// shown as an input mode plus its event register. Output values outside the listed cases,
-        /// such as 69 to 79 or 96 to 116, get the prefix only. Input modes above 3 get only the
-        /// register.
+        /// Builds the label text. With the I/O flag clear the OutMode is shown as an output source;
+        /// with it set, as an input mode plus its event register, as DXAUXConfigWindow shows it.
+        /// Output values outside the listed cases, such as 69 to 79 or 96 to 116, get the prefix
+        /// only.
         /// </summary>
         private string GetAuxNameForConfigType(AUX_Config_Type act)
         {
@@ -125,7 +125,7 @@ namespace dorviRo.CV_Views
 
             AUXConfigModel model = new AUXConfigModel(act);
 
-            if (model.OutMode > 0)
+            if (!model.IOIsChecked)
             {
                 name = "输出模式：";
                 if(model.OutMode <= 68)

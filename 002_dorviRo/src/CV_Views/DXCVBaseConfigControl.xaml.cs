@@ -33,8 +33,8 @@ namespace dorviRo.CV_Views
         }
 
         /// <summary>
-        /// The three commands default to null. This class never invokes them itself, so their
-        /// behaviour comes from whatever the host binds.
+        /// The three commands default to null, so their behaviour comes from whatever the host
+        /// binds. The buttons invoke the read and write commands, Value_Changed the other.
         /// </summary>
         public static readonly DependencyProperty ValueChangedCommandProperty = DependencyProperty.Register(
     "ValueChangedCommand", typeof(ICommand), typeof(DXCVBaseConfigControl),
@@ -64,6 +64,14 @@ new PropertyMetadata(null));
         {
             get { return (ICommand)GetValue(WriteCommandProperty); }
             set { SetValue(WriteCommandProperty, value); }
+        }
+
+        /// <summary>
+        /// 滑块或单选按钮改变时，把它 Tag 中的 CV 项交给 ValueChangedCommand
+        /// </summary>
+        private void Value_Changed(object sender, RoutedEventArgs e)
+        {
+            ValueChangedCommand?.Execute(((FrameworkElement)sender).Tag);
         }
     }
 }

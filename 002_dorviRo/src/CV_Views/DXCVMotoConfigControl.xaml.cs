@@ -32,8 +32,9 @@ namespace dorviRo.CV_Views
         }
 
         /// <summary>
-        /// Read, write and value-changed commands all default to null. This class never invokes
-        /// them, so their behaviour comes from the host's bindings.
+        /// Read, write and value-changed commands all default to null, so their behaviour comes
+        /// from the host's bindings. The buttons invoke the read and write commands and the
+        /// sliders the value-changed one.
         /// </summary>
         public static readonly DependencyProperty ReadCommandProperty = DependencyProperty.Register(
         "ReadCommand", typeof(ICommand), typeof(DXCVMotoConfigControl),

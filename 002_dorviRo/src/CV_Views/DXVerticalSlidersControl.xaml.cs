@@ -16,8 +16,7 @@ namespace dorviRo.CV_Views
         #region   Parameter
 
         /// <summary>
-        /// Sliders do not invoke this command on value changes; ValueChanged is handled by
-        /// Slider_ValueChanged.
+        /// Slider_ValueChanged invokes this command with the moved slider's item.
         /// </summary>
         public static readonly DependencyProperty ValueChangedCommandProperty =
             DependencyProperty.Register("ValueChangedCommand", typeof(ICommand), typeof(DXVerticalSlidersControl));
@@ -111,15 +110,20 @@ namespace dorviRo.CV_Views
         {
             var slider = (Slider)sender;
             // The point index must match the item index. This relies on the points built in
-            // UserControl_Loaded, in item order.
+            // UserControl_Loaded, in item order; values set while the containers are generated,
+            // before Loaded, have no point yet and are drawn by Loaded itself.
             var index = Items.ItemContainerGenerator.IndexFromContainer(slider.TemplatedParent);
-            // Point is a struct, so the copy is changed and then written back; changing only the
-            // copy would leave the line unchanged.
-            var point = ConnectingLine.Points[index];
-            point.Y = SliderCanvas.ActualHeight- slider.Value * (SliderCanvas.ActualHeight / 255.0);
-            ConnectingLine.Points[index] = point;
+            if (index >= 0 && index < ConnectingLine.Points.Count)
+            {
+                // Point is a struct, so the copy is changed and then written back; changing only
+                // the copy would leave the line unchanged.
+                var point = ConnectingLine.Points[index];
+                point.Y = SliderCanvas.ActualHeight- slider.Value * (SliderCanvas.ActualHeight / 255.0);
+                ConnectingLine.Points[index] = point;
+            }
 
             UpdateToolTipContent(slider);
+            ValueChangedCommand?.Execute(slider.DataContext);
         }
 
         // 自定义方法获取属性值

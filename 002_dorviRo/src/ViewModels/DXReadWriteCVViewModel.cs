@@ -341,6 +341,8 @@ namespace dorviRo.ViewModels
                     // nothing is rolled back.
                     Sound.dataSet.RandomCV[item.Address - 1].CV_Value = Convert.ToByte(item.Value);
                 }
+                // In local mode the models show the imported values at once.
+                OnIsReadWriteChanged();
             }
             catch (Exception ex)
             {
@@ -494,7 +496,7 @@ namespace dorviRo.ViewModels
                     else
                     {
                         byte value = 0;
-                        for (int i = model.Start; i < model.Length; i++)
+                        for (int i = model.Start; i < model.Start + model.Length; i++)
                         {
                             var result = Device.programmer.Device8100.CVBitRead(model.Key, Convert.ToByte(i));
                             if (result.IsSuccess)
@@ -578,7 +580,7 @@ namespace dorviRo.ViewModels
                 else
                 {
                     byte value = 0;
-                    for (int i = model.Start; i < model.Length; i++)
+                    for (int i = model.Start; i < model.Start + model.Length; i++)
                     {
                         var result = Device.programmer.Device8100.CVBitRead(model.Key, Convert.ToByte(i));
                         if (result.IsSuccess)
@@ -634,7 +636,7 @@ namespace dorviRo.ViewModels
                     // The result starts as a failure. If the loop writes nothing, the write is
                     // reported as failed.
                     var result = new IxdaFen.CVResult(false, 0);
-                    for (int i = model.Start; i < model.Length; i++)
+                    for (int i = model.Start; i < model.Start + model.Length; i++)
                     {
                         result = Device.programmer.Device8100.CVBitWrite(model.Key, Convert.ToByte(i), model.Data.GetBit(Convert.ToByte(i)));
                         if (!result.IsSuccess)
@@ -662,7 +664,7 @@ namespace dorviRo.ViewModels
         }
 
         /// <summary>
-        /// Writes models in array order. Byte and Bit failures stop the whole batch, and models
+        /// Writes models in array order. Any failure stops the whole batch, and models
         /// already written stay written on the decoder.
         /// </summary>
         private void WriteCVModels(DXCVModel[] models, Action<IxdaFen.CVResult> callbackMethod)
@@ -699,7 +701,7 @@ namespace dorviRo.ViewModels
                     {
                         if (model.Mode == CVOperateMode.Bits)
                         {
-                            for (int i = model.Start; i < model.Length; i++)
+                            for (int i = model.Start; i < model.Start + model.Length; i++)
                             {
                                 result = Device.programmer.Device8100.CVBitWrite(model.Key, Convert.ToByte(i), model.Data.GetBit(Convert.ToByte(i)));
                                 if (!result.IsSuccess)
@@ -707,6 +709,11 @@ namespace dorviRo.ViewModels
                                     break;
                                 }
                             }   
+                            // A failed bit stops the whole batch, as Byte and Bit failures do.
+                            if (!result.IsSuccess)
+                            {
+                                break;
+                            }
                         }
                     }
                 }

@@ -23,6 +23,20 @@ namespace dorviRo.Windows
         {
             InitializeComponent();
             aux_effect = effect;
+
+            // The effects DXAUXConfigWindow names: eight flash effects (bits 3 to 5) at frequencies
+            // 0 to 7 (bits 0 to 2), then the lamp effects 120 to 125 and 127 for none. Uid carries
+            // the value, as the handlers read it.
+            string[] effects = { "线性亮灭（A通道）", "线性亮灭（B通道）", "曲线亮灭（A通道）", "曲线亮灭（B通道）", "警灯（A通道）", "警灯（B通道）", "闪烁效果", "爆闪效果" };
+            string[] lamps = { "白炽灯效果", "碘钨灯效果", "汞氙灯效果", "卤素灯效果", "金属卤化物灯效果", "日光灯效果" };
+            for (int i = 0; i < 128; i++)
+            {
+                string name = i < 64 ? effects[i >> 3] + " 频率：" + (i & 0x07) : i >= 120 && i <= 125 ? lamps[i - 120] : i == 127 ? "无效果" : null;
+                if (name != null)
+                {
+                    wp_aux_effect.Children.Add(new RadioButton { GroupName = "aux_effect", Uid = i.ToString(), Content = name, Width = 210, Margin = new Thickness(2) });
+                }
+            }
         }
 
         public static IEnumerable<T> FindVisualChildren<T>(DependencyObject depObj) where T : DependencyObject

@@ -27,6 +27,30 @@ namespace dorviRo.Windows
             output_mode = mode;
             output_and = and;
             output_or = or;
+
+            // The three groups offer the same sources, the ones DXAUXConfigWindow names: Function
+            // 1 to 68, F and R lights, power bank, ACK signal and output registers 1 to 16, plus 0
+            // for none. Uid carries the value and GroupName the group, as the handlers read them.
+            Dictionary<byte, string> sources = new Dictionary<byte, string> { { 0, "无" } };
+            for (byte i = 1; i <= 68; i++)
+            {
+                sources.Add(i, "Function " + i);
+            }
+            sources.Add(127, "Function F(前向灯)");
+            sources.Add(126, "Function R(后向灯)");
+            sources.Add(117, "电宝控制");
+            sources.Add(119, "ACK信号");
+            for (byte i = 80; i <= 95; i++)
+            {
+                sources.Add(i, "输出寄存器（" + (i % 16 + 1) + "）");
+            }
+            foreach (WrapPanel panel in new[] { wp_aux_mode, wp_aux_and, wp_aux_or })
+            {
+                foreach (var source in sources)
+                {
+                    panel.Children.Add(new RadioButton { GroupName = panel.Name.Substring(3), Uid = source.Key.ToString(), Content = source.Value, Width = 160, Margin = new Thickness(2) });
+                }
+            }
         }
 
         /// <summary>

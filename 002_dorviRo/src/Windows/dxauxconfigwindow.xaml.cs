@@ -182,6 +182,9 @@ namespace dorviRo.Windows
             // do_display reads the model directly.
             this.DataContext = aUX_Config_Type;
             do_display();
+            // The up-down starts on the stored event register, which accepting writes back in
+            // input mode.
+            dxn_input_event_num.Value = aUX_Config_Type.InputEventReg;
         }
 
         private void cb_io_F_Click(object sender, RoutedEventArgs e)

@@ -31,6 +31,9 @@ namespace dorviRo.Windows
             Device.programmer.EventSendedPacket += new GaltalixNetProgramPacketEventHandler(PacketSend);
             Device.programmer.EventProgram += new GaltalixNetProgramEventHandler(EventProgram);
             Device.programmer.EventSoundProject += new GaltalixNetSoundProjectEventHandler(EventProject);
+            // Shows the connection state and sets the button at once, as DXDecoderUpdateWindow
+            // does, rather than waiting for the next status event.
+            StatusChange(this);
 
             // sound_project takes precedence over dataSet, the same order WriteSoundFile uses, so
             // the information shown matches the data that gets written.

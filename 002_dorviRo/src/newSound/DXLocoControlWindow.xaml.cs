@@ -201,8 +201,11 @@ namespace dorviRo.newSound
                 // to the command station.
                 slider_speed.ValueChanged -= new RoutedPropertyChangedEventHandler<double>(slider_speed_ValueChanged);
                 slider_speed.Value = pkg.Loco_Speed;
-                // The direction buttons follow the acknowledged direction, so the button for the
-                // current direction stays disabled.
+                // The acknowledged speed and direction become the window's own, so the next slider
+                // move or direction click starts from what the locomotive is doing. The direction
+                // buttons follow it, so the button for the current direction stays disabled.
+                this.speed = lastSpeed = pkg.Loco_Speed;
+                loco_direction = pkg.Loco_Direction;
                 if (pkg.Loco_Direction == _DXDCNET_LOCO_DIRECTION.DXDCNET_LOCO_DIRECTION_FORWARD)
                 {
                     button_left.IsEnabled = false;
@@ -234,9 +237,10 @@ namespace dorviRo.newSound
                         // the window unclaimed.
                         locoAddress = Convert.ToUInt16(textBox_locoaddress.Text);
                         inControl = true;
-                        // Addresses of 256 and above are flagged as long addresses. The same test
-                        // is repeated in every packet built for this locomotive.
-                        enpkgLocoControlRequest pkg = new enpkgLocoControlRequest(1, (locoAddress >= 256 ? true : false), locoAddress);
+                        // Addresses of 128 and above are flagged as long addresses, since short
+                        // addresses end at 127. The same test is repeated in every packet built
+                        // for this locomotive.
+                        enpkgLocoControlRequest pkg = new enpkgLocoControlRequest(1, (locoAddress >= 128 ? true : false), locoAddress);
                         Device.programmer.Device8100.Send(pkg);
                         grid.IsEnabled = true;
                         button.Content = "释放";
@@ -246,7 +250,7 @@ namespace dorviRo.newSound
                         // Release uses the stored locoAddress, not the text box, so editing the
                         // box while a locomotive is claimed does not change which one is released.
                         inControl = false;
-                        enpkgLocoControlRelease pkg = new enpkgLocoControlRelease(1, (locoAddress >= 256 ? true : false), locoAddress);
+                        enpkgLocoControlRelease pkg = new enpkgLocoControlRelease(1, (locoAddress >= 128 ? true : false), locoAddress);
                         Device.programmer.Device8100.Send(pkg);
                         grid.IsEnabled = false;
                         button.Content = "申请";
@@ -400,7 +404,7 @@ namespace dorviRo.newSound
         /// </summary>
         private void SendSpeed()
         {
-            enpkgLocoSpeed pkg = new enpkgLocoSpeed(1, (locoAddress >= 256 ? true : false), locoAddress, loco_direction, speed, speed_mode);
+            enpkgLocoSpeed pkg = new enpkgLocoSpeed(1, (locoAddress >= 128 ? true : false), locoAddress, loco_direction, speed, speed_mode);
             Device.programmer.Device8100.Send(pkg);
         }
         private void checkBox_Func_Click(object sender, RoutedEventArgs e)
@@ -462,9 +466,9 @@ namespace dorviRo.newSound
         
         private void button_Emergency_Click(object sender, RoutedEventArgs e)
         {
-            // Speed 1 means emergency stop and the slider never produces it. lastSpeed and the
-            // slider position stay as they were, so the next slider move to a different speed
-            // resumes running. A direction click before that resends the stop.
+            // Speed 1 means emergency stop and the slider never produces it. Its acknowledgement
+            // puts the slider on 1 and makes 1 the last speed, so the next slider move resumes
+            // running. A direction click before that resends the stop.
             speed = 1;
             SendSpeed();
         }
@@ -564,7 +568,7 @@ namespace dorviRo.newSound
                     }
             }
 
-            enpkgLocoFunction pkg = new enpkgLocoFunction(0, (locoAddress >= 256 ? true : false), locoAddress, group, loco_function1);
+            enpkgLocoFunction pkg = new enpkgLocoFunction(0, (locoAddress >= 128 ? true : false), locoAddress, group, loco_function1);
             Device.programmer.Device8100.Send(pkg);
         }
 
