@@ -25,18 +25,7 @@ namespace DorviRo.Tests
 
         /// <summary>A canonical 44-byte-header WAV whose samples count up from 1.</summary>
         string Wav(string name, int rate, short bits = 16, short channels = 1, int length = 100)
-        {
-            var ms = new MemoryStream();
-            var w = new BinaryWriter(ms);
-            w.Write("RIFF".ToCharArray()); w.Write(36 + length); w.Write("WAVEfmt ".ToCharArray());
-            w.Write(16); w.Write((short)1); w.Write(channels); w.Write(rate);
-            w.Write(rate * channels * bits / 8); w.Write((short)(channels * bits / 8)); w.Write(bits);
-            w.Write("data".ToCharArray()); w.Write(length);
-            w.Write(Enumerable.Range(0, length).Select(i => (byte)(i % 251 + 1)).ToArray());
-            string path = Path.Combine(dir, name);
-            File.WriteAllBytes(path, ms.ToArray());
-            return path;
-        }
+            => TestWav.Write(dir, name, rate, bits, channels, length);
 
         /// <summary>Window2.SelectWindow_saveClick1 for the chosen chip.</summary>
         static SoundProjectDataSet New(Decoder_Module module = Decoder_Module.G8005A, Engine_Type type = Engine_Type.Diesel_Electric, byte hardware = 1)

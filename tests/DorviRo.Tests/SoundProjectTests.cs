@@ -22,18 +22,7 @@ namespace DorviRo.Tests
 
         /// <summary>A canonical 44-byte-header WAV; the sample bytes end in a non-zero byte.</summary>
         string Wav(string name, int rate, short bits, short channels, int length)
-        {
-            var ms = new MemoryStream();
-            var w = new BinaryWriter(ms);
-            w.Write("RIFF".ToCharArray()); w.Write(36 + length); w.Write("WAVEfmt ".ToCharArray());
-            w.Write(16); w.Write((short)1); w.Write(channels); w.Write(rate);
-            w.Write(rate * channels * bits / 8); w.Write((short)(channels * bits / 8)); w.Write(bits);
-            w.Write("data".ToCharArray()); w.Write(length);
-            for (int i = 0; i < length; i++) w.Write((byte)(i % 251 + 1));
-            string path = Path.Combine(dir, name);
-            File.WriteAllBytes(path, ms.ToArray());
-            return path;
-        }
+            => TestWav.Write(dir, name, rate, bits, channels, length);
 
         static SoundProject Open(string file)
         {
