@@ -169,6 +169,10 @@ namespace LanrotixProgrammer
             SoundTableData = soundFile.Decoder_53xx_SoundConfig;
             SoundDecoderConfigData = soundFile.Decoder_53xx_DecoderConfig;
             random_cv = soundFile.Tables["Random_CV_Table"];
+            // Size is SoundData length scaled by 800 over Flash_Size, e.g. 100000 bytes with a
+            // Flash_Size of 400000 gives 200. A zero Flash_Size gives infinity or NaN rather
+            // than an exception, since this is double division.
+            double size = (((double)SoundData.Length) * 800) / soundFile.Flash_Size;
 
             if (EventProgram != null)
             {
@@ -177,14 +181,11 @@ namespace LanrotixProgrammer
                 e.fileName = soundFile.Sound_Name;
                 e.moduleName = soundFile.Decoder_Moudle;
                 e.softwareVer = soundFile.SoftWare_Version;
-                // Size is SoundData length scaled by 800 over Flash_Size, e.g. 100000 bytes with a
-                // Flash_Size of 400000 gives 200. A zero Flash_Size gives infinity or NaN rather
-                // than an exception, since this is double division.
-                e.size = (((double)SoundData.Length) * 800) / soundFile.Flash_Size;
+                e.size = size;
                 e.soundMac = soundFile.Sound_Mac_ID;
                 EventProgram(this, e);
             }
-            OnSoundProject((((double)SoundData.Length) * 800) / soundFile.Flash_Size);
+            OnSoundProject(size);
             LoadPackageGroup();
         }
 
