@@ -116,7 +116,8 @@ namespace DorviRo.Stubs
             return peer;
         }
 
-        public static TcpRelayPeer Listen()
+        /// <summary>Listens for the program; sends <paramref name="first"/> as soon as it accepts.</summary>
+        public static TcpRelayPeer Listen(byte[] first = null)
         {
             var peer = new TcpRelayPeer();
             peer.listener = new TcpListener(IPAddress.Loopback, 0);
@@ -124,6 +125,7 @@ namespace DorviRo.Stubs
             peer.thread = new Thread(() =>
             {
                 try { peer.client = peer.listener.AcceptTcpClient(); } catch (Exception) { return; }
+                if (first != null) peer.Send(first);
                 peer.Read();
             }) { IsBackground = true };
             peer.thread.Start();

@@ -52,8 +52,6 @@ namespace DorviRo.Stubs
         public readonly List<_DXDCNET_UPDATE_MODE> UpdateRequests = new List<_DXDCNET_UPDATE_MODE>();
         /// <summary>Update groups (address frame + data frames) received whole and acked.</summary>
         public int GroupsAcked;
-        /// <summary>Programmer resets (0x82) received; each ends the update in progress.</summary>
-        public int Resets;
 
         private bool updating;
         private _DXDCNET_UPDATE_MODE updateMode;
@@ -256,7 +254,6 @@ namespace DorviRo.Stubs
                     UpdateFrame(packet);
                     break;
                 case _DXDCNET_COMMAND_TYPE.T_COMMAND_UPDATE_RESET_NET_DEVICE:
-                    Resets++;
                     updating = false;
                     groupData = null;
                     break;

@@ -6,7 +6,6 @@
 // booster power and DCC packets -> a result report. It reports first when started (so TestBoard learns
 // its address) and whenever its short switch changes. Result report layout: see TestResult.LoadData.
 using System;
-using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -28,7 +27,6 @@ namespace DorviRo.Stubs
         byte level, speedStep, f0f4, f5f8;
 
         public readonly byte[] CV = new byte[1024];
-        public readonly List<byte[]> Received = new List<byte[]>();
 
         /// <summary>Starts the bench; host is where TestBoard listens.</summary>
         public TestBenchStandIn(IPEndPoint host)
@@ -56,7 +54,6 @@ namespace DorviRo.Stubs
                 try { data = udp.Receive(ref from); }
                 catch (SocketException) { continue; }
                 catch (ObjectDisposedException) { return; }
-                lock (Received) Received.Add(data);
                 Handle(new GaltalixNet_Packet { Data = data });
             }
         }

@@ -28,6 +28,7 @@ namespace dorviRo
                 new {Key="蒸汽",Value=Engine_Type.Steam},
                 new {Key="内燃/电力",Value=Engine_Type.Diesel_Electric}
             };
+            soundTypeBox.SelectedIndex = 0;
 
            hardwareBox.ItemsSource =new object[] {
                new {Key="1",Value=1},

@@ -11,7 +11,7 @@ namespace IxdaFen
     public delegate void DataReleaseEventHandler(TcpClient connection);
 
     /// <summary>
-    /// TCP客户端通讯对象：创建时连接到远程TCP模块；收到的数据按数据包逐个通知
+    /// TCP客户端通讯对象：OpenConnection 连接到远程TCP模块；收到的数据按数据包逐个通知
     /// </summary>
     public class TcpClient : ConnectionBase
     {
@@ -30,7 +30,7 @@ namespace IxdaFen
         private Thread threadRecieve = null;
 
         /// <summary>
-        /// 连接到远程的TCP模块
+        /// 远程的TCP模块；OpenConnection 才连接
         /// </summary>
         /// <param name="host">服务器地址</param>
         /// <param name="port">服务器端口</param>
@@ -38,7 +38,6 @@ namespace IxdaFen
         {
             this.host = host;
             this.port = port;
-            OpenConnection();
         }
 
         public override void OpenConnection()

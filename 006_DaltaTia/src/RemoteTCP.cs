@@ -173,6 +173,7 @@ namespace LanrotixProgrammer
             client.OnRecieve += new DataRecieveEventHandler(Client_OnRecieve);
             client.OnSend += new DataSendEventHandler(Client_OnSend);
             client.OnRelease += new DataReleaseEventHandler(Client_OnRelease);
+            client.OpenConnection();
 
             if (EventStatusChange != null)
                 EventStatusChange(this);

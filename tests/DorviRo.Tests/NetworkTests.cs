@@ -95,6 +95,18 @@ namespace DorviRo.Tests
         [Fact]
         public void RemoteTcpClientGetsOnePacketPerFrameAndReportsTheRelease()
         {
+            // A relay that sends at once after accepting: its first frame is not lost (a race, so ten tries).
+            for (int i = 0; i < 10; i++)
+                using (var greeter = TcpRelayPeer.Listen(Ack))
+                {
+                    var first = new RemoteTCP();
+                    var greeting = new BlockingCollection<GaltalixNetProgramPacketEventArgs>();
+                    first.EventRecievePacket += (s, e) => greeting.Add(e);
+                    first.ConnectTo("127.0.0.1", greeter.Port);
+                    Assert.Equal(Ack, Next(greeting).Packet.Data);
+                    first.Disconnect();
+                }
+
             using (var peer = TcpRelayPeer.Listen())
             {
                 var remote = new RemoteTCP();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -8,7 +7,6 @@ using DorteLor;
 using DorviRo.Stubs;
 using EvneVia;
 using LanrotixProgrammer;
-using NorveTix;
 using ObvoTia;
 using Xunit;
 
@@ -57,16 +55,7 @@ namespace DorviRo.Tests
         /// <summary>A 5313 project with one 8-bit 15625 Hz WAV and one custom CV, saved and opened as Window2 does.</summary>
         SoundProject Project()
         {
-            var ms = new MemoryStream();
-            var w = new BinaryWriter(ms);
-            int length = 1000;
-            w.Write("RIFF".ToCharArray()); w.Write(36 + length); w.Write("WAVEfmt ".ToCharArray());
-            w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(15625);
-            w.Write(15625); w.Write((short)1); w.Write((short)8);
-            w.Write("data".ToCharArray()); w.Write(length);
-            for (int i = 0; i < length; i++) w.Write((byte)(i % 251 + 1));
-            string wav = Path.Combine(dir, "horn.wav");
-            File.WriteAllBytes(wav, ms.ToArray());
+            string wav = TestWav.Write(dir, "horn.wav", 15625, 8, 1, 1000);
 
             var project = new SoundProject(DECODER_TYPE.DCC_5313, ENGINE_TYPE.DIESEL);
             Assert.NotEqual("", project.AddSoundFile(wav));
@@ -172,34 +161,11 @@ namespace DorviRo.Tests
             Assert.Equal(image, stand.Kept(_DXDCNET_UPDATE_MODE.M_V2_SOUND_WRITE, 0, image.Length));
         }
 
-        static byte Xor(byte[] data)
-        {
-            byte ck = 0;
-            foreach (byte b in data) ck ^= b;
-            return ck;
-        }
-
-        static readonly byte[] Boot = { 1, 2, 3, 4, 5, 6, 7, 8 };
-        static readonly byte[] Main1 = Enumerable.Range(0, 64).Select(i => (byte)(i * 3 + 1)).ToArray();
-        static readonly byte[] Main2 = { 0x12, 0x34, 0x56, 0x78, 0x9A, 0xBC, 0xDE, 0xF0, 0x01 };
-
-        /// <summary>A .dxm as its maker writes it (encrypted blocks, XOR of the plain bytes), opened as
-        /// DXDecoderUpdateWindow opens it; tamper spoils the last block's check byte.</summary>
+        /// <summary>TestDxm's .dxm, opened as DXDecoderUpdateWindow opens it.</summary>
         DxmData Dxm(string target, int hardware, bool tamper = false)
         {
-            var dxm = new DxmData();
-            DataRow info = dxm.Tables["Project_Base_Info"].NewRow();
-            info["Target_Hardware"] = JhEncrypt.Encrypt(target);
-            info["SoftWare_Version"] = 23;
-            info["HardWare_Version"] = hardware;
-            dxm.Tables["Project_Base_Info"].Rows.Add(info);
-            dxm.Boot_Block_Insert(0x0000, Boot.Length, JhEncrypt.Encrypt(Boot), Xor(Boot));
-            dxm.Block_Insert(0x8000, Main1.Length, JhEncrypt.Encrypt(Main1), Xor(Main1));
-            dxm.Block_Insert(0x8040, Main2.Length, JhEncrypt.Encrypt(Main2), (byte)(Xor(Main2) ^ (tamper ? 1 : 0)));
-            string file = Path.Combine(dir, "fw.dxm");
-            dxm.WriteXml(file);
             var opened = new DxmData();
-            opened.OpenProject(file);
+            opened.OpenProject(TestDxm.Write(dir, target, hardware, tamper));
             return opened;
         }
 
@@ -217,9 +183,9 @@ namespace DorviRo.Tests
 
             Assert.Equal(ProgramMessage.DECODER_PROGRAM_SUCCESS, Outcome().message);
             Assert.Contains(events, e => e.eventType == ProgramEvent.WRITE_BOOT && e.message == ProgramMessage.WRITE_DECODER_BOOT);
-            Assert.Equal(Boot, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_DECODER_MCU_PART, 0, Boot.Length));
-            Assert.Equal(Main1, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_DECODER_MCU_MAIN, 0x8000, Main1.Length));
-            Assert.Equal(Main2, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_DECODER_MCU_MAIN, 0x8040, Main2.Length));
+            Assert.Equal(TestDxm.Boot, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_DECODER_MCU_PART, 0, TestDxm.Boot.Length));
+            Assert.Equal(TestDxm.Main1, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_DECODER_MCU_MAIN, 0x8000, TestDxm.Main1.Length));
+            Assert.Equal(TestDxm.Main2, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_DECODER_MCU_MAIN, 0x8040, TestDxm.Main2.Length));
         }
 
         [Fact]
@@ -237,9 +203,9 @@ namespace DorviRo.Tests
             programmer.WriteSelfDXM();
 
             Assert.Equal(ProgramMessage.DECODER_PROGRAM_SUCCESS, Outcome().message);
-            Assert.Equal(Boot, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_SELF_BOOT, 0, Boot.Length));
-            Assert.Equal(Main1, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_SELF, 0x8000, Main1.Length));
-            Assert.Equal(Main2, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_SELF, 0x8040, Main2.Length));
+            Assert.Equal(TestDxm.Boot, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_SELF_BOOT, 0, TestDxm.Boot.Length));
+            Assert.Equal(TestDxm.Main1, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_SELF, 0x8000, TestDxm.Main1.Length));
+            Assert.Equal(TestDxm.Main2, stand.Kept(_DXDCNET_UPDATE_MODE.T_UPDATE_SELF, 0x8040, TestDxm.Main2.Length));
         }
 
         [Fact]

@@ -89,6 +89,8 @@ namespace dorviRo.Windows
                 return;
             }
 
+            Device.programmer.Check = true;
+
             btn_program.IsEnabled = false;
             update_thread = new Thread(new ThreadStart(ProgramSelf)) {
                 Name = "THREAD_UPDATE_8100"
