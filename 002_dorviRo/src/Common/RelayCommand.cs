@@ -47,6 +47,12 @@ namespace dorviRo.Common
             }
         }
 
+        // Awaits the task so a failure is rethrown on the captured context instead of being dropped.
+        private async void RunAndObserve(Task task)
+        {
+            await task;
+        }
+
         public void RaiseCanExecuteChanged()
         {
             // This re-queries every command bound through CommandManager, not just this one.
@@ -72,7 +78,7 @@ namespace dorviRo.Common
             // not awaited, so Execute returns before the work finishes.
             if (_asyncExecute != null)
             {
-                ExecuteAsync(parameter);
+                RunAndObserve(ExecuteAsync(parameter));
                 
             }
             else
