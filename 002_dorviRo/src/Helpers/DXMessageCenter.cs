@@ -45,7 +45,7 @@ namespace dorviRo.Helpers
         /// <param name="param">消息参数</param>
         public static void Publish<TParam>(string msgKey, TParam param)
         {
-            if (string.IsNullOrEmpty(msgKey) || !_subscribers.ContainsKey(msgKey))
+            if (string.IsNullOrEmpty(msgKey))
                 return;
             lock (_lockObj)
             {
@@ -53,7 +53,10 @@ namespace dorviRo.Helpers
                 // breaking the loop, since the lock is re-entrant on the same thread. Callbacks
                 // run under the lock on the publisher's thread, so other threads' calls wait until
                 // they return.
-                var delegates = _subscribers[msgKey].ToList();
+                List<Delegate> list;
+                if (!_subscribers.TryGetValue(msgKey, out list))
+                    return;
+                var delegates = list.ToList();
                 foreach (var item in delegates)
                 {
                     // Matching uses TParam as inferred at the call, together with delegate
@@ -74,12 +77,13 @@ namespace dorviRo.Helpers
         /// <param name="callback"></param>
         public static void Unsubscribe<TParam>(string msgKey, Action<TParam> callback)
         {
-            if (string.IsNullOrEmpty(msgKey) || !_subscribers.ContainsKey(msgKey))
+            if (string.IsNullOrEmpty(msgKey))
                 return;
             lock (_lockObj)
             {
                 // Removes one matching entry. A list emptied this way keeps its key.
-                _subscribers[msgKey].Remove(callback);
+                if (_subscribers.TryGetValue(msgKey, out List<Delegate> list))
+                    list.Remove(callback);
             }
         }
 
@@ -89,11 +93,12 @@ namespace dorviRo.Helpers
         /// <param name="msgKey"></param>
         public static void UnsubscribeAll(string msgKey)
         {
-            if (string.IsNullOrEmpty(msgKey) || !_subscribers.ContainsKey(msgKey))
+            if (string.IsNullOrEmpty(msgKey))
                 return;
             lock (_lockObj)
             {
-                _subscribers[msgKey].Clear();
+                if (_subscribers.TryGetValue(msgKey, out List<Delegate> list))
+                    list.Clear();
                 _subscribers.Remove(msgKey);
             }
         }
