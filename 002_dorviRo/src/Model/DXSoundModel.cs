@@ -310,6 +310,7 @@ namespace dorviRo.Model
                 ConsistItem.Data = ConsistItem.Data.SetBits(0, 7, value);
                 ConsistItem.PropertyChanged += AddressData_PropertyChanged;
                 RaisePropertyChanged(nameof(ConsistAddress));
+                RaisePropertyChanged(nameof(IsEnable));
             }
         }
         #region 功能映射
