@@ -76,6 +76,7 @@ namespace dorviRo.Repository
         {
             foreach (DataRow row in _dataTable.Rows)
             {
+                if (row.RowState == DataRowState.Deleted) continue;
                 yield return row.ToModel<DXSlotModel>();
             }
         }
@@ -85,7 +86,7 @@ namespace dorviRo.Repository
         /// </summary>
         public DXSlotModel GetById(object id)
         {
-            return _dataTable.AsEnumerable().Where(row => row[SLOT_COLUMN.IDENTIFIER].ToString() == id.ToString()).Select(row => row.ToModel<DXSlotModel>()).FirstOrDefault();
+            return _dataTable.AsEnumerable().Where(row => row.RowState != DataRowState.Deleted && row[SLOT_COLUMN.IDENTIFIER].ToString() == id.ToString()).Select(row => row.ToModel<DXSlotModel>()).FirstOrDefault();
 
         }
 
@@ -93,7 +94,7 @@ namespace dorviRo.Repository
         {
             if (GetById(entity.Identifier) != null)
             {
-                DataRow row = _dataTable.Rows.Cast<DataRow>().First(r => r[SLOT_COLUMN.IDENTIFIER].ToString() == entity.Identifier);
+                DataRow row = _dataTable.Rows.Cast<DataRow>().First(r => r.RowState != DataRowState.Deleted && r[SLOT_COLUMN.IDENTIFIER].ToString() == entity.Identifier);
                 DataRow nrow = entity.ToDataRow();
             }
         }
@@ -102,7 +103,7 @@ namespace dorviRo.Repository
         {
             if (GetById(id.ToString()) != null)
             {
-                DataRow row = _dataTable.Rows.Cast<DataRow>().First(r => r[SLOT_COLUMN.IDENTIFIER].ToString() == id.ToString());
+                DataRow row = _dataTable.Rows.Cast<DataRow>().First(r => r.RowState != DataRowState.Deleted && r[SLOT_COLUMN.IDENTIFIER].ToString() == id.ToString());
                 // A row still in the Added state is removed at once. An accepted row is only
                 // marked Deleted until AcceptChanges.
                 row.Delete();
