@@ -195,10 +195,14 @@ namespace dorviRo.View
             System.Windows.Controls.TextBox Sender = sender as System.Windows.Controls.TextBox;
 
             // MaxLength 3 and the digit-only filter keep the text at no more than 999, so
-            // int.Parse stays in range for typed input.
+            // the parse stays in range for typed input. Text that does not parse becomes "0".
             if (Sender.Text.Length > 0)
             {
-                if (int.Parse(Sender.Text) > 255)
+                if (!int.TryParse(Sender.Text, out int value))
+                {
+                    Sender.Text = "0";
+                }
+                else if (value > 255)
                 {
                     // Assigning Text here raises TextChanged again while inside the handler. The
                     // inner pass reports "255", and then the outer pass reports it too.
