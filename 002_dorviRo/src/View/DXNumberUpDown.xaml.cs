@@ -263,7 +263,7 @@ namespace dorviRo.View
         {
             // Candidate text is the current text with the keystroke appended, or with the
             // selection replaced by it; e.g. "12" plus "3" gives "123".
-            string input = CountTextBox.SelectedText.Length <= 0 ? CountTextBox.Text + e.Text : CountTextBox.Text.Replace(CountTextBox.SelectedText, e.Text);
+            string input = CountTextBox.SelectedText.Length <= 0 ? CountTextBox.Text + e.Text : CountTextBox.Text.Remove(CountTextBox.SelectionStart, CountTextBox.SelectionLength).Insert(CountTextBox.SelectionStart, e.Text);
             bool accept = CheckNumber(input);
             // The keystroke is always swallowed; the box shows only what UpdateText writes from
             // Value, so rejected input simply disappears.
