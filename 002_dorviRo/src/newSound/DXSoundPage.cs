@@ -33,6 +33,7 @@ namespace dorviRo.newSound
             {
                 Sound.dataSet.CurrentSlot = Sound.dataSet.Slots[SlotListControl.SelectIndex];
                 this.CustomPanelConrtrol.DataContext = Sound.dataSet.CurrentSlot;
+                this.CustomPanelConrtrol.Slot_ID = Convert.ToInt32(Sound.dataSet.CurrentSlot.Slot_ID);
                 this.NodeConfigControl.Visibility = System.Windows.Visibility.Collapsed;
                 this.ConnecterConfigControl.Visibility =System.Windows.Visibility.Collapsed;
                 this.SlotConfigControl.Visibility = System.Windows.Visibility.Visible;
