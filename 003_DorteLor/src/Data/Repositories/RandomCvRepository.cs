@@ -49,7 +49,7 @@ namespace DorteLor.Data.Repositories
             // Convert.ToUInt16 accepts int or other numeric keys, but throws OverflowException
             // outside 0 to 65535, for example 70000.
             ushort cvAddress = Convert.ToUInt16(primaryKeys[0]);
-            var row = _table.Rows.Cast<DataRow>().FirstOrDefault(r => (ushort)r["CV_Address"] == cvAddress);
+            var row = _table.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && (ushort)r["CV_Address"] == cvAddress);
             if (row == null)
                 throw new KeyNotFoundException($"未找到CV_Address={cvAddress}的记录");
 
@@ -68,7 +68,7 @@ namespace DorteLor.Data.Repositories
             // Unlike Update, this cast needs a boxed ushort exactly, so Delete(5) with an int
             // literal throws.
             ushort cvAddress = (ushort)primaryKeys[0];
-            var row = _table.Rows.Cast<DataRow>().FirstOrDefault(r => (ushort)r["CV_Address"] == cvAddress);
+            var row = _table.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && (ushort)r["CV_Address"] == cvAddress);
             if (row != null)
             {
                 // A missing CV address is ignored silently.
