@@ -22,6 +22,7 @@ namespace DorteLor._80XX
                     if (value == 1)
                     {
                         _decoder_moto_current_speed = 0;
+                        speed_out = 0;
                         _decoder_moto_current_dir = _decoder_moto_target_dir;
                     }
                 }
