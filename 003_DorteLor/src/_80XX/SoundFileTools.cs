@@ -147,6 +147,10 @@ namespace DorteLor._80XX
                 RIFF_HEADER[6] = data_length_H32[1];
                 RIFF_HEADER[7] = data_length_H32[0];
 
+                int sample = this.File_Flag == 0 ? 44100 : (this.File_Flag == 1 ? 22050 : 11025);
+                Array.Copy(BitConverter.GetBytes(sample), 0, FMT_HEADER, 8, 4);
+                Array.Copy(BitConverter.GetBytes(sample * 2), 0, FMT_HEADER, 12, 4);
+
                 MemoryStream stream = new MemoryStream();
                 stream.Write(RIFF_HEADER, 0, RIFF_HEADER.Length);
                 stream.Write(FMT_HEADER, 0, FMT_HEADER.Length);
@@ -371,8 +375,8 @@ namespace DorteLor._80XX
         }
 
         /// <summary>
-        /// Save writes from SoundWavData with the fixed fmt header and File_Length, not the
-        /// File_Flag rate used for playback.
+        /// Save writes from SoundWavData with File_Length and the same File_Flag rate used for
+        /// playback.
         /// </summary>
         public void Save(string filename)
         {
