@@ -599,11 +599,13 @@ namespace DorteLor._80XX
                     break;
                 case DECODER_OPERATOR_TYPE.OPERATOR_TYPE_DIV:
                     // Integer division truncates toward zero. For example, -7 / 2 gives -3.
-                    result = result / value;
+                    if (value != 0)
+                        result = result / value;
                     break;
                 case DECODER_OPERATOR_TYPE.OPERATOR_TYPE_MOD:
                     // The result takes the sign of the left operand. For example, -7 % 3 gives -1.
-                    result = result % value;
+                    if (value != 0)
+                        result = result % value;
                     break;
                 case DECODER_OPERATOR_TYPE.OPERATOR_TYPE_AND:
                     result = result & value;
