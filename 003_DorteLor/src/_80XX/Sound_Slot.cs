@@ -144,10 +144,10 @@ namespace DorteLor._80XX
                 dr["Node_Name"] = "Node " + dr["Node_ID"]?.ToString();
                 dataSet.Tables[TABLE_LIST.TABLE_NODE].Rows.Add(dr);
                 Sound_Node new_node = new Sound_Node(dr, dataSet);    // 接合点オブジェクトの生成
-                // AddNode and AddConnector add to the cached list; if Nodes or Connectors was
-                // never read, the list is null, and the exception makes these methods return null
-                // after the row has already been added.
-                if (new_node != null) PrivateNodes.Add(new_node);
+                // AddNode and AddConnector add to the cached list once it is loaded; if Nodes or
+                // Connectors was never read, the list stays null and is filled from the table on
+                // first read.
+                if (new_node != null) PrivateNodes?.Add(new_node);
                 return new_node;
             }
             catch
@@ -187,7 +187,7 @@ namespace DorteLor._80XX
             try
             {
                 node.Delete();
-                PrivateNodes.Remove(node);
+                PrivateNodes?.Remove(node);
                 return true;
             }
             catch
@@ -267,7 +267,7 @@ namespace DorteLor._80XX
                 dr["Slot_ID"] = Slot_ID;
                 dataSet.Tables[TABLE_LIST.TABLE_CONNECTOR].Rows.Add(dr);
                 Sound_Connector new_connector = new Sound_Connector(dr, dataSet);    // 連絡点オブジェクトの生成
-                if (new_connector != null) PrivateConnectors.Add(new_connector);
+                if (new_connector != null) PrivateConnectors?.Add(new_connector);
                 return new_connector;
             }
             catch
@@ -284,7 +284,7 @@ namespace DorteLor._80XX
             try
             {
                 connector.Delete();
-                PrivateConnectors.Remove(connector);
+                PrivateConnectors?.Remove(connector);
                 return true;
             }
             catch
