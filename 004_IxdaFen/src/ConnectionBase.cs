@@ -121,10 +121,10 @@ namespace IxdaFen
             }
             while (true)
 	        {
-                int startIndex = 0;
+                int startIndex = -1;
 
-                // Looks for the 0xFF 0xFF start marker; if none is found startIndex stays 0 and
-                // the data is treated as if it started at the front.
+                // Looks for the 0xFF 0xFF start marker; if none is found startIndex stays -1 and
+                // only a trailing 0xFF is held back.
                 for (int i = 0; i < Data.Length - 1; i++)
                 {
                     if (Data[i] == 0xFF && Data[i + 1] == 0xFF)
@@ -138,6 +138,12 @@ namespace IxdaFen
                         break;
                     }
 
+                }
+
+                if (startIndex < 0)
+                {
+                    clientBuffer = (Data.Length > 0 && Data[Data.Length - 1] == 0xFF) ? new byte[] { 0xFF } : null;
+                    break;
                 }
 
                 //根据起始索引后有没有获取到长度为6的数据，没有就表示数据不完整需要开启一个缓冲字节存储起来
@@ -161,8 +167,10 @@ namespace IxdaFen
                 }
                 else if (dataTotalLength < 5)
                 {
-                    clientBuffer = null;
-                    break;
+                    byte[] dataSkip = new byte[Data.Length - startIndex - 2];
+                    Buffer.BlockCopy(Data, startIndex + 2, dataSkip, 0, dataSkip.Length);
+                    Data = dataSkip;
+                    continue;
                 }
                 // Copies the marker, the length byte and its payload, e.g. start 3 with length 6
                 // copies bytes 3 to 10.
@@ -219,7 +227,7 @@ namespace IxdaFen
 
             while (true)
             {
-                int startIndex = 0;
+                int startIndex = -1;
 
                 for (int i = 0; i < Data.Length - 1; i++)
                 {
@@ -233,6 +241,12 @@ namespace IxdaFen
                         buffer = null;
                         break;
                     }
+                }
+
+                if (startIndex < 0)
+                {
+                    buffer = (Data.Length > 0 && Data[Data.Length - 1] == 0xFF) ? new byte[] { 0xFF } : null;
+                    break;
                 }
 
                 if (Data.Length < startIndex + 6)
@@ -250,8 +264,10 @@ namespace IxdaFen
                 }
                 else if (dataTotalLength < 5)
                 {
-                    buffer = null;
-                    break;
+                    byte[] dataSkip = new byte[Data.Length - startIndex - 2];
+                    Buffer.BlockCopy(Data, startIndex + 2, dataSkip, 0, dataSkip.Length);
+                    Data = dataSkip;
+                    continue;
                 }
                 byte[] dataPacket = new byte[dataTotalLength + 2];
                 Buffer.BlockCopy(Data, startIndex, dataPacket, 0, dataTotalLength + 2);
