@@ -27,13 +27,13 @@ namespace TelvoRa {
                     data[0] = data[0] |= 0x80;      // Instruction group function F00--F04
                     data[0] = data[0] &= 0xE0;      // Remove the current function group from the instruction byte
                     if (functions.Length >= 5) {
-                        // F00 takes the lowest bit here, so the five flags fill bits 0 to 4 in
+                        // F00 takes bit 4 here, and F01 to F04 fill bits 0 to 3 in
                         // array order.
-                        data[0] |= (byte)(functions[0] ? 0x01 : 0x00); // Function F00 in the instruction byte
-                        data[0] |= (byte)(functions[1] ? 0x02 : 0x00); // Function F01 in the instruction byte
-                        data[0] |= (byte)(functions[2] ? 0x04 : 0x00); // Function F02 in the instruction byte
-                        data[0] |= (byte)(functions[3] ? 0x08 : 0x00); // Function F03 in the instruction byte
-                        data[0] |= (byte)(functions[4] ? 0x10 : 0x00); // Function F04 in the instruction byte
+                        data[0] |= (byte)(functions[0] ? 0x10 : 0x00); // Function F00 in the instruction byte
+                        data[0] |= (byte)(functions[1] ? 0x01 : 0x00); // Function F01 in the instruction byte
+                        data[0] |= (byte)(functions[2] ? 0x02 : 0x00); // Function F02 in the instruction byte
+                        data[0] |= (byte)(functions[3] ? 0x04 : 0x00); // Function F03 in the instruction byte
+                        data[0] |= (byte)(functions[4] ? 0x08 : 0x00); // Function F04 in the instruction byte
                     }
                     break;
                 case DCC_FUNCTION_GROUP.I_F05_08:
