@@ -166,8 +166,8 @@ namespace LanrotixProgrammer
         /// </summary>
         public void Disconnect()
         {
-            // This throws if Connect was never called. After it runs, connection is null, so each
-            // Send overload throws until Connect is called again.
+            // This throws if Connect was never called. After it runs, connection is null, so the
+            // packet and byte Send overloads throw until Connect is called again.
             connection.CloseConnection();
             connection.PacketRecieved -= this.GaltalixCom_Recieve_Packet;
             connection.StatusChanged -= this.GaltalixCom_Status_Change;
@@ -209,7 +209,7 @@ namespace LanrotixProgrammer
         /// <returns>成功发送为true，否则返回false</returns>
         public bool Send(ArrayList group)
         {
-            if (connection.IsConnected == false)
+            if (connection == null || connection.IsConnected == false)
             {
                 return false;
             }
