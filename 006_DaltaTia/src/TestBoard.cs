@@ -423,6 +423,7 @@ namespace LanrotixProgrammer
                     count = 0;
                     do
                     {
+                        value = DC_Code;
                         //注入一个有效数据包进去  模拟从接收端接受电流和速度 还有电机方向
                         result.CurrentAmp = refAmp[index];
                         result.MotorSpeed = refSpeed[index];
@@ -1069,6 +1070,7 @@ namespace LanrotixProgrammer
 
             //反馈的解析结果不为0 则是灯没亮的故障
             #region 灯光检测
+            tsetFunction = functionValue;
             if ((!this.result.CheckFL) && ((tsetFunction & TESTBOARD_CONST.DCC_RESULT_FL) == TESTBOARD_CONST.DCC_RESULT_FL))
                 tsetFunction ^= TESTBOARD_CONST.DCC_RESULT_FL;
             else if ((tsetFunction & TESTBOARD_CONST.DCC_RESULT_FL) == TESTBOARD_CONST.DCC_RESULT_FL)
@@ -1171,6 +1173,7 @@ namespace LanrotixProgrammer
                 count = 0;
                 do
                 {
+                    value = DCC_Code ^ (TESTBOARD_CONST.DCC_RESULT_FL | TESTBOARD_CONST.DCC_RESULT_RL | TESTBOARD_CONST.DCC_RESULT_F1 | TESTBOARD_CONST.DCC_RESULT_F2 | TESTBOARD_CONST.DCC_RESULT_F3 | TESTBOARD_CONST.DCC_RESULT_F4 | TESTBOARD_CONST.DCC_RESULT_F5 | TESTBOARD_CONST.DCC_RESULT_F6);
                     //注入一个有效数据包进去  模拟从接收端接受电流和速度 还有电机方向
                     result.CurrentAmp = 100;
                     result.MotorSpeed = 100;
@@ -1383,9 +1386,17 @@ namespace LanrotixProgrammer
                 do
                 {
                     // CVRead throws when the bench reports busy, short or no response. That
-                    // exception is not caught here and leaves TestDCC without running the stop
-                    // sequence.
-                    if (this.CVRead(count) != 0x03)
+                    // exception counts as a failed read, like a refused write above.
+                    byte cvReadValue;
+                    try
+                    {
+                        cvReadValue = this.CVRead(count);
+                    }
+                    catch (Exception)
+                    {
+                        cvReadValue = 0;
+                    }
+                    if (cvReadValue != 0x03)
                     {
                         testEventArgs.EventCode = 0;
                         testEventArgs.EventType = TestEventType.TEST_DCC;
