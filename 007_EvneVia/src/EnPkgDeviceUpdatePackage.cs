@@ -8,8 +8,7 @@ namespace EvneVia
     public class enpkgDeviceUpdatePackage : GaltalixNet_Packet
     {
         /// <summary>
-        /// The command argument is never stored, so Command (byte 5) stays 0 unless it is set
-        /// afterwards.
+        /// The command argument is stored in Command (byte 5).
         /// </summary>
         public enpkgDeviceUpdatePackage(byte address, uint pro_address, byte length, byte command)
             : base(12)
@@ -19,6 +18,7 @@ namespace EvneVia
             Command_Type = _DXDCNET_COMMAND_TYPE.T_COMMAND_DEVICE_UPDATE_PACKAGE;
             this.Length = length;
             this.Programme_Address = pro_address;
+            this.Command = command;
 
             VerifyData();
         }
