@@ -5,10 +5,10 @@ namespace EvneVia
 	public class enpkgLocoControlRequestAck : GaltalixNet_Packet
 	{
 		/// <summary>
-		/// This constructor allocates 9 bytes, but the other constructors use 10.
+		/// This constructor allocates 10 bytes, the same as the other constructors.
 		/// </summary>
 		public enpkgLocoControlRequestAck(bool long_address, ushort address, byte throttle)
-			: base(9)
+			: base(10)
 		{
 			this.Device_Type = _DXDCNET_DEVICE_TYPE.T_COMMAND_STATION;
 			this.Device_Address = 0;
