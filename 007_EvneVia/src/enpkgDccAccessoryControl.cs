@@ -114,7 +114,7 @@ namespace EvneVia
                 }
                 else if (value > 7164 && value <= 8188)
                 {
-                    if ((value - 7168) < 0)
+                    if ((value - 7168) <= 0)
                         target = -4;
                     else
                         target = (value - 7168);
