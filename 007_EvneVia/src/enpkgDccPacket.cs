@@ -21,8 +21,8 @@ namespace EvneVia
             if (length > 0)
                 Packet_Length = (length + 6 - 2);
             Device_Type = _DXDCNET_DEVICE_TYPE.T_THROTTLE;
-            // The address is always 0 here; device_address is never stored.
-            Device_Address = 0;
+            // The address is taken from device_address.
+            Device_Address = device_address;
             Command_Type = _DXDCNET_COMMAND_TYPE.T_COMMAND_DCC_PACKET;
             DCCPacket = packet;
 
