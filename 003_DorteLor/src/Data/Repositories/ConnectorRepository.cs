@@ -40,7 +40,7 @@ namespace DorteLor.Data.Repositories
             // This search does not skip Deleted rows, and reading Connector_ID on a deleted row
             // throws. That is why deletes here are accepted at once.
             DataRow row = _table.Rows.Cast<DataRow>()
-                .FirstOrDefault(r => Convert.ToUInt32(r["Connector_ID"]) == connectorId);
+                .FirstOrDefault(r => r.RowState != DataRowState.Deleted && Convert.ToUInt32(r["Connector_ID"]) == connectorId);
 
             if (row == null)
                 throw new KeyNotFoundException($"未找到Connector_ID={connectorId}的记录");
@@ -59,7 +59,7 @@ namespace DorteLor.Data.Repositories
 
             uint connectorId = (uint)primaryKeys[0];
             DataRow row = _table.Rows.Cast<DataRow>()
-                .FirstOrDefault(r => Convert.ToUInt32(r["Connector_ID"]) == connectorId);
+                .FirstOrDefault(r => r.RowState != DataRowState.Deleted && Convert.ToUInt32(r["Connector_ID"]) == connectorId);
 
             // An unknown Connector_ID is ignored.
             if (row != null)

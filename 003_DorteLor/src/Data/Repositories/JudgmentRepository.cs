@@ -50,7 +50,7 @@ namespace DorteLor.Data.Repositories
             // The key is unboxed to uint, so an int or other boxed type in primaryKeys throws
             // InvalidCastException here. Rows already marked Deleted throw when read, so an Update
             // after Delete fails.
-            var row = _table.Rows.Cast<DataRow>().FirstOrDefault(r => Convert.ToUInt32(r["Judgment_ID"]) == judgmentId);
+            var row = _table.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && Convert.ToUInt32(r["Judgment_ID"]) == judgmentId);
             if (row == null)
                 throw new KeyNotFoundException($"未找到Judgment_ID={judgmentId}的记录");
 
@@ -70,7 +70,7 @@ namespace DorteLor.Data.Repositories
 
             uint judgmentId = (uint)primaryKeys[0];
             // An unknown Judgment_ID is ignored rather than raising an error, unlike Update.
-            var row = _table.Rows.Cast<DataRow>().FirstOrDefault(r => Convert.ToUInt32(r["Judgment_ID"]) == judgmentId);
+            var row = _table.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && Convert.ToUInt32(r["Judgment_ID"]) == judgmentId);
             if (row != null)
             {
                 // The row is only marked Deleted and stays in the table until AcceptChanges is

@@ -52,7 +52,7 @@ namespace DorteLor.Data.Repositories
             short nodeId = (short)primaryKeys[0];
             byte slotId = (byte)primaryKeys[1];
             var row = _table.Rows.Cast<DataRow>()
-                .FirstOrDefault(r => (short)r["Node_ID"] == nodeId && (byte)r["Slot_ID"] == slotId);
+                .FirstOrDefault(r => r.RowState != DataRowState.Deleted && (short)r["Node_ID"] == nodeId && (byte)r["Slot_ID"] == slotId);
             if (row == null)
                 throw new KeyNotFoundException($"未找到Node_ID={nodeId}, Slot_ID={slotId}的记录");
 
@@ -71,7 +71,7 @@ namespace DorteLor.Data.Repositories
             short nodeId = (short)primaryKeys[0];
             byte slotId = (byte)primaryKeys[1];
             var row = _table.Rows.Cast<DataRow>()
-                .FirstOrDefault(r => (short)r["Node_ID"] == nodeId && (byte)r["Slot_ID"] == slotId);
+                .FirstOrDefault(r => r.RowState != DataRowState.Deleted && (short)r["Node_ID"] == nodeId && (byte)r["Slot_ID"] == slotId);
             if (row != null)
             {
                 // A missing node is ignored. Connectors or paths that point at this node are left

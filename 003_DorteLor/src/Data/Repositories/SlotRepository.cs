@@ -42,7 +42,7 @@ namespace DorteLor.Data.Repositories
             // The key must be a boxed byte. Passing an int throws InvalidCastException even for a
             // value like 3.
             byte slotId = (byte)primaryKeys[0];
-            var row = _table.Rows.Cast<DataRow>().FirstOrDefault(r => Convert.ToByte(r["Slot_ID"]) == slotId);
+            var row = _table.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && Convert.ToByte(r["Slot_ID"]) == slotId);
             if (row == null)
                 throw new KeyNotFoundException($"未找到Slot_ID={slotId}的记录");
 

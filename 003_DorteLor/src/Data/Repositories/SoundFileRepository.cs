@@ -32,7 +32,7 @@ namespace DorteLor.Data.Repositories
 
             // The key must be a boxed ushort. An int argument throws InvalidCastException.
             ushort fileId = (ushort)primaryKeys[0];
-            var row = _table.Rows.Cast<DataRow>().FirstOrDefault(r => (ushort)r["File_ID"] == fileId);
+            var row = _table.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && (ushort)r["File_ID"] == fileId);
             if (row == null)
                 throw new KeyNotFoundException($"未找到File_ID={fileId}的记录");
 
@@ -51,7 +51,7 @@ namespace DorteLor.Data.Repositories
             ushort fileId = (ushort)primaryKeys[0];
             // A missing File_ID is ignored. Nodes whose File_ID refers to this file are not
             // updated.
-            var row = _table.Rows.Cast<DataRow>().FirstOrDefault(r => (ushort)r["File_ID"] == fileId);
+            var row = _table.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && (ushort)r["File_ID"] == fileId);
             if (row != null)
             {
                 row.Delete();
