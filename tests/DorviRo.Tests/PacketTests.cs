@@ -19,6 +19,8 @@ namespace DorviRo.Tests
             bool[] on = { true, true, true, true, true, true, true, true };
             Assert.Equal(new byte[] { 0x9F }, new DCCFunction(DCC_FUNCTION_GROUP.I_F00_04, on).Data);
             Assert.Equal(new byte[] { 0x80 }, new DCCFunction(DCC_FUNCTION_GROUP.I_F00_04, new bool[5]).Data);
+            // F0 (the headlight) alone is bit 4; F1 to F4 are bits 0 to 3
+            Assert.Equal(new byte[] { 0x90 }, new DCCFunction(DCC_FUNCTION_GROUP.I_F00_04, new[] { true, false, false, false, false }).Data);
             Assert.Equal(new byte[] { 0xBF }, new DCCFunction(DCC_FUNCTION_GROUP.I_F05_08, on).Data);
             Assert.Equal(new byte[] { 0xAF }, new DCCFunction(DCC_FUNCTION_GROUP.I_F09_12, on).Data);
             Assert.Equal(new byte[] { 0xDE, 0xFF }, new DCCFunction(DCC_FUNCTION_GROUP.I_F13_20, on).Data);

@@ -117,7 +117,7 @@ namespace DorviRo.Tests
         [Fact]
         public void SplitFrameAndJoinedFramesArriveAsPackets()
         {
-            byte[][] frames = Enumerable.Range(1, 3).Select(n =>
+            byte[][] frames = Enumerable.Range(1, 4).Select(n =>
                 new enpkgLocoSpeed(0, false, (ushort)n, _DXDCNET_LOCO_DIRECTION.T_LOCO_DIRECTION_F, 10, _DXDCNET_SPEED_MODE.T_SPEED_MODE_128).Data).ToArray();
             List<GaltalixNet_Packet> packets = Receive(() =>
             {
@@ -126,7 +126,12 @@ namespace DorviRo.Tests
                 stand.Send(frames[0].Skip(4).ToArray());
                 Thread.Sleep(300);
                 stand.Send(frames[1].Concat(frames[2]).ToArray());
-            }, 3, _DXDCNET_COMMAND_TYPE.T_COMMAND_LOCO_CONTROL_SPEED);
+                Thread.Sleep(300);
+                // line noise without a marker, then a frame whose marker is split across two reads
+                stand.Send(new byte[] { 0, 0, 0, 0, 0, 0xFF });
+                Thread.Sleep(300);
+                stand.Send(frames[3].Skip(1).ToArray());
+            }, 4, _DXDCNET_COMMAND_TYPE.T_COMMAND_LOCO_CONTROL_SPEED);
             Assert.Equal(frames, packets.Select(p => p.Data).ToArray());
         }
 

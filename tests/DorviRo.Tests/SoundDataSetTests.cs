@@ -335,6 +335,12 @@ namespace DorviRo.Tests
             Tick();
             Assert.Equal(n2.Node_ID, running);
             Assert.Equal(5, register._decoder_user_register[0]);
+
+            // speed step 1 is the emergency stop: the motor halts at once, not at the braking rate
+            register._decoder_cv_4 = 10;
+            register.set_decoder_speed = 1;
+            Tick();
+            Assert.Equal(0, register._decoder_moto_current_speed);
         }
 
         [Fact]
@@ -400,12 +406,15 @@ namespace DorviRo.Tests
         [InlineData(ActionOperationType.Or, 14)]
         [InlineData(ActionOperationType.Xor, 6)]
         [InlineData(ActionOperationType.Nor, ~14)]
-        public void BitActionsWorkOutTheirOperation(ActionOperationType operation, int result)
+        // a zero divisor leaves the target as it was
+        [InlineData(ActionOperationType.Div, 12, 0)]
+        [InlineData(ActionOperationType.Mod, 12, 0)]
+        public void BitActionsWorkOutTheirOperation(ActionOperationType operation, int result, int source = 10)
         {
             var connector = Graph(New()).c1;
             var action = connector.Add_Action((byte)RegistType.ExchangeParameter2_RW, (byte)operation, true, (byte)RegistType.ExchangeParameter1_RW);
             var register = new DXDecoder_Register();
-            register._decoder_user_register[0] = 10;
+            register._decoder_user_register[0] = source;
             register._decoder_user_register[1] = 12;
             action.do_action(ref register);
             Assert.Equal(result, register._decoder_user_register[1]);
