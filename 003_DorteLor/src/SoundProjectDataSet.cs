@@ -131,13 +131,13 @@ namespace DorteLor
 
         public int Current_Size
         {
-            get { return SoundFlie_Size + SystemFile_Size; }
+            get { return SoundFile_Size + SystemFile_Size; }
         }
         /// <summary>
         /// Sums File_Length over all imported sounds; this is the sample bytes only, without WAV
         /// headers.
         /// </summary>
-        public int SoundFlie_Size
+        public int SoundFile_Size
         {
             get 
             {
@@ -1049,7 +1049,7 @@ namespace DorteLor
         /// </summary>
         public bool isSoundFull(uint length)
         {
-            if (length + SystemFile_Size + SoundFlie_Size > Total_Size)
+            if (length + SystemFile_Size + SoundFile_Size > Total_Size)
             {
                 if (SoundFileAddCompleted != null)
                     SoundFileAddCompleted(null, false, "音效文件过大 超出容量");
@@ -1119,12 +1119,12 @@ namespace DorteLor
                 {
                     for (int ii = 0; ii < SoundFiles.Length; ii++)
                     {
-                        SoundFileTools sfiletaool = SoundFiles[ii];
+                        SoundFileTools soundFile = SoundFiles[ii];
                         // A file with the same name as one already imported is not added again.
                         // Its existing ID is returned, and no completion event is raised.
-                        if (fi.Name == sfiletaool.File_Name)
+                        if (fi.Name == soundFile.File_Name)
                         {
-                            return sfiletaool.File_ID.ToString();
+                            return soundFile.File_ID.ToString();
                         }
                     }
                 }
@@ -1143,7 +1143,7 @@ namespace DorteLor
 
                 // Capacity check: the new length plus the 128 KB system area plus all current
                 // sound bytes must not exceed the module's flash size.
-                if (length + SystemFile_Size + SoundFlie_Size > Total_Size)
+                if (length + SystemFile_Size + SoundFile_Size > Total_Size)
                 {
                     if (SoundFileAddCompleted != null)
                         SoundFileAddCompleted(null, false, "音效文件过大 超出容量");
@@ -1340,48 +1340,48 @@ namespace DorteLor
             // Sound addresses start 0x20000 past the base, which equals SystemFile_Size (128 KB).
             // This matches where SoundFileData is copied below. Both walk the sound file rows in
             // the same order, so each address points at that file's bytes.
-            uint addrss_sondfile = 0x98020000;
-            uint phisical_soundaddress = 0;
+            uint soundBaseAddress = 0x98020000;
+            uint soundOffset = 0;
             if (SoundFileCount > 0)
             {
-                for (int sssss = 0; sssss < SoundFileCount; sssss++)
+                for (int fileIndex = 0; fileIndex < SoundFileCount; fileIndex++)
                 {
-                    SoundFiles[sssss].Start_Address = addrss_sondfile + phisical_soundaddress;
-                    phisical_soundaddress += SoundFiles[sssss].File_Length;
+                    SoundFiles[fileIndex].Start_Address = soundBaseAddress + soundOffset;
+                    soundOffset += SoundFiles[fileIndex].File_Length;
                 }
             }
 
             // Slot records are packed back to back from base+0x400. Nodes follow the last slot,
             // and connectors follow the last node.
-            uint addrss_slot = 0x98000400;
-            int phisical_slotaddress =0;
-            for (int ddddd = 0; ddddd < Slots.Length; ddddd++)
+            uint slotBaseAddress = 0x98000400;
+            int slotOffset =0;
+            for (int slotIndex = 0; slotIndex < Slots.Length; slotIndex++)
             {              
-                Slots[ddddd].Start_Address = (uint)(addrss_slot + phisical_slotaddress);
-                phisical_slotaddress += Slots[ddddd].Data_length;
+                Slots[slotIndex].Start_Address = (uint)(slotBaseAddress + slotOffset);
+                slotOffset += Slots[slotIndex].Data_length;
             }
 
-            uint addrss_node = (uint)(0x98000400 + phisical_slotaddress);
-            int phisical_nodeaddress =0;
-            for (int eeee = 0; eeee < Nodes.Length; eeee++)
+            uint nodeBaseAddress = (uint)(0x98000400 + slotOffset);
+            int nodeOffset =0;
+            for (int nodeIndex = 0; nodeIndex < Nodes.Length; nodeIndex++)
             {
                // Nodes with Node_ID 0 (the start node created for every slot) get no address and
                // take no space in the image.
-               if(Nodes[eeee].Node_ID!=0)
+               if(Nodes[nodeIndex].Node_ID!=0)
                {
-                    Nodes[eeee].Start_Address = (uint)(addrss_node + phisical_nodeaddress);
-                    phisical_nodeaddress += Nodes[eeee].Data_length;               
+                    Nodes[nodeIndex].Start_Address = (uint)(nodeBaseAddress + nodeOffset);
+                    nodeOffset += Nodes[nodeIndex].Data_length;               
                }              
             }
 
             // The connector block begins after all slot bytes plus all counted node bytes. This
             // sum must match the one used for the node base.
-            uint addrss_connector = (uint)(0x98000400 + phisical_nodeaddress+phisical_slotaddress);
-            int phisical_connectoraddress = 0;
-            for (int ffff = 0; ffff < Connectors.Length; ffff++)
+            uint connectorBaseAddress = (uint)(0x98000400 + nodeOffset+slotOffset);
+            int connectorOffset = 0;
+            for (int connectorIndex = 0; connectorIndex < Connectors.Length; connectorIndex++)
             {
-                Connectors[ffff].Start_Address = (uint)(addrss_connector + phisical_connectoraddress);
-                phisical_connectoraddress += Connectors[ffff].Data_length;
+                Connectors[connectorIndex].Start_Address = (uint)(connectorBaseAddress + connectorOffset);
+                connectorOffset += Connectors[connectorIndex].Data_length;
             }
 
       
@@ -1419,7 +1419,7 @@ namespace DorteLor
             // returned.
             if (writeFlash)
             {
-                Array.Resize(ref data, SystemFile_Size+SoundFlie_Size);
+                Array.Resize(ref data, SystemFile_Size+SoundFile_Size);
                 SoundFileData.CopyTo(data,SystemFile_Size);
             }
             else
@@ -1518,7 +1518,7 @@ namespace DorteLor
             // The sound data is appended after the 128 KB system part only when writeFlash is set.
             if (writeFlash)
             {
-                Array.Resize(ref data, SystemFile_Size + SoundFlie_Size);
+                Array.Resize(ref data, SystemFile_Size + SoundFile_Size);
                 SoundFileData.CopyTo(data, SystemFile_Size);
             }
             else
@@ -1619,7 +1619,7 @@ namespace DorteLor
                     
                     if (writeFlash)
                     {
-                        Array.Resize(ref data, SystemFile_Size+SoundFlie_Size);
+                        Array.Resize(ref data, SystemFile_Size+SoundFile_Size);
                         SoundFileData.CopyTo(data,SystemFile_Size);
                     }
                     else
