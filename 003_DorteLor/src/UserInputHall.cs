@@ -8,11 +8,11 @@ namespace DorteLor
     /// </summary>
     public class UserInputHall
     {
-        private SoundProject ssp;
+        private SoundProject project;
 
-        private int number1;
+        private int userSoundRow;
 
-        private int number2;
+        private int hallRow;
 
         /// <summary>
         /// The stored User_Type byte packs two values: bits 0-6 are the type and bit 7 is the
@@ -22,13 +22,13 @@ namespace DorteLor
         {
             get
             {
-                return (byte)(ssp.Get_UserSound_Value(number1, "User_Type") & 0x7F);
+                return (byte)(project.Get_UserSound_Value(userSoundRow, "User_Type") & 0x7F);
             }
             set
             {
                 // Keeps the current bit 7 and ORs in value, so value must be 0-127; e.g. stored
                 // 0x80 with value 0x03 gives 0x83.
-                ssp.Set_UserSound_Value(number1, "User_Type", Convert.ToByte((ssp.Get_UserSound_Value(number1, "User_Type") & (1 << 7)) | value));
+                project.Set_UserSound_Value(userSoundRow, "User_Type", Convert.ToByte((project.Get_UserSound_Value(userSoundRow, "User_Type") & (1 << 7)) | value));
             }
         }
 
@@ -36,11 +36,11 @@ namespace DorteLor
         {
             get
             {
-                return ssp.Get_UserSound_Value(number1, "User_Volume");
+                return project.Get_UserSound_Value(userSoundRow, "User_Volume");
             }
             set
             {
-                ssp.Set_UserSound_Value(number1, "User_Volume", value);
+                project.Set_UserSound_Value(userSoundRow, "User_Volume", value);
             }
         }
 
@@ -48,49 +48,49 @@ namespace DorteLor
         {
             get
             {
-                return (ssp.Get_UserSound_Value(number1, "User_Type") & (1 << 7)) == (1 << 7);
+                return (project.Get_UserSound_Value(userSoundRow, "User_Type") & (1 << 7)) == (1 << 7);
             }
             set
             {
-                ssp.Set_UserSound_Value(number1, "User_Type", Convert.ToByte(value ? ssp.Get_UserSound_Value(number1, "User_Type") | (1 << 7) : ssp.Get_UserSound_Value(number1, "User_Type") & 0x7F));
+                project.Set_UserSound_Value(userSoundRow, "User_Type", Convert.ToByte(value ? project.Get_UserSound_Value(userSoundRow, "User_Type") | (1 << 7) : project.Get_UserSound_Value(userSoundRow, "User_Type") & 0x7F));
             }
         }
 
         public byte File_0
         {
-            get { return ssp.Get_UserSound_Value(number1, "File_0"); }
-            set { ssp.Set_UserSound_Value(number1, "File_0", value); }
+            get { return project.Get_UserSound_Value(userSoundRow, "File_0"); }
+            set { project.Set_UserSound_Value(userSoundRow, "File_0", value); }
         }
 
         public byte File_1
         {
-            get { return ssp.Get_UserSound_Value(number1, "File_1"); }
-            set { ssp.Set_UserSound_Value(number1, "File_1", value); }
+            get { return project.Get_UserSound_Value(userSoundRow, "File_1"); }
+            set { project.Set_UserSound_Value(userSoundRow, "File_1", value); }
         }
 
         public byte File_2
         {
-            get { return ssp.Get_UserSound_Value(number1, "File_2"); }
-            set { ssp.Set_UserSound_Value(number1, "File_2", value); }
+            get { return project.Get_UserSound_Value(userSoundRow, "File_2"); }
+            set { project.Set_UserSound_Value(userSoundRow, "File_2", value); }
         }
 
         public byte Speed_Limit_Min
         {
-            get { return ssp.Get_UserSoundHall_Value(number2, "Speed_Limit_Min"); }
-            set { ssp.Set_UserSoundHall_Value(number2, "Speed_Limit_Min", value); }
+            get { return project.Get_UserSoundHall_Value(hallRow, "Speed_Limit_Min"); }
+            set { project.Set_UserSoundHall_Value(hallRow, "Speed_Limit_Min", value); }
         }
 
         public byte Speed_Limit_Max
         {
-            get { return ssp.Get_UserSoundHall_Value(number2, "Speed_Limit_Max"); }
-            set { ssp.Set_UserSoundHall_Value(number2, "Speed_Limit_Max", value); }
+            get { return project.Get_UserSoundHall_Value(hallRow, "Speed_Limit_Max"); }
+            set { project.Set_UserSoundHall_Value(hallRow, "Speed_Limit_Max", value); }
         }
 
-        public UserInputHall(int num1, int num2, SoundProject sp)
+        public UserInputHall(int userSoundRow, int hallRow, SoundProject project)
         {
-            number1 = num1;
-            number2 = num2;
-            ssp = sp;
+            this.userSoundRow = userSoundRow;
+            this.hallRow = hallRow;
+            this.project = project;
         }
     }
 }
