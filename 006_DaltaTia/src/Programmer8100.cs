@@ -111,7 +111,7 @@ namespace LanrotixProgrammer {
     /// reports WRITE_ERROR and stops.
     /// </summary>
     private void FlashUpdate(bool refresh) {
-      enpkgUpdateRequest Updatequest;
+      enpkgUpdateRequest updateRequest;
       ArrayList data = new ArrayList();
 
       cv_check_count = 0;
@@ -135,8 +135,8 @@ namespace LanrotixProgrammer {
       Thread.Sleep(300);
 
       DeviceMessage("更新音效表格");
-      Updatequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_CONFIG_WRITE_V1, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
-      Device8100.Send(Updatequest);
+      updateRequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_CONFIG_WRITE_V1, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
+      Device8100.Send(updateRequest);
       if (Device8100.Ack_TimeOut_Check(70)) {
         DeviceStatus(false, "禁止写入");
         return;
@@ -155,13 +155,13 @@ namespace LanrotixProgrammer {
         enpkgDecoderUpdateData pkgframe = new enpkgDecoderUpdateData(0, true, 16, Utility.Integer_To_Byte(Convert.ToUInt32((0x6000 + i * 64))));
         data.Add(pkgframe);
         for (byte k = 0; k < 16; k++) {
-          byte[] snip1;
-          snip1 = new byte[]{SoundTableData[i * 64 + k * 4 + 0],
+          byte[] frameBytes;
+          frameBytes = new byte[]{SoundTableData[i * 64 + k * 4 + 0],
                                 SoundTableData[i * 64 + k * 4 + 1],
                                 SoundTableData[i * 64 + k * 4 + 2], 
                                 SoundTableData[i * 64 + k * 4 + 3]};
 
-          pkgframe = new enpkgDecoderUpdateData(0, false, k, snip1);
+          pkgframe = new enpkgDecoderUpdateData(0, false, k, frameBytes);
 
           data.Add(pkgframe);
 
@@ -220,8 +220,8 @@ namespace LanrotixProgrammer {
         if (ChipModule == "5303") {
           DeviceMessage("擦除Flash中......");
 
-          Updatequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_ERASE_FLASH_REQ, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
-          Device8100.Send(Updatequest);
+          updateRequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_ERASE_FLASH_REQ, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
+          Device8100.Send(updateRequest);
 
           Thread.Sleep(10000);
           if (Device8100.Ack_TimeOut_Check(8000)) {
@@ -235,8 +235,8 @@ namespace LanrotixProgrammer {
 
         Thread.Sleep(280);
 
-        Updatequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_V2_SOUND_WRITE, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
-        Device8100.Send(Updatequest);
+        updateRequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_V2_SOUND_WRITE, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
+        Device8100.Send(updateRequest);
         if (Device8100.Ack_TimeOut_Check(70)) {
           Device8100.Programmer_Reset();
           DeviceStatus(false, "禁止写入");

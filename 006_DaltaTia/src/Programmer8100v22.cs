@@ -166,8 +166,8 @@ namespace LanrotixProgrammer
             Thread.Sleep(300);
 
             DeviceMessage("更新解码器配置");
-            enpkgUpdateRequest Updatequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_V2_CONFIG_WRITE, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
-            Device8100.Send(Updatequest);
+            enpkgUpdateRequest updateRequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_V2_CONFIG_WRITE, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
+            Device8100.Send(updateRequest);
             if (Device8100.Ack_TimeOut_Check(70))
             {
                 DeviceStatus(false, "禁止写入");
@@ -300,10 +300,10 @@ namespace LanrotixProgrammer
                 {
                     ProgramStep(ProgramEvent.ERASE_CHIP, ProgramMessage.ERASE, "擦除Flash中......");
 
-                    // Updatequest is still the configuration request here, reassigned for the
+                    // updateRequest is still the configuration request here, reassigned for the
                     // erase.
-                    Updatequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_ERASE_FLASH_REQ, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
-                    Device8100.Send(Updatequest);
+                    updateRequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_ERASE_FLASH_REQ, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
+                    Device8100.Send(updateRequest);
 
                     Thread.Sleep(10000);
                     if (Device8100.Ack_TimeOut_Check(8000))
@@ -319,8 +319,8 @@ namespace LanrotixProgrammer
                 Thread.Sleep(280);
 
 
-                Updatequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_V2_SOUND_WRITE, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
-                Device8100.Send(Updatequest);
+                updateRequest = new enpkgUpdateRequest(0, _DXDCNET_UPDATE_MODE.M_V2_SOUND_WRITE, _DXDCNET_DEVICE_TYPE.DT_PROGRAMMER, 0);
+                Device8100.Send(updateRequest);
                 if (Device8100.Ack_TimeOut_Check(70))
                 {
                     Device8100.Programmer_Reset();
