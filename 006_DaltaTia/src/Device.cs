@@ -210,11 +210,11 @@ namespace LanrotixProgrammer
                 {
                     // Bytes past the end of SoundData are padded with 0xFF so every block is a
                     // full 64 frames of 4 bytes.
-                    byte snip1 = (byte)(i * 256 + k * 4 < SoundData.Length ? SoundData[i * 256 + k * 4] : 0xFF);
-                    byte snip2 = (byte)(i * 256 + k * 4 + 1 < SoundData.Length ? SoundData[i * 256 + k * 4 + 1] : 0xFF);
-                    byte snip3 = (byte)(i * 256 + k * 4 + 2 < SoundData.Length ? SoundData[i * 256 + k * 4 + 2] : 0xFF);
-                    byte snip4 = (byte)(i * 256 + k * 4 + 3 < SoundData.Length ? SoundData[i * 256 + k * 4 + 3] : 0xFF);
-                    pkgframe = new enpkgDecoderUpdateData(0, false, k, new byte[] { snip1, snip2, snip3, snip4 });
+                    byte byte0 = (byte)(i * 256 + k * 4 < SoundData.Length ? SoundData[i * 256 + k * 4] : 0xFF);
+                    byte byte1 = (byte)(i * 256 + k * 4 + 1 < SoundData.Length ? SoundData[i * 256 + k * 4 + 1] : 0xFF);
+                    byte byte2 = (byte)(i * 256 + k * 4 + 2 < SoundData.Length ? SoundData[i * 256 + k * 4 + 2] : 0xFF);
+                    byte byte3 = (byte)(i * 256 + k * 4 + 3 < SoundData.Length ? SoundData[i * 256 + k * 4 + 3] : 0xFF);
+                    pkgframe = new enpkgDecoderUpdateData(0, false, k, new byte[] { byte0, byte1, byte2, byte3 });
                     rlist.Add(pkgframe);
                 }
                 PackageGroup.Add(rlist);
