@@ -371,7 +371,7 @@ namespace LanrotixProgrammer
             int count = 0;
             // Each speed is checked 5 times with 200 ms between checks, about 1 s per speed, and
             // 16 speeds are covered in total.
-            int numsum = 5;//每个电机速度持续测试次数  5*0.2s=1s
+            int samplesPerSpeed = 5;//每个电机速度持续测试次数  5*0.2s=1s
             byte startMinValue = 0;
             // The tolerances are relative. With a reference current of 100 the reading must stay
             // within ±10, and with 80 within ±8.
@@ -630,7 +630,7 @@ namespace LanrotixProgrammer
                         count++;
                         //测试时间
                         Thread.Sleep(200);
-                    } while (count < numsum);
+                    } while (count < samplesPerSpeed);
                 }
                 //每个正反向下的每个速度值之间的时间
                 Thread.Sleep(100);
@@ -656,7 +656,7 @@ namespace LanrotixProgrammer
             byte busyvalue = 0;
             int value = DCC_Code;
             int count = 0;
-            int numsum = 5;
+            int samplesPerSpeed = 5;
 
             //TEST_CV
             int cvWriteNumSum = 5;
@@ -1301,7 +1301,7 @@ namespace LanrotixProgrammer
                     // Five checks 20 ms apart make each speed last about 100 ms, plus the 100 ms
                     // pause between speeds.
                     Thread.Sleep(Interval_Short);
-                } while (count < numsum);
+                } while (count < samplesPerSpeed);
 
                 //每个正反向下的每个速度值之间的时间
                 Thread.Sleep(Interval_Speed);
