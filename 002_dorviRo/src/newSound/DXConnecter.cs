@@ -786,29 +786,29 @@ namespace dorviRo.newSound
         }
 
         /// 被選取事件
-        public event EventHandler Selected;
-        public delegate void EventHandler(object sender, object data);
+        public event ConnecterEventHandler Selected;
+        public delegate void ConnecterEventHandler(object sender, object data);
 
         /// <summary>
         /// 執行事件
         /// </summary>
-        public event MouseEventHandler ActionMouseEnter;
-        public delegate void MouseEventHandler(object sender, object data, MouseEventArgs e);
+        public event ConnecterMouseEventHandler ActionMouseEnter;
+        public delegate void ConnecterMouseEventHandler(object sender, object data, MouseEventArgs e);
 
         /// <summary>
         /// 執行事件
         /// </summary>
-        public event MouseEventHandler ActionMouseLeave;
+        public event ConnecterMouseEventHandler ActionMouseLeave;
 
         /// <summary>
         /// 條件事件
         /// </summary>
-        public event MouseEventHandler ConditionMouseEnter;
+        public event ConnecterMouseEventHandler ConditionMouseEnter;
 
         /// <summary>
         /// 條件事件
         /// </summary>
-        public event MouseEventHandler ConditionMouseLeave;
+        public event ConnecterMouseEventHandler ConditionMouseLeave;
         Path[] Conditions;
         Path[] Actions;
 
@@ -852,7 +852,7 @@ namespace dorviRo.newSound
         }
 
         /// 拉扯結束事件
-        public event EventHandler DragCompleted;
+        public event ConnecterEventHandler DragCompleted;
 
         /// <summary>
         /// 拉扯結束事件
