@@ -48,8 +48,6 @@ namespace dorviRo.View
             var c = d as DXNumberUpDown;
             if (c != null)
             {
-                int oldValue = (int)e.OldValue;
-                int newValue = (int)e.NewValue;
                 // Keeps the text box in step with Value however it was set: from code, a binding,
                 // the buttons or typed input.
                 c.UpdateText();
@@ -140,7 +138,7 @@ namespace dorviRo.View
                 LongPressCutAction();
             }
         }
-        private delegate void initUI();
+        private delegate void UiAction();
         /// <summary>
         /// 更新textbox
         /// </summary>
@@ -179,7 +177,7 @@ namespace dorviRo.View
                 while (EntryTouch)
                 {
                     Thread.Sleep(50);
-                    this.Dispatcher.Invoke(new initUI(AddValue));
+                    this.Dispatcher.Invoke(new UiAction(AddValue));
                 }
             });
             th.Start();
@@ -202,7 +200,7 @@ namespace dorviRo.View
                 while (EntryTouch)
                 {
                     Thread.Sleep(50);
-                    this.Dispatcher.Invoke(new initUI(CutValue));
+                    this.Dispatcher.Invoke(new UiAction(CutValue));
                 }
             });
             th.Start();
@@ -232,7 +230,7 @@ namespace dorviRo.View
                 if (IsLeftMouseDown)
                 {
                     EntryTouch = true;
-                    this.Dispatcher.Invoke(new initUI(LongPressUpdate));
+                    this.Dispatcher.Invoke(new UiAction(LongPressUpdate));
                 }
                 else
                 {
