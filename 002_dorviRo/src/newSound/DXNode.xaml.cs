@@ -64,7 +64,6 @@ namespace dorviRo.newSound
         {
             if (d is DXNode element)
             {
-                var oldValue = (double)e.OldValue;
                 var newValue = (double)e.NewValue;
                 // Canvas.SetLeft only affects layout when the parent panel is a Canvas.
                 Canvas.SetLeft(element, newValue);
@@ -75,7 +74,6 @@ namespace dorviRo.newSound
         {
             if (d is DXNode element)
             {
-                var oldValue = (double)e.OldValue;
                 var newValue = (double)e.NewValue;
                 Canvas.SetTop(element, newValue);
             }
