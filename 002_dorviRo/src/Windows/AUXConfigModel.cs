@@ -199,9 +199,9 @@ namespace dorviRo.Windows
         /// All properties read and write this stored config, and get_Config returns it with the
         /// edits applied.
         /// </summary>
-        public AUXConfigModel(AUX_Config_Type actt)
+        public AUXConfigModel(AUX_Config_Type config)
         {
-            aUX_Config_Type = actt;
+            aUX_Config_Type = config;
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
+using dorviRo.CV_Views;
 using dorviRo.Windows;
 
 namespace dorviRo.Windows
@@ -11,31 +12,31 @@ namespace dorviRo.Windows
     /// </summary>
     public partial class DXAUXConfigWindow : Window
     {
-        public AUXConfigModel aUX_Config_Type;
+        public AUXConfigModel auxConfig;
         int aux_id;
         /// <summary>
         /// id 255 and 254 are shown as AUX F and AUX R; any other id is shown as its number.
         /// </summary>
-        public DXAUXConfigWindow(int id, AUX_Config_Type auxct)
+        public DXAUXConfigWindow(int id, AUX_Config_Type config)
         {
-            aUX_Config_Type = new AUXConfigModel(auxct);
+            auxConfig = new AUXConfigModel(config);
             aux_id = id;
             InitializeComponent();
         }
 
         public AUX_Config_Type Config
         {
-            get { return aUX_Config_Type.get_Config; }
+            get { return auxConfig.get_Config; }
         }
 
 
         private void acceptButton_Click(object sender, RoutedEventArgs e)
         {
-            if (aUX_Config_Type.IOIsChecked)
+            if (auxConfig.IOIsChecked)
             {
                 // The event number is copied back only in input mode. In output mode, the up-down
                 // value is dropped.
-                aUX_Config_Type.InputEventReg = dxn_input_event_num.Value;
+                auxConfig.InputEventReg = dxn_input_event_num.Value;
             }
 
             DialogResult = true;
@@ -58,7 +59,7 @@ namespace dorviRo.Windows
             {
                 lb_aux_name.Content = "AUX " + aux_id.ToString();
             }
-            if (aUX_Config_Type.IOIsChecked)
+            if (auxConfig.IOIsChecked)
             {
                 sv_input.Visibility = Visibility.Visible;
                 sv_output.Visibility = Visibility.Collapsed;
@@ -69,64 +70,64 @@ namespace dorviRo.Windows
                 sv_output.Visibility = Visibility.Visible;
             }
 
-            string strmode = "输出模式：";
+            string modeText = "输出模式：";
             // OutMode values outside the ranges listed below leave only the prefix, with no
             // description.
-            if (aUX_Config_Type.OutMode > 0 & aUX_Config_Type.OutMode <= 68)
+            if (auxConfig.OutMode > 0 & auxConfig.OutMode <= 68)
             {
-                strmode += "响应 Function " + aUX_Config_Type.OutMode.ToString();
+                modeText += "响应 Function " + auxConfig.OutMode.ToString();
             }
-            else if (aUX_Config_Type.OutMode == 127)
+            else if (auxConfig.OutMode == 127)
             {
-                strmode += "响应 Function F(前向灯)";
+                modeText += "响应 Function F(前向灯)";
             }
-            else if(aUX_Config_Type.OutMode == 126)
+            else if(auxConfig.OutMode == 126)
             {
-                strmode += "响应 Function R(后向灯)";
+                modeText += "响应 Function R(后向灯)";
             }
-            else if (aUX_Config_Type.OutMode == 117)
+            else if (auxConfig.OutMode == 117)
             {
-                strmode += "电宝控制";
+                modeText += "电宝控制";
             }
-            else if(aUX_Config_Type.OutMode == 119)
+            else if(auxConfig.OutMode == 119)
             {
-                strmode += "ACK信号";
+                modeText += "ACK信号";
             }
-            else if(aUX_Config_Type.OutMode >= 80 & aUX_Config_Type.OutMode <= 95)
+            else if(auxConfig.OutMode >= 80 & auxConfig.OutMode <= 95)
             {
                 // This covers registers 1 to 16, because 80 is a multiple of 16: 80 % 16 + 1 = 1
                 // and 95 % 16 + 1 = 16.
-                strmode += "响应输出寄存器（" + ((aUX_Config_Type.OutMode % 16) + 1).ToString() + "）";
+                modeText += "响应输出寄存器（" + ((auxConfig.OutMode % 16) + 1).ToString() + "）";
               }
-            lb_output_mode.Content = strmode;
+            lb_output_mode.Content = modeText;
 
-            string stref = "输出效果：";
+            string effectText = "输出效果：";
             // When bit 0x40 is set, the value is a lamp type. Only 120 to 127 are named; other
             // values show just the prefix.
-            if ((aUX_Config_Type.OutEffect & 0x40) > 0)
+            if ((auxConfig.OutEffect & 0x40) > 0)
             {
-                switch (aUX_Config_Type.OutEffect & 0x7F)
+                switch (auxConfig.OutEffect & 0x7F)
                 {
-                    case 127:
-                        stref += "无效果";
+                    case (int)FUNCTION_EFFECT.EFFECT_NO:
+                        effectText += "无效果";
                         break;
-                    case 120:
-                        stref += "白炽灯效果";
+                    case (int)FUNCTION_EFFECT.EFFECT_INCANDESCENT:
+                        effectText += "白炽灯效果";
                         break;
-                    case 121:
-                        stref += "碘钨灯效果";
+                    case (int)FUNCTION_EFFECT.EFFECT_LODINE_TUNGSTEN:
+                        effectText += "碘钨灯效果";
                         break;
-                    case 122:
-                        stref += "汞氙灯效果";
+                    case (int)FUNCTION_EFFECT.EFFECT_MERCURY:
+                        effectText += "汞氙灯效果";
                         break;
-                    case 123:
-                        stref += "卤素灯效果";
+                    case (int)FUNCTION_EFFECT.EFFECT_HALOGEN:
+                        effectText += "卤素灯效果";
                         break;
-                    case 124:
-                        stref += "金属卤化物灯效果";
+                    case (int)FUNCTION_EFFECT.EFFECT_METAL_HALIDE:
+                        effectText += "金属卤化物灯效果";
                         break;
-                    case 125:
-                        stref += "日光灯效果";
+                    case (int)FUNCTION_EFFECT.EFFECT_FLUORESCENT:
+                        effectText += "日光灯效果";
                         break;
                     default:
                         break;
@@ -136,55 +137,55 @@ namespace dorviRo.Windows
             {
                 // Bits 3 to 5 choose one of eight effects, and bits 0 to 2 give the frequency. For
                 // example, 0x1A gives (0x18 >> 3) = 3, curve B channel, and frequency 2.
-                switch((aUX_Config_Type.OutEffect & 0x38) >> 3)
+                switch((auxConfig.OutEffect & 0x38) >> 3)
                 {
                     case 0:
-                        stref += "线性亮灭（A通道）";
+                        effectText += "线性亮灭（A通道）";
                         break;
                     case 1:
-                        stref += "线性亮灭（B通道）";
+                        effectText += "线性亮灭（B通道）";
                         break;
                     case 2:
-                        stref += "曲线亮灭（A通道）";
+                        effectText += "曲线亮灭（A通道）";
                         break;
                     case 3:
-                        stref += "曲线亮灭（B通道）";
+                        effectText += "曲线亮灭（B通道）";
                         break;
                     case 4:
-                        stref += "警灯（A通道）";
+                        effectText += "警灯（A通道）";
                         break;
                     case 5:
-                        stref += "警灯（B通道）";
+                        effectText += "警灯（B通道）";
                         break;
                     case 6:
-                        stref += "闪烁效果 ";
+                        effectText += "闪烁效果 ";
                         break;
                     case 7:
-                        stref += "爆闪效果 ";
+                        effectText += "爆闪效果 ";
                         break;
                 }
 
-                string stredf = "频率：";
-                switch (aUX_Config_Type.OutEffect & 0x07)
+                string frequencyText = "频率：";
+                switch (auxConfig.OutEffect & 0x07)
                 {
                     default:
-                        stredf += (aUX_Config_Type.OutEffect & 0x07).ToString();
+                        frequencyText += (auxConfig.OutEffect & 0x07).ToString();
                         break;
                 }
-                stref = stref + stredf;
+                effectText = effectText + frequencyText;
             }
-            lb_auxeffect.Content = stref;
+            lb_auxeffect.Content = effectText;
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // Bindings such as IOIsChecked only take effect once the DataContext is set.
             // do_display reads the model directly.
-            this.DataContext = aUX_Config_Type;
+            this.DataContext = auxConfig;
             do_display();
             // The up-down starts on the stored event register, which accepting writes back in
             // input mode.
-            dxn_input_event_num.Value = aUX_Config_Type.InputEventReg;
+            dxn_input_event_num.Value = auxConfig.InputEventReg;
         }
 
         private void cb_io_F_Click(object sender, RoutedEventArgs e)
@@ -207,13 +208,13 @@ namespace dorviRo.Windows
             
             // The child dialog edits copies of the values. The model changes only on accept, but
             // the summary is redrawn either way.
-            DXAUXOutputModeWindow aow = new DXAUXOutputModeWindow(aUX_Config_Type.OutMode,aUX_Config_Type.OutAnd,aUX_Config_Type.OutOr);
+            DXAUXOutputModeWindow aow = new DXAUXOutputModeWindow(auxConfig.OutMode,auxConfig.OutAnd,auxConfig.OutOr);
             aow.ShowDialog();
             if (aow.DialogResult == true)
             {
-                aUX_Config_Type.OutMode = aow.output_mode;
-                aUX_Config_Type.OutAnd = aow.output_and;
-                aUX_Config_Type.OutOr = aow.output_or;
+                auxConfig.OutMode = aow.output_mode;
+                auxConfig.OutAnd = aow.output_and;
+                auxConfig.OutOr = aow.output_or;
             }
             aow.Close();
             do_display();
@@ -221,11 +222,11 @@ namespace dorviRo.Windows
 
         private void btn_output_effect_Click(object sender, RoutedEventArgs e)
         {
-            DXAUXOutputEffectWindow aow = new DXAUXOutputEffectWindow(aUX_Config_Type.OutEffect);
+            DXAUXOutputEffectWindow aow = new DXAUXOutputEffectWindow(auxConfig.OutEffect);
             aow.ShowDialog();
             if (aow.DialogResult == true)
             {
-                aUX_Config_Type.OutEffect = aow.aux_effect;
+                auxConfig.OutEffect = aow.aux_effect;
             }
             aow.Close();
             do_display();
