@@ -100,7 +100,7 @@ namespace dorviRo.newSound
             if (pkg.Loco_Address == locoAddress && pkg.Loco_Address == locoAddress)
             {
                 // Group 0 carries 13 flags in a fixed order: slots 0–7 are F5–F12, slots 8–11 are
-                // F1–F4, and slot 12 is F0. Funtion_Packet_Send builds the same layout in reverse.
+                // F1–F4, and slot 12 is F0. Function_Packet_Send builds the same layout in reverse.
                 if (pkg.Function_Group == _DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_0)
                 {
                     loco_function[0] = pkg.Function[12];
@@ -428,35 +428,35 @@ namespace dorviRo.newSound
                 // above 28, so it goes to group 25, which covers F29–F36, and F12 goes to group 0.
                 if (v > 60)
                 {
-                    Funtion_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_57);
+                    Function_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_57);
                 }
                 else if (v > 52)
                 {
-                    Funtion_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_49);
+                    Function_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_49);
                 }
                 else if (v > 44)
                 {
-                    Funtion_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_41);
+                    Function_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_41);
                 }
                 else if (v > 36)
                 {
-                    Funtion_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_33);
+                    Function_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_33);
                 }
                 else if (v > 28)
                 {
-                    Funtion_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_25);
+                    Function_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_25);
                 }
                 else if (v > 20)
                 {
-                    Funtion_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_17);
+                    Function_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_17);
                 }
                 else if (v > 12)
                 {
-                    Funtion_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_9);
+                    Function_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_9);
                 }
                 else
                 {
-                    Funtion_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_0);
+                    Function_Packet_Send(_DXDCNET_FUNCTION_GROUP.DXDCNET_FUNCTION_GROUP_NUMBER_0);
                 }
             }
             catch
@@ -472,7 +472,7 @@ namespace dorviRo.newSound
             speed = 1;
             SendSpeed();
         }
-        private void Funtion_Packet_Send(_DXDCNET_FUNCTION_GROUP group)
+        private void Function_Packet_Send(_DXDCNET_FUNCTION_GROUP group)
         {
             bool[] loco_function1;
             // The 13-slot group-0 layout must match what FunctionAck reads back: F5–F12, then
