@@ -35,12 +35,12 @@ namespace dorviRo.newSound
 
             // Registers offered as the target of an action: the library's writable (_RW) registers.
             // Display names come from DXConvert.ToRegister, or the member name where it has none.
-            RegistType[] VaildRegister = System.Enum.GetValues(typeof(RegistType)).Cast<RegistType>()
+            RegistType[] validRegisters = System.Enum.GetValues(typeof(RegistType)).Cast<RegistType>()
                 .Where(r => r.ToString().EndsWith("_RW")).ToArray();
 
-            for (int i = 0; i < VaildRegister.Count(); i++)
+            for (int i = 0; i < validRegisters.Count(); i++)
             {
-                RegistType r = VaildRegister[i];
+                RegistType r = validRegisters[i];
                 RegisterList.Add(new
                 {
                     Name = DXConvert.ToRegister(r) == "" ? r.ToString() : DXConvert.ToRegister(r),
