@@ -35,17 +35,17 @@ namespace dorviRo.newSound
 			List<object> RegisterList = new List<object>();
 			// 判定レジスタリストの追加
 			// Every register of the library can be judged; Jump (always true) comes first.
-			RegistType[] lst1 = System.Enum.GetValues(typeof(RegistType)).Cast<RegistType>()
+			RegistType[] judgedRegisters = System.Enum.GetValues(typeof(RegistType)).Cast<RegistType>()
 				.OrderBy(r => r != RegistType.Jump).ToArray();
 			// DisplayMemberPath="Key" and SelectedValuePath="Value" in the XAML bind to these
 			// anonymous-type property names, so renaming either breaks the display or the saved
 			// value.
-			for (int i = 0; i < lst1.Count(); i++)
+			for (int i = 0; i < judgedRegisters.Count(); i++)
 			{
 				var item = new
 				{
-					Key = DXConvert.ToRegister(lst1[i]) == "" ? lst1[i].ToString() : DXConvert.ToRegister(lst1[i]),
-					Value = lst1[i]
+					Key = DXConvert.ToRegister(judgedRegisters[i]) == "" ? judgedRegisters[i].ToString() : DXConvert.ToRegister(judgedRegisters[i]),
+					Value = judgedRegisters[i]
 				};
 				RegisterList.Add(item);
 			}
@@ -72,16 +72,16 @@ namespace dorviRo.newSound
 			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.MoreOrEqual), Value = JudgmentOperationType.MoreOrEqual });	// 以上
 			OperationList.Add(new { Key = DXConvert.ToJudgmentOperation(JudgmentOperationType.NotEqual), Value = JudgmentOperationType.NotEqual });	// 等しくない
 			// 判定レジスタリスト（比較対象のリスト）
-			RegistType[] lst2 = System.Enum.GetValues(typeof(RegistType)).Cast<RegistType>()
+			RegistType[] comparedRegisters = System.Enum.GetValues(typeof(RegistType)).Cast<RegistType>()
 				.Where(r => r != RegistType.Jump).ToArray();
 			// These are the registers a judgment may compare against. Picking one saves its enum
 			// value with parameter_type true.
-			for (int i = 0; i < lst2.Count(); i++)
+			for (int i = 0; i < comparedRegisters.Count(); i++)
 			{
 				var item = new
 				{
-					Key = DXConvert.ToRegister(lst2[i]) == "" ? lst2[i].ToString() : DXConvert.ToRegister(lst2[i]),
-					Value = lst2[i]
+					Key = DXConvert.ToRegister(comparedRegisters[i]) == "" ? comparedRegisters[i].ToString() : DXConvert.ToRegister(comparedRegisters[i]),
+					Value = comparedRegisters[i]
 				};
 				ParameterList.Add(item);
 			}
