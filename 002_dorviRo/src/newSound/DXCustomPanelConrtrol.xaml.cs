@@ -58,7 +58,7 @@ namespace dorviRo.newSound
 
         private bool ConnecterInit;
 
-        #region ScrollPanal
+        #region ScrollPanel
 
         private DXConnecter CreateConnecterForData(Sound_Connector soundConnector)
         {
@@ -66,7 +66,7 @@ namespace dorviRo.newSound
             {
                 DataContext = soundConnector
             };
-            connecter.Selected += CanvansChild_Selected;
+            connecter.Selected += CanvasChild_Selected;
             connecter.DragCompleted += Connecter_DragCompleted;
             connecter.ActionMouseEnter += Connecter_ActionMouseEnter;
             connecter.ActionMouseLeave += Connecter_ActionMouseLeave;
@@ -129,7 +129,7 @@ namespace dorviRo.newSound
                 AllowDrop = true,
             };
             node.Drop += Node_Drop;
-            node.Selected += CanvansChild_Selected;
+            node.Selected += CanvasChild_Selected;
             node.Dragging += Node_Dragging;
             return node;
         }
@@ -138,7 +138,7 @@ namespace dorviRo.newSound
         /// Keeps single selection: every node and connector except sender is deselected, and
         /// listeners are told even when sender is null.
         /// </summary>
-        private void CanvansChild_Selected(object sender, object data)
+        private void CanvasChild_Selected(object sender, object data)
         {
             foreach (UIElement item in canvas.Children)
             {
@@ -572,7 +572,7 @@ namespace dorviRo.newSound
             }
             // A null sender matches no child, so this clears every selection before a new rubber
             // band starts.
-            CanvansChild_Selected(null, null);
+            CanvasChild_Selected(null, null);
             selectionStart = e.GetPosition(canvas);
             ClearSelectionBorder();
             if (!canvas.Children.Contains(selectionBorder))
