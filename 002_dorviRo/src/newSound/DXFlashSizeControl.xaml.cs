@@ -19,15 +19,15 @@ namespace dorviRo.newSound
         /// Uses the largest unit that still gives at least 1, rounded to two places: 1572864 gives
         /// "1.5MB", 2048 gives "2KB", 500 gives "500Byte". Negative input stays in bytes.
         /// </summary>
-        public string ByteConversionGBMBKB(double KSize)
+        public string FormatByteSize(double bytes)
         {
             string result;
-            if (KSize / 1048576d >= 1.00)
-                result = Math.Round(KSize / 1048576d, 2) + "MB";
-            else if (KSize / 1024d >= 1.00)
-                result = Math.Round(KSize / 1024d, 2) + "KB";
+            if (bytes / Mb >= 1.00)
+                result = Math.Round(bytes / Mb, 2) + "MB";
+            else if (bytes / Kb >= 1.00)
+                result = Math.Round(bytes / Kb, 2) + "KB";
             else
-                result = KSize + "Byte";
+                result = bytes + "Byte";
             return result;
         }
 
@@ -58,7 +58,7 @@ namespace dorviRo.newSound
             if (oldSize == newSize) return;
 
             control.ProgressView.Maximum = newSize;
-            control.MaxTextBox.Text = control.ByteConversionGBMBKB(newSize);
+            control.MaxTextBox.Text = control.FormatByteSize(newSize);
             control.updateSoundSizeView();
         }
 
@@ -89,12 +89,12 @@ namespace dorviRo.newSound
         private void updateSoundSizeView()
         {
             double free = MaxSize - CurrentSize;
-            CurrentTextBox.Text = ByteConversionGBMBKB(CurrentSize);
-            FreeTextBox.Text = ByteConversionGBMBKB(free);
+            CurrentTextBox.Text = FormatByteSize(CurrentSize);
+            FreeTextBox.Text = FormatByteSize(free);
             ProgressView.Value = CurrentSize;
             // P2 scales the ratio by 100, so 1048576 of 4194304 shows 25.00 percent. With MaxSize
             // 0 the ratio is infinite or NaN.
-            string text = String.Format("{0:P2}", (CurrentSize * 1.0 / (MaxSize * 1.0)));
+            string text = String.Format("{0:P2}", (CurrentSize / MaxSize));
             ProportionTextBlock.Text = text;
         }
 
