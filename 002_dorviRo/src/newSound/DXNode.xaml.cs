@@ -329,7 +329,7 @@ namespace dorviRo.newSound
                 if (false == soundN.PlayNodeSound())
                 {
                     int runId = 0;
-                    if (soundN.get_node_connector(ref d_test.xDecoder_Register, ref runId))
+                    if (soundN.get_node_connector(ref d_test.DecoderRegister, ref runId))
                         d_test.run_slot_id = runId;
                 }
             }

@@ -1,7 +1,6 @@
 using DorteLor._80XX;
 using System;
 using System.Threading;
-using static System.Windows.Forms.VisualStyles.VisualStyleElement.TrackBar;
 
 namespace dorviRo.newSound
 {
@@ -19,14 +18,14 @@ namespace dorviRo.newSound
 
         public event soundtestEventHandler testEvent;
 
-        public DXDecoder_Register xDecoder_Register = new DXDecoder_Register();
+        public DXDecoder_Register DecoderRegister = new DXDecoder_Register();
 
         public int Decoder_Speed
         {
             set
             {
 
-                xDecoder_Register.set_decoder_speed = value;
+                DecoderRegister.set_decoder_speed = value;
                 testEvent?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -34,7 +33,7 @@ namespace dorviRo.newSound
         {
             set
             {
-                xDecoder_Register.set_decoder_direction = value;
+                DecoderRegister.set_decoder_direction = value;
                 testEvent?.Invoke(this, EventArgs.Empty);
             }
         }
@@ -76,7 +75,7 @@ namespace dorviRo.newSound
 
             while (testRun)
             {
-                xDecoder_Register.task();
+                DecoderRegister.task();
                 t++;
 
                 testEvent?.Invoke(this, EventArgs.Empty);
