@@ -94,7 +94,7 @@ namespace EvneVia
             {
                 // Any mode other than the enum's zero value sets bit 6. The getter maps a set bit
                 // to DC, so zero must be the DCC value for the two to agree.
-                if (value == (_DXDCNET_BOOSTER_OUTPUT_MODE)0)
+                if (value == _DXDCNET_BOOSTER_OUTPUT_MODE.V_DCC)
                     Data[6] &= 0xBF;
                 else
                     Data[6] |= 0x40;

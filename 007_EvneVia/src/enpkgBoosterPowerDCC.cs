@@ -102,7 +102,7 @@ namespace EvneVia
             }
             set
             {
-                if (value == (_DXDCNET_BOOSTER_OUTPUT_MODE)0)
+                if (value == _DXDCNET_BOOSTER_OUTPUT_MODE.V_DCC)
                     Data[6] &= 0xBF;
                 else
                     Data[6] |= 0x40;
