@@ -11,7 +11,7 @@ namespace EvneVia
         /// </summary>
         public static double DataToVoltage(byte data)
         {
-            return ((double)data * 0.1185);
+            return (data * 0.1185);
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace EvneVia
         /// </summary>
         public static double DataToAmp(byte data)
         {
-            return ((double)data * 0.0111);
+            return (data * 0.0111);
         }
 
         /// <summary>
@@ -60,12 +60,12 @@ namespace EvneVia
         /// </summary>
         public static double DataToVoltageV2(byte data)
         {
-            return ((double)data * 0.1);
+            return (data * 0.1);
         }
 
         public static double DataToAmpV2(byte data)
         {
-            return ((double)data * 0.1);
+            return (data * 0.1);
         }
 
     }

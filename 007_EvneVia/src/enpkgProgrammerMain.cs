@@ -41,17 +41,17 @@ namespace EvneVia
         public enpkgProgrammerMain() : base(11) { }
         public enpkgProgrammerMain(GaltalixNet_Packet packet) : base(packet) { }
 
-        public _DXDCNET_PROGRAMMER_MODE Programmer_Mode { get { return (_DXDCNET_PROGRAMMER_MODE)((Data[5] & 0xE0) >> 5); } set { int a = Data[5] & 0x1F; Data[5] = (byte)((byte)(a | (((byte)value) << 5))); } }
+        public _DXDCNET_PROGRAMMER_MODE Programmer_Mode { get { return (_DXDCNET_PROGRAMMER_MODE)((Data[5] & 0xE0) >> 5); } set { int a = Data[5] & 0x1F; Data[5] = (byte)(a | (((byte)value) << 5)); } }
         /// <summary>
         /// Op and the page-mode register share bits 2 to 4 of byte 5, and so does
         /// Programmer_Bit_Position in this class.
         /// </summary>
-        public _DXDCNET_PROGRAMMER_OP Programmer_Op { get { return (_DXDCNET_PROGRAMMER_OP)((Data[5] & 0x1C) >> 2); } set { int a = (byte)(Data[5] & 0xE3); Data[5] = (byte)((byte)(a | ((byte)value) << 2)); } }
+        public _DXDCNET_PROGRAMMER_OP Programmer_Op { get { return (_DXDCNET_PROGRAMMER_OP)((Data[5] & 0x1C) >> 2); } set { int a = (byte)(Data[5] & 0xE3); Data[5] = (byte)(a | ((byte)value) << 2); } }
         /// <summary>
         /// The POM address is stored little-endian in bytes 8 and 9, and its range is 0 to 65535.
         /// For example, 3 is stored as byte 8 = 0x03 and byte 9 = 0x00.
         /// </summary>
-        public int Programmer_pom_address { get { return ((Data[9] * 256) + Data[8]); } set { Data[9] = (byte)(((int)(value >> 8)) % 256); Data[8] = (byte)(value % 256); } }
+        public int Programmer_pom_address { get { return ((Data[9] * 256) + Data[8]); } set { Data[9] = (byte)((value >> 8) % 256); Data[8] = (byte)(value % 256); } }
         public int Programmer_Register
         {
             get

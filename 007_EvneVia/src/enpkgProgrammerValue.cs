@@ -78,7 +78,7 @@ namespace EvneVia
             set
             {
                 // The POM address is stored little-endian, with the low byte in byte 10.
-                if (Data.Length == 13) { Data[11] = (byte)(((int)(value >> 8)) % 256); Data[10] = (byte)(value % 256); }
+                if (Data.Length == 13) { Data[11] = (byte)((value >> 8) % 256); Data[10] = (byte)(value % 256); }
             }
         }
     }

@@ -35,7 +35,7 @@ namespace EvneVia
         /// <summary>
         /// 设置输出信号电压
         /// </summary>
-        public _DXDCNET_BOOSTER_OUTPUT_V OUTPUT_V { get { return (_DXDCNET_BOOSTER_OUTPUT_V)((byte)Data[6]); } set { Data[6] = (byte)value; } }
+        public _DXDCNET_BOOSTER_OUTPUT_V OUTPUT_V { get { return (_DXDCNET_BOOSTER_OUTPUT_V)(Data[6]); } set { Data[6] = (byte)value; } }
 
     }
 }
