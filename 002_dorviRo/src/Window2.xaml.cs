@@ -62,7 +62,7 @@ namespace dorviRo
 
         private void InitProgrammer()
         {
-            ((LanrotixProgrammer.Device)Device.programmer).EventStatusChange += StatusChange;
+            Device.programmer.EventStatusChange += StatusChange;
             Device.programmer.StartAutoConnect();
         }
 
@@ -77,7 +77,7 @@ namespace dorviRo
 
             // Text reads "port [version] [connected] [busy|available]". The localized parts come
             // from resources and are empty if a key is missing.
-            SetConnectStatusText(Device.programmer.PortName + " [" + Device.programmer.SoftwareVersion.ToString() + "] [" + this.TryFindResource("已连接") + "] [" + (((LanrotixProgrammer.Device)Device.programmer).IsBusy ? this.TryFindResource("忙碌") as string : this.TryFindResource("可用") as string) + "]");
+            SetConnectStatusText(Device.programmer.PortName + " [" + Device.programmer.SoftwareVersion.ToString() + "] [" + this.TryFindResource("已连接") + "] [" + (Device.programmer.IsBusy ? this.TryFindResource("忙碌") as string : this.TryFindResource("可用") as string) + "]");
             if (Device.programmer.IsConnected)
             {
                 if (Device.programmer.PortName.Length > 0)
