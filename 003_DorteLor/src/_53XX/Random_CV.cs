@@ -38,11 +38,11 @@ namespace DorteLor._53XX
         }
         public byte GetBitValue(int bit)
         {
-            return (byte)((byte)(CV_Value >> bit) & (byte)1);
+            return (byte)((byte)(CV_Value >> bit) & 1);
         }
         public byte GetBitValue(byte position)
         {
-            return (byte)((byte)(CV_Value >> position) & (byte)1);
+            return (byte)((byte)(CV_Value >> position) & 1);
         }
         public byte CV_Value
         {
