@@ -192,7 +192,7 @@ namespace DorteLor._80XX
             {
                 // Values above 2 are ignored. The mask 0x3f keeps the lower six bits, so setting 1
                 // on 0x83 gives 0x43.
-                if (value <= 2 && value >= 0) dataRow["Node_Config"] = (byte)((byte)value << 6 | (byte)dataRow["Node_Config"] & 0x3f);
+                if (value <= 2 && value >= 0) dataRow["Node_Config"] = (byte)(value << 6 | (byte)dataRow["Node_Config"] & 0x3f);
             }
         }
 
