@@ -1040,7 +1040,7 @@ namespace dorviRo.newSound
                         var index2 = copyNodes.IndexOf(node);
                         if (item.Node_ID == node.Node_ID)
                         {
-                            newConnectors[index].Node_ID = (int)newNodes[index2].Node_ID;
+                            newConnectors[index].Node_ID = newNodes[index2].Node_ID;
                         }
                     }
                 }
@@ -1051,7 +1051,7 @@ namespace dorviRo.newSound
                         var index2 = copyNodes.IndexOf(node);
                         if (item.OUT_Node_ID == node.Node_ID)
                         {
-                            newConnectors[index].OUT_Node_ID = (int)newNodes[index2].Node_ID;
+                            newConnectors[index].OUT_Node_ID = newNodes[index2].Node_ID;
                         }
                     }
                 }

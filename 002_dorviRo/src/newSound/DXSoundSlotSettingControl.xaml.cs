@@ -181,7 +181,7 @@ public partial class DXSlotSettingControl : UserControl
                 {
                     if (connector.Node_ID == dXSoundXml.Nodes[j].NodeId)
                     {
-                        connector.Node_ID = (int)tNodes[j].Node_ID;
+                        connector.Node_ID = tNodes[j].Node_ID;
                         break;
                     }
                 }
@@ -193,7 +193,7 @@ public partial class DXSlotSettingControl : UserControl
                 {
                     if (connector.OUT_Node_ID == dXSoundXml.Nodes[j].NodeId)
                     {
-                        connector.OUT_Node_ID = (int)tNodes[j].Node_ID;
+                        connector.OUT_Node_ID = tNodes[j].Node_ID;
                         break;
                     }
                 }
@@ -317,7 +317,7 @@ public partial class DXSlotSettingControl : UserControl
             dx.Connectors.Add(connectorDto);
             foreach (var path in connector.Path) {
                 ConnectorPathDto connectorPathDto = new ConnectorPathDto();
-                connectorPathDto.ConnectorId = (uint)path.Connector_ID;
+                connectorPathDto.ConnectorId = path.Connector_ID;
                 // PathIndexId is filled from Slot_ID. Import passes it back to Add_Path as the
                 // path index.
                 connectorPathDto.PathIndexId = path.Slot_ID;
@@ -328,7 +328,7 @@ public partial class DXSlotSettingControl : UserControl
             foreach (var item in connector.Judgments)
             {
                 JudgmentDto judgmentDto = new JudgmentDto();
-                judgmentDto.ConnectorId = (uint)item.Connector_ID;
+                judgmentDto.ConnectorId = item.Connector_ID;
                 judgmentDto.RegisterType = item.Register_Type;
                 judgmentDto.OperationType = item.OperationType;
                 judgmentDto.ParameterValue = item.Parameter_Value;
@@ -337,7 +337,7 @@ public partial class DXSlotSettingControl : UserControl
             foreach (var item in connector.Actions)
             {
                 ActionDto action = new ActionDto();
-                action.ConnectorId = (uint)item.Connector_ID;
+                action.ConnectorId = item.Connector_ID;
                 action.RegisterType = item.Register_Type;
                 action.OperationConfig = item.Operation_Config;
                 action.ParameterValue = item.Parameter_Value;
