@@ -257,14 +257,14 @@ namespace dorviRo.newSound
             // The task raises its event off the UI thread, and do_view touches controls, so the
             // work is moved to the dispatcher. Invoke is synchronous: the raising thread waits
             // until the view refresh and every testEvent subscriber have finished.
-            Dispatcher.Invoke((Action)(() =>
+            Dispatcher.Invoke(() =>
             {
                 // The view is refreshed before subscribers are notified, so a subscriber that
                 // reads this control's labels sees the new values.
                 do_view();
                 //周辺機器へ情報変更を通知する
                 this.testEvent?.Invoke(sender, EventArgs.Empty);
-            }));
+            });
         }
 
 
