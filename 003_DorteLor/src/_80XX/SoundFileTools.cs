@@ -118,8 +118,7 @@ namespace DorteLor._80XX
             {
                 // A DBNull column makes this cast throw, unlike the empty-array fallback in
                 // Sound_File.
-                byte[] buffer = (byte[])dr["File_Data"];
-                return buffer;
+                return (byte[])dr["File_Data"];
             }
             set
             {
