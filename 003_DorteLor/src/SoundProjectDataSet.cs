@@ -1445,36 +1445,36 @@ namespace DorteLor
             }
             ;
             //计算地址
-            uint addrss_sondfile = 0x98020000;
+            uint soundBaseAddress = 0x98020000;
             // Sound files are laid out consecutively. For example, files of 1000 and 500 bytes get
             // 0x98020000 and 0x980203E8.
-            uint phisical_soundaddress = 0;
+            uint soundOffset = 0;
             if (SoundFileCount > 0)
             {
-                for (int sssss = 0; sssss < SoundFileCount; sssss++)
+                for (int fileIndex = 0; fileIndex < SoundFileCount; fileIndex++)
                 {
-                    SoundFiles[sssss].Start_Address = addrss_sondfile + phisical_soundaddress;
-                    phisical_soundaddress += SoundFiles[sssss].File_Length;
+                    SoundFiles[fileIndex].Start_Address = soundBaseAddress + soundOffset;
+                    soundOffset += SoundFiles[fileIndex].File_Length;
                 }
             }
 
-            uint addrss_slot = 0x98000400;
-            int phisical_slotaddress = 0;
-            for (int ddddd = 0; ddddd < Slots.Length; ddddd++)
+            uint slotBaseAddress = 0x98000400;
+            int slotOffset = 0;
+            for (int slotIndex = 0; slotIndex < Slots.Length; slotIndex++)
             {
-                Slots[ddddd].Start_Address = (uint)(addrss_slot + phisical_slotaddress);
-                phisical_slotaddress += Slots[ddddd].Data_length;
+                Slots[slotIndex].Start_Address = (uint)(slotBaseAddress + slotOffset);
+                slotOffset += Slots[slotIndex].Data_length;
             }
 
 
-            uint addrss_node = (uint)(0x98000400 + phisical_slotaddress);
-            int phisical_nodeaddress = 0;
-            for (int eeee = 0; eeee < Nodes.Length; eeee++)
+            uint nodeBaseAddress = (uint)(0x98000400 + slotOffset);
+            int nodeOffset = 0;
+            for (int nodeIndex = 0; nodeIndex < Nodes.Length; nodeIndex++)
             {
-                if (Nodes[eeee].Node_ID != 0)
+                if (Nodes[nodeIndex].Node_ID != 0)
                 {
-                    Nodes[eeee].Start_Address = (uint)(addrss_node + phisical_nodeaddress);
-                    phisical_nodeaddress += Nodes[eeee].Data_length;
+                    Nodes[nodeIndex].Start_Address = (uint)(nodeBaseAddress + nodeOffset);
+                    nodeOffset += Nodes[nodeIndex].Data_length;
                 }
             }
 
@@ -1482,12 +1482,12 @@ namespace DorteLor
 
 
 
-            uint addrss_connector = (uint)(0x98000400 + phisical_nodeaddress + phisical_slotaddress);
-            int phisical_connectoraddress = 0;
-            for (int ffff = 0; ffff < Connectors.Length; ffff++)
+            uint connectorBaseAddress = (uint)(0x98000400 + nodeOffset + slotOffset);
+            int connectorOffset = 0;
+            for (int connectorIndex = 0; connectorIndex < Connectors.Length; connectorIndex++)
             {
-                Connectors[ffff].Start_Address = (uint)(addrss_connector + phisical_connectoraddress);
-                phisical_connectoraddress += Connectors[ffff].Data_length;
+                Connectors[connectorIndex].Start_Address = (uint)(connectorBaseAddress + connectorOffset);
+                connectorOffset += Connectors[connectorIndex].Data_length;
             }
 
 
@@ -1556,42 +1556,42 @@ namespace DorteLor
                     }
                     ;
                     //计算地址
-                    uint addrss_sondfile = 0x98020000;
-                    uint phisical_soundaddress = 0;
+                    uint soundBaseAddress = 0x98020000;
+                    uint soundOffset = 0;
                     if (SoundFileCount > 0)
                     {
-                        for (int sssss = 0; sssss < SoundFileCount; sssss++)
+                        for (int fileIndex = 0; fileIndex < SoundFileCount; fileIndex++)
                         {
-                            SoundFiles[sssss].Start_Address = addrss_sondfile + phisical_soundaddress;
-                            phisical_soundaddress += SoundFiles[sssss].File_Length;
+                            SoundFiles[fileIndex].Start_Address = soundBaseAddress + soundOffset;
+                            soundOffset += SoundFiles[fileIndex].File_Length;
                         }
                     }
 
-                    uint addrss_slot = 0x98000400;
-                    int phisical_slotaddress =0;
-                    for (int ddddd = 0; ddddd < Slots.Length; ddddd++)
+                    uint slotBaseAddress = 0x98000400;
+                    int slotOffset =0;
+                    for (int slotIndex = 0; slotIndex < Slots.Length; slotIndex++)
                     {
-                        Slots[ddddd].Start_Address = (uint)(addrss_slot + phisical_slotaddress);
-                        phisical_slotaddress += Slots[ddddd].Data_length;
+                        Slots[slotIndex].Start_Address = (uint)(slotBaseAddress + slotOffset);
+                        slotOffset += Slots[slotIndex].Data_length;
                     }
 
-                    uint addrss_node = (uint)(0x98000400 + phisical_slotaddress);
-                    int phisical_nodeaddress =0;
-                    for (int eeee = 0; eeee < Nodes.Length; eeee++)
+                    uint nodeBaseAddress = (uint)(0x98000400 + slotOffset);
+                    int nodeOffset =0;
+                    for (int nodeIndex = 0; nodeIndex < Nodes.Length; nodeIndex++)
                     {
-                        if(Nodes[eeee].Node_ID!=0)
+                        if(Nodes[nodeIndex].Node_ID!=0)
                         {
-                            Nodes[eeee].Start_Address = (uint)(addrss_node + phisical_nodeaddress);
-                            phisical_nodeaddress += Nodes[eeee].Data_length;               
+                            Nodes[nodeIndex].Start_Address = (uint)(nodeBaseAddress + nodeOffset);
+                            nodeOffset += Nodes[nodeIndex].Data_length;               
                         }              
                     }
 
-                    uint addrss_connector = (uint)(0x98000400 + phisical_nodeaddress+phisical_slotaddress);
-                    int phisical_connectoraddress = 0;
-                    for (int ffff = 0; ffff < Connectors.Length; ffff++)
+                    uint connectorBaseAddress = (uint)(0x98000400 + nodeOffset+slotOffset);
+                    int connectorOffset = 0;
+                    for (int connectorIndex = 0; connectorIndex < Connectors.Length; connectorIndex++)
                     {
-                        Connectors[ffff].Start_Address = (uint)(addrss_connector + phisical_connectoraddress);
-                        phisical_connectoraddress += Connectors[ffff].Data_length;
+                        Connectors[connectorIndex].Start_Address = (uint)(connectorBaseAddress + connectorOffset);
+                        connectorOffset += Connectors[connectorIndex].Data_length;
                     }
 
 
