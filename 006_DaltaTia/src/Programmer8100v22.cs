@@ -193,14 +193,14 @@ namespace LanrotixProgrammer
                 data.Add(pkgframe);
                 for (byte k = 0; k < 16; k++)
                 {
-                    byte[] snip1;
-                    snip1 = new byte[]{
+                    byte[] frameBytes;
+                    frameBytes = new byte[]{
                                 SoundDecoderConfigData[i * 64 + k * 4 + 0],
                                 SoundDecoderConfigData[i * 64 + k * 4 + 1],
                                 SoundDecoderConfigData[i * 64 + k * 4 + 2],
                                 SoundDecoderConfigData[i * 64 + k * 4 + 3]};
 
-                    pkgframe = new enpkgDecoderUpdateData(0, false, k, snip1);
+                    pkgframe = new enpkgDecoderUpdateData(0, false, k, frameBytes);
                     data.Add(pkgframe);
                 }
                 // Blocks 20 to 23, which include the version byte, are echoed to the console.
@@ -240,13 +240,13 @@ namespace LanrotixProgrammer
                 data.Add(pkgframe);
                 for (byte k = 0; k < 16; k++)
                 {
-                    byte[] snip1;
-                    snip1 = new byte[]{SoundTableData[i * 64 + k * 4 + 0],
+                    byte[] frameBytes;
+                    frameBytes = new byte[]{SoundTableData[i * 64 + k * 4 + 0],
                                 SoundTableData[i * 64 + k * 4 + 1],
                                 SoundTableData[i * 64 + k * 4 + 2], 
                                 SoundTableData[i * 64 + k * 4 + 3]};
 
-                    pkgframe = new enpkgDecoderUpdateData(0, false, k, snip1);
+                    pkgframe = new enpkgDecoderUpdateData(0, false, k, frameBytes);
                     data.Add(pkgframe);
                 }
                 int writeCounter = 0;
