@@ -786,8 +786,8 @@ namespace dorviRo.newSound
         }
 
         /// 被選取事件
-        public event ConnecterEventHandler Selected;
-        public delegate void ConnecterEventHandler(object sender, object data);
+        public event ConnecterDataEventHandler Selected;
+        public delegate void ConnecterDataEventHandler(object sender, object data);
 
         /// <summary>
         /// 執行事件
@@ -852,7 +852,7 @@ namespace dorviRo.newSound
         }
 
         /// 拉扯結束事件
-        public event ConnecterEventHandler DragCompleted;
+        public event ConnecterDataEventHandler DragCompleted;
 
         /// <summary>
         /// 拉扯結束事件
