@@ -7,7 +7,10 @@ namespace EvneVia
     /// </summary>
     public enum _DXDCNET_COMMAND_TYPE : byte
     {
-        T_COMMAND_NETID_ASSIGN = 0x03,
+        /// <summary>
+        /// Tied to _DXDCNET_POWER_MODE.DC. Editing that enum also changes this wire code.
+        /// </summary>
+        T_COMMAND_NETID_ASSIGN = (byte)_DXDCNET_POWER_MODE.DC, // 0x03
 
         T_COMMAND_MAC_REQUEST = 0x0B,
         T_COMMAND_MAC_ADDRESS = 0x0C,

@@ -12,7 +12,11 @@ namespace EvneVia
         DEVICE_UPDATE_SKIP = 3,
 
         DEVICE_REBOOT_MCU = 9,
-        DEVICE_REBOOT = 15,
+        /// <summary>
+        /// Shares its value with _DXDCNET_UPDATE_MODE.T_UPDATE_NOTHING, so changing that enum
+        /// changes this code.
+        /// </summary>
+        DEVICE_REBOOT = (int)_DXDCNET_UPDATE_MODE.T_UPDATE_NOTHING, // 15
 
         DEVICE_WIFI_AP = 16,
         DEVICE_WIFI_STA = 17,
