@@ -1507,14 +1507,21 @@ namespace DorteLor
                         }
                     }
                     // 不存在
-                    uint sound_length = BitConverter.ToUInt32(buffer, 40);
+                    // The data chunk follows "fmt " and any other chunks, each an 8-byte header and
+                    // its size padded to even.
+                    int data_offset = 12;
+                    while (System.Text.Encoding.Default.GetString(buffer, data_offset, 4) != "data")
+                    {
+                        data_offset += 8 + (int)((BitConverter.ToUInt32(buffer, data_offset + 4) + 1) & ~1u);
+                    }
+                    uint sound_length = BitConverter.ToUInt32(buffer, data_offset + 4);
                     if (((int)sound_length + SoundDataLength) * 8 > this.Flash_Size)
                     {
                         if (SoundFileAddCompleted != null) { SoundFileAddCompleted(null, false, "音效文件过大 超出容量"); }
                         return "";
                     }
                     byte[] sound_data = new byte[sound_length];
-                    Array.Copy(buffer, 44, sound_data, 0, sound_length);
+                    Array.Copy(buffer, data_offset + 8, sound_data, 0, sound_length);
 
                     DataRow dr = Tables[TABLE_SOUND_FILE].NewRow();
                     byte new_file_id = getNewFileID();

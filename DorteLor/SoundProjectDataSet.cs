@@ -1129,11 +1129,17 @@ namespace DorteLor
                     }
                 }
 
-                // Offset 40 is the data chunk length. It must fit in the bytes after the header,
-                // or the copy below would read past the file.
-                UInt32 length = BitConverter.ToUInt32(data, 40);
+                // The data chunk follows "fmt " and any other chunks, each an 8-byte header and its
+                // size padded to even. Its length must fit in the bytes after its header, or the copy
+                // below would read past the file.
+                int dataOffset = 12;
+                while (System.Text.Encoding.Default.GetString(data, dataOffset, 4) != "data")
+                {
+                    dataOffset += 8 + (int)((BitConverter.ToUInt32(data, dataOffset + 4) + 1) & ~1u);
+                }
+                UInt32 length = BitConverter.ToUInt32(data, dataOffset + 4);
 
-                if (length > (UInt32)(data.Length - 44))
+                if (length > (UInt32)(data.Length - dataOffset - 8))
                 {
                     if (SoundFileAddCompleted != null)
                         SoundFileAddCompleted(null, false, "文件解析错误");
@@ -1152,7 +1158,7 @@ namespace DorteLor
                 }
 
                 byte[] mdata = new byte[length];
-                Array.Copy(data, 44, mdata, 0, length);
+                Array.Copy(data, dataOffset + 8, mdata, 0, length);
                 //新建一行
                 DataRow soundfilerow = Tables[TABLE_LIST.TABLE_SOUNDFILE].NewRow();
                 ushort fid = getNewFileID();
@@ -1228,7 +1234,7 @@ namespace DorteLor
         /// <summary>
         /// Adds a file taken from another project. If a file with the same name already exists, the
         /// incoming object takes over its ID and false is returned. Otherwise it gets a fresh ID
-        /// and its own row. The cached SoundFiles list is not updated here.
+        /// and its own row, with its rate flag, and joins the cached SoundFiles list.
         /// </summary>
         public bool AddSoundFile(SoundFileTools sf)
         {
@@ -1247,9 +1253,11 @@ namespace DorteLor
             soundfilerow["File_Length"] = sf.File_Length;
             soundfilerow["File_Data"] = sf.Sound_Data;
             soundfilerow["File_ID"] = sf.File_ID;
+            soundfilerow["File_Flag"] = sf.File_Flag;
 
 
             Tables[TABLE_LIST.TABLE_SOUNDFILE].Rows.Add(soundfilerow);
+            PrivateSoundFiles.Add(new SoundFileTools(soundfilerow, this));
 
             return true;
 

@@ -24,8 +24,8 @@ namespace DorviRo.Tests
         public void Dispose() { Directory.Delete(dir, true); }
 
         /// <summary>A canonical 44-byte-header WAV whose samples count up from 1.</summary>
-        string Wav(string name, int rate, short bits = 16, short channels = 1, int length = 100)
-            => TestWav.Write(dir, name, rate, bits, channels, length);
+        string Wav(string name, int rate, short bits = 16, short channels = 1, int length = 100, bool list = false)
+            => TestWav.Write(dir, name, rate, bits, channels, length, list);
 
         /// <summary>Window2.SelectWindow_saveClick1 for the chosen chip.</summary>
         static SoundProjectDataSet New(Decoder_Module module = Decoder_Module.G8005A, Engine_Type type = Engine_Type.Diesel_Electric, byte hardware = 1)
@@ -126,7 +126,7 @@ namespace DorviRo.Tests
             _ = dataSet.SoundFiles;
             Assert.Equal("1", dataSet.AddSoundFile(Wav("a.wav", 44100)));
             Assert.Equal("2", dataSet.AddSoundFile(Wav("b.wav", 22050, length: 60)));
-            Assert.Equal("3", dataSet.AddSoundFile(Wav("c.wav", 11025, length: 40)));
+            Assert.Equal("3", dataSet.AddSoundFile(Wav("c.wav", 11025, length: 40, list: true)));
             // the same name again is the same file
             Assert.Equal("2", dataSet.AddSoundFile(Wav("b.wav", 22050, length: 60)));
             Assert.Equal(new object[] { (ushort)1, (ushort)2, (ushort)3 }, added);
@@ -145,6 +145,11 @@ namespace DorviRo.Tests
             Assert.Equal(128 * 1024 + 140, dataSet.Current_Size);
             // the freed id is given out again
             Assert.Equal("2", dataSet.AddSoundFile(Wav("d.wav", 44100)));
+            // a file copied in from another project keeps its rate and counts at once
+            var other = New();
+            Assert.True(other.AddSoundFile(dataSet.SoundFiles[1]));
+            Assert.Equal(new byte[] { 2 }, other.SoundFiles.Select(f => f.File_Flag));
+            Assert.Equal(128 * 1024 + 40, other.Current_Size);
         }
 
         [Fact]

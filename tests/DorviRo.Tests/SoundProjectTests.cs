@@ -21,8 +21,8 @@ namespace DorviRo.Tests
         public void Dispose() { Directory.Delete(dir, true); }
 
         /// <summary>A canonical 44-byte-header WAV; the sample bytes end in a non-zero byte.</summary>
-        string Wav(string name, int rate, short bits, short channels, int length)
-            => TestWav.Write(dir, name, rate, bits, channels, length);
+        string Wav(string name, int rate, short bits, short channels, int length, bool list = false)
+            => TestWav.Write(dir, name, rate, bits, channels, length, list);
 
         static SoundProject Open(string file)
         {
@@ -68,7 +68,7 @@ namespace DorviRo.Tests
             project.SoundFileAddCompleted += (id, ok, msg) => reportedId = id;
 
             string first = project.AddSoundFile(Wav("a.wav", 15625, 8, 1, 1000));
-            string second = project.AddSoundFile(Wav("b.wav", 15625, 8, 1, 301));
+            string second = project.AddSoundFile(Wav("b.wav", 15625, 8, 1, 301, list: true));
 
             Assert.Equal("0", first);
             Assert.Equal("1", second);
@@ -76,6 +76,7 @@ namespace DorviRo.Tests
             Assert.Equal(1301, project.SoundDataLength);
             byte[] expected = File.ReadAllBytes(Path.Combine(dir, "a.wav")).Skip(44).ToArray();
             Assert.Equal(expected, project.SoundFiles[0].Sound_Data);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(dir, "b.wav")).Skip(56), project.SoundFiles[1].Sound_Data);
             // the WAV is no longer held open
             File.Delete(Path.Combine(dir, "a.wav"));
         }
