@@ -6,10 +6,10 @@ namespace dorviRo.CV_Views
     public enum FUNCTION_EFFECT : int
     {
         /// <summary>
-        /// Values are fixed codes, not a running sequence. All fit in one byte (0–128).
+        /// Values are fixed codes, not a running sequence. All fit in one byte (0–127).
         /// </summary>
         LINEAR_FLASH_A = 0,
-        LINEAR_FLASH_B = 128,
+        LINEAR_FLASH_B = 8,
         CURVE_FLASH_A = 16,
         CURVE_FLASH_B = 24,
         POLICE_FLASH_A = 32,
