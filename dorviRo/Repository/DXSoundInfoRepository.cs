@@ -110,7 +110,7 @@ namespace dorviRo.Repository
         public DXSoundModel GetById(object id)
         {
 
-            return _dataTable.AsEnumerable().Where(row => row.Field<string>(SLOT_COLUMN.IDENTIFIER) == id.ToString()).Select(row => row.ToModel<DXSoundModel>()).FirstOrDefault();
+            return _dataTable.AsEnumerable().Where(row => row[SOUNDINFO_COLUMN.MODELID].ToString() == id.ToString()).Select(row => row.ToModel<DXSoundModel>()).FirstOrDefault();
 
         }
 
