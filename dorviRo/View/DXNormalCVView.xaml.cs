@@ -179,9 +179,9 @@ namespace dorviRo.View
 
                 if (currentModel.Address.Length > 0 && (regex.IsMatch(currentModel.Address) == false))
                 {
-                    // Addresses above 1024 are cleared. Values above 255 are cleared below in the
-                    // same way, which keeps byte.Parse in range.
-                    if (int.Parse(currentModel.Address) > 1024)
+                    // Addresses above 1024, or too long for an int, are cleared. Values above 255 are
+                    // cleared below in the same way, which keeps byte.Parse in range.
+                    if (!int.TryParse(currentModel.Address, out int address) || address > 1024)
                     {
                         currentModel.Address = "";
                     }
@@ -197,7 +197,7 @@ namespace dorviRo.View
                 //设置值
                 if (currentModel.Value.Length > 0 && (regex.IsMatch(currentModel.Value) == false))
                 {
-                    if (int.Parse(currentModel.Value) > 255)
+                    if (!int.TryParse(currentModel.Value, out int value) || value > 255)
                     {
                         currentModel.Value = "";
                     }
@@ -212,16 +212,16 @@ namespace dorviRo.View
             if (currentModel.Address.Length > 0 && currentModel.Value.Length > 0)
             {
                 
-                // Saves on every change that leaves both fields valid. If there are more rows than
-                // stored entries, the edited row counts as new and is stored by address; otherwise
-                // the entry at the edited row's index is replaced.
+                // Saves on every change that leaves both fields valid. A row past the stored entries
+                // counts as new and is stored by address; otherwise the entry at the edited row's
+                // index is replaced.
                 if (_sound_project.RandomCV == null)
                 {
                     _sound_project.SetCVbyAddress(int.Parse(currentModel.Address), byte.Parse(currentModel.Value));
                 }
                 else 
                 {
-                    if (DataList.Count > _sound_project.RandomCV.Length)
+                    if (DataList.IndexOf(currentModel) >= _sound_project.RandomCV.Length)
                     {
                         _sound_project.SetCVbyAddress(int.Parse(currentModel.Address), byte.Parse(currentModel.Value));
                     }
