@@ -632,7 +632,7 @@ namespace dorviRo.newSound
         /// </summary>
         private bool LineIntersectsRect(Point start, Point end, Rect rect)
         {
-            if (start.X > rect.Right || end.X < rect.Left || start.Y > rect.Bottom || end.Y < rect.Top)
+            if (Math.Min(start.X, end.X) > rect.Right || Math.Max(start.X, end.X) < rect.Left || Math.Min(start.Y, end.Y) > rect.Bottom || Math.Max(start.Y, end.Y) < rect.Top)
             {
                 return false;
             }
