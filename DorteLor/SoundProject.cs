@@ -1507,13 +1507,8 @@ namespace DorteLor
                         }
                     }
                     // 不存在
-                    // The data chunk follows "fmt " and any other chunks, each an 8-byte header and
-                    // its size padded to even.
-                    int data_offset = 12;
-                    while (System.Text.Encoding.Default.GetString(buffer, data_offset, 4) != "data")
-                    {
-                        data_offset += 8 + (int)((BitConverter.ToUInt32(buffer, data_offset + 4) + 1) & ~1u);
-                    }
+                    // The data chunk may follow other chunks after "fmt ".
+                    int data_offset = Utility.WavDataChunkOffset(buffer);
                     uint sound_length = BitConverter.ToUInt32(buffer, data_offset + 4);
                     if (((int)sound_length + SoundDataLength) * 8 > this.Flash_Size)
                     {

@@ -1129,14 +1129,9 @@ namespace DorteLor
                     }
                 }
 
-                // The data chunk follows "fmt " and any other chunks, each an 8-byte header and its
-                // size padded to even. Its length must fit in the bytes after its header, or the copy
-                // below would read past the file.
-                int dataOffset = 12;
-                while (System.Text.Encoding.Default.GetString(data, dataOffset, 4) != "data")
-                {
-                    dataOffset += 8 + (int)((BitConverter.ToUInt32(data, dataOffset + 4) + 1) & ~1u);
-                }
+                // The data chunk may follow other chunks after "fmt ". Its length must fit in the
+                // bytes after its header, or the copy below would read past the file.
+                int dataOffset = Utility.WavDataChunkOffset(data);
                 UInt32 length = BitConverter.ToUInt32(data, dataOffset + 4);
 
                 if (length > (UInt32)(data.Length - dataOffset - 8))

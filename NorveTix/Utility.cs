@@ -412,6 +412,21 @@ namespace NorveTix
 
         }
 
+        /// <summary>
+        /// Offset of a WAV's "data" chunk header, found by walking the chunks from "fmt " at 12, each
+        /// an 8-byte header and its size padded to even. A file without one throws once the walk
+        /// passes its end.
+        /// </summary>
+        static public int WavDataChunkOffset(byte[] wav)
+        {
+            int offset = 12;
+            while (System.Text.Encoding.Default.GetString(wav, offset, 4) != "data")
+            {
+                offset += 8 + (int)((BitConverter.ToUInt32(wav, offset + 4) + 1) & ~1u);
+            }
+            return offset;
+        }
+
         static public void AppendArray(ref byte[] array1, ref byte[] array2)
         {
             int array1_length = array1.Length;
